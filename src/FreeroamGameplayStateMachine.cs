@@ -1,0 +1,6 @@
+/// <summary>
+/// Free-roam reuses the base gameplay state machine unchanged.
+/// </summary>
+public class FreeroamGameplayStateMachine : BaseGameplayStateMachine 
+{
+}

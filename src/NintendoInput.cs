@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class NintendoInput : MonoBehaviour
+{
+    /// <summary>
+    /// Empty Unity message.
+    /// </summary>
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+}

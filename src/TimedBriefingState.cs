@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class TimedBriefingState : BaseBriefingState
+{
+    protected override void OnActivate()
+    {
+        // The challenge session starts before the base briefing activates;
+        // TimedGameplayStateMachine stops it on deactivation.
+        Level.Instance.ChallengeManager.StartGameSession();
+        base.OnActivate();
+    }
+
+    protected override void OnPlay()
+    {
+        // ShowTarget true makes the countdown show the target before the timed run starts.
+        stateMachine.GotoState<BaseCountdownState, BaseCountdownState.Data>(new BaseCountdownState.Data()
+        {
+            ShowTarget = true
+        });
+    }
+}
