@@ -1,0 +1,224 @@
+// Stand-in for Unity's engine: Quaternion
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Quaternion : IEquatable<Quaternion>
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+        public Vector3 eulerAngles
+        {
+            get { return ToEuler(this); }
+            set { this = Euler(value); }
+        }
+
+        public Quaternion normalized { get { return Normalize(this); } }
+
+        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+        public void Normalize() { this = Normalize(this); }
+        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
+        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
+        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
+        public void ToAngleAxis(out float angle, out Vector3 axis)
+        {
+            var q = Normalize(this);
+            if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
+            angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
+            float s = Mathf.Sqrt(1f - q.w * q.w);
+            axis = s > 1E-06f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
+        }
+
+        public static Quaternion Normalize(Quaternion q)
+        {
+            float m = Mathf.Sqrt(Dot(q, q));
+            return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+        }
+
+        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            axis = axis.normalized;
+            float h = angle * Mathf.Deg2Rad * 0.5f;
+            float s = Mathf.Sin(h);
+            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
+        }
+
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+        }
+
+        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+        static Vector3 ToEuler(Quaternion q)
+        {
+            float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
+            float m02 = 2f * (q.x * q.z + q.w * q.y);
+            float m10 = 2f * (q.x * q.y + q.w * q.z);
+            float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
+            float m12 = 2f * (q.y * q.z - q.w * q.x);
+            float m20 = 2f * (q.x * q.z - q.w * q.y);
+            float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
+            float sx = Mathf.Clamp(-m12, -1f, 1f);
+            float ex = Mathf.Asin(sx), ey, ez;
+            if (Mathf.Abs(sx) < 0.99999f)
+            {
+                ey = Mathf.Atan2(m02, m22);
+                ez = Mathf.Atan2(m10, m11);
+            }
+            else
+            {
+                ey = Mathf.Atan2(-m20, m00);
+                ez = 0f;
+            }
+            return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
+        }
+
+        static float Wrap(float a)
+        {
+            a %= 360f;
+            if (a < 0f) a += 360f;
+            if (a >= 359.9999f) a = 0f;
+            return a;
+        }
+
+        internal static Quaternion FromBasis(Vector3 right, Vector3 up, Vector3 forward)
+        {
+            float m00 = right.x, m01 = up.x, m02 = forward.x;
+            float m10 = right.y, m11 = up.y, m12 = forward.y;
+            float m20 = right.z, m21 = up.z, m22 = forward.z;
+            float trace = m00 + m11 + m22;
+            Quaternion q;
+            if (trace > 0f)
+            {
+                float s = Mathf.Sqrt(trace + 1f) * 2f;
+                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+            }
+            else if (m00 > m11 && m00 > m22)
+            {
+                float s = Mathf.Sqrt(1f + m00 - m11 - m22) * 2f;
+                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+            }
+            else if (m11 > m22)
+            {
+                float s = Mathf.Sqrt(1f + m11 - m00 - m22) * 2f;
+                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+            }
+            else
+            {
+                float s = Mathf.Sqrt(1f + m22 - m00 - m11) * 2f;
+                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+            }
+            return Normalize(q);
+        }
+
+        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            if (forward.sqrMagnitude < 1E-12f) return identity;
+            Vector3 f = forward.normalized;
+            Vector3 r = Vector3.Cross(upwards, f);
+            if (r.sqrMagnitude < 1E-12f)
+                r = Vector3.Cross(Mathf.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+            r.Normalize();
+            Vector3 u = Vector3.Cross(f, r);
+            return FromBasis(r, u, f);
+        }
+
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized;
+            float d = Vector3.Dot(a, b);
+            if (d >= 1f - 1E-06f) return identity;
+            if (d <= -1f + 1E-06f)
+            {
+                Vector3 axis = Vector3.Cross(Vector3.right, a);
+                if (axis.sqrMagnitude < 1E-06f) axis = Vector3.Cross(Vector3.up, a);
+                return AngleAxis(180f, axis);
+            }
+            Vector3 c = Vector3.Cross(a, b);
+            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
+        }
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float n = Dot(q, q);
+            if (n < Mathf.Epsilon) return identity;
+            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+        }
+
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
+            return d > 0.999999f ? 0f : Mathf.Acos(d) * 2f * Mathf.Rad2Deg;
+        }
+
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+            return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+        }
+
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            float d = Dot(a, b);
+            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
+            if (d > 0.9995f) return LerpUnclamped(a, b, t);
+            float theta = Mathf.Acos(Mathf.Clamp(d, -1f, 1f));
+            float s = Mathf.Sin(theta);
+            float wa = Mathf.Sin((1f - t) * theta) / s, wb = Mathf.Sin(t * theta) / s;
+            return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
+        }
+
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            float angle = Angle(from, to);
+            if (angle == 0f) return to;
+            return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
+        }
+
+        public static Quaternion operator *(Quaternion l, Quaternion r)
+        {
+            return new Quaternion(
+                l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
+                l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
+                l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x,
+                l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
+        }
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
+            float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
+            float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
+            float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+            return new Vector3(
+                (1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
+                (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
+                (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
+        }
+
+        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+
+        public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
+        public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+    }
+}
