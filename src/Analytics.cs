@@ -36,7 +36,7 @@ public static class Analytics {
     /// Skip takes precedence over completed. When the tutorial is neither skipped nor completed,
     /// step 0 is reported as the start and any other value as a numbered step.
     /// </summary>
-    public static void TutorialIntroduction(int step, bool completed, bool skip) {
+    public static void TutorialIntroduction(int step, bool completed = false, bool skip = false) {
         if (!enabled) return;
 
         var name = "Introduction";

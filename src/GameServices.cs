@@ -396,7 +396,7 @@ public class GameServices
         }
 
         //Give the rewards for the special achievements	if selected game mode is Classic and the rewards are not awarded yet
-        if (PlayerData.SelectedMode == GameMode.Classic)
+        if (PlayerData.SelectedMode == ModeName.Classic)
         {
             //Achievement 1. Super sonic reward - Rocket car
             if (achievement == Achievement.Supersonic)

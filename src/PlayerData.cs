@@ -739,7 +739,7 @@ public static class PlayerData
 	}
 
     //Retrieve a float value with the given key
-    public static float GetFloat(string prefName, float defaultValue)
+    public static float GetFloat(string prefName, float defaultValue = 0f)
     {
         // The first read caches the value and writes it back to PlayerPrefs. From then on the key
         // exists locally and is part of every cached save and cloud upload, even when only its
@@ -769,7 +769,7 @@ public static class PlayerData
     }
 
     //Retrieve a string value with the given key
-    public static string GetString(string prefName, string defaultValue)
+    public static string GetString(string prefName, string defaultValue = "")
     {
         // A null default is turned into an empty string before it is cached or written, so callers
         // such as GetPendingChallengeHash get "" rather than null for a missing key.
@@ -800,7 +800,7 @@ public static class PlayerData
     }
 
     //Retrieve an int value with the given key
-    public static int GetInt(string prefName, int defaultValue)
+    public static int GetInt(string prefName, int defaultValue = 0)
     {
         // Same read-through caching as GetFloat. Bools share this int cache, so a key read as a
         // bool and as an int is the same entry.
@@ -825,7 +825,7 @@ public static class PlayerData
     }
 
     //Retrieve a bool value with the given key
-    public static bool GetBool(string prefName, bool defaultValue)
+    public static bool GetBool(string prefName, bool defaultValue = false)
     {
         // Bools are stored as 0 or 1, and any nonzero stored value reads as true.
         return GetInt(prefName, defaultValue ? 1 : 0) != 0;

@@ -1,0 +1,316 @@
+using System;
+using Rekt.Challenges;
+using Rekt.StuntDetectors;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Host.SceneTools;
+
+namespace Host
+{
+    // What the game's scene, prefabs and assets would hold: the values are set here, the other
+    // references are filled by rule (SceneTools.Fill).
+    public static class Scene
+    {
+        public const int VehiclesLayer = 8;
+        public const int GroundLayer = 9;
+
+        public static void Build()
+        {
+            HostOnly.AddLayer("Vehicles", VehiclesLayer);
+            HostOnly.AddLayer("Ground", GroundLayer);
+            HostOnly.AddLayer("ExcludeFromPostProcess", 10);
+            GlobalControl.groundMaskStatic = 1 << GroundLayer;
+
+            GameObject scene = new GameObject("Scene");
+            scene.SetActive(false);
+            Transform root = scene.transform;
+            Make("EventSystem", root, typeof(EventSystem));
+            Systems(Make("Systems", root).transform);
+            Transform canvas = Make("Canvas", root, typeof(RectTransform), typeof(Canvas)).transform;
+            Canvas(canvas);
+            Arena(Make("Arena", root).transform);
+            States(Make("GameStateMachine", root, typeof(GameStateMachine)).transform, canvas);
+            Fill(scene);
+            scene.SetActive(true);
+        }
+
+        private static void Systems(Transform root)
+        {
+            Make("DetectInput", root, typeof(DetectInput));
+            Make("Advertisement", root, typeof(Advertisement));
+            Make("Audio", root, typeof(Audio));
+            Make("Localization", root, typeof(Localization));
+            Make("Score", root, typeof(Score));
+            Make("Replay", root, typeof(Replay));
+            Make("VibrationManager", root, typeof(VibrationManager));
+            Make("CameraManager", root, typeof(CameraManager));
+            Make("Timer", root, typeof(Timer));
+            Make("StuntManager", root, typeof(StuntManager));
+            Make("UI", root, typeof(UI));
+            Visual visual = Make<Visual>("Visual", root);
+            Set(visual, "effectsProfiles", new[]
+            {
+                new Visual.EffectsProfile { Name = "settings-effects-high", PostProcessing = true, Pixelization = false },
+                new Visual.EffectsProfile { Name = "settings-effects-retro", PostProcessing = true, Pixelization = true },
+                new Visual.EffectsProfile { Name = "settings-effects-off" },
+            });
+            Set(visual, "qualityLevels", new[] { "Low", "Medium", "High" });
+            Set(visual, "defaultQualityLevel", 2);
+
+            LevelDataLibrary library = Make<LevelDataLibrary>("LevelDataLibrary", root);
+            Set(library, "levels", new System.Collections.Generic.List<LevelDataLibrary.LevelData>
+            {
+                new LevelDataLibrary.LevelData { Level = LevelName.TutorialLevel },
+                new LevelDataLibrary.LevelData { Level = LevelName.StuntArena, AvailableInMultiplayer = true },
+                new LevelDataLibrary.LevelData { Level = LevelName.SkatePark, AvailableInMultiplayer = true },
+                new LevelDataLibrary.LevelData { Level = LevelName.City, AvailableInMultiplayer = true },
+            });
+
+            Level level = Make<Level>("Level", root);
+            ChallengeManager challenges = level.gameObject.AddComponent<ChallengeManager>();
+            Set(challenges, "descriptors", Challenges());
+
+            Car car = Make<Car>("Car", root);
+            VehicleParent prefab = CarPrefab(root);
+            Set(car, "cars", new[]
+            {
+                new CarData { Id = "rocket", Name = "Rocket", Type = CarType.All, Prefab = prefab, AvailableFromStart = true },
+                new CarData { Id = "logo", Name = "Logo", Type = CarType.All, Prefab = prefab, ScoreToWin = 5000 },
+                new CarData { Id = "valk", Name = "Valk", Type = CarType.Special, Prefab = prefab },
+                new CarData { Id = "adamski", Name = "Adamski", Type = CarType.Special, Prefab = prefab },
+            });
+            Set(car, "cameraPrefab", CameraPrefab(root));
+            Transform[] spawns = new Transform[4];
+            for (int i = 0; i < spawns.Length; i++)
+            {
+                spawns[i] = Make("SpawnPoint" + i, root).transform;
+                spawns[i].position = new Vector3(i * 6f, 1f, 0f);
+            }
+            Set(car, "spawnPoints", spawns);
+            Transform menuPoint = Make("MenuStandingPoint", root).transform;
+            menuPoint.position = new Vector3(0f, 1f, -40f);
+            Set(car, "menuStandingPoint", menuPoint);
+            Set(car, "wheels", Customizations("wheels-default", "wheels-spoked"));
+            Set(car, "spoilers", Customizations("spoiler-none", "spoiler-wing"));
+            Set(car, "stickers", Customizations("sticker-none", "sticker-flames"));
+
+            BajaMultiplayerGameMode baja = ScriptableObject.CreateInstance<BajaMultiplayerGameMode>();
+            baja.name = "Baja";
+            Set(baja, "groundMask", (LayerMask)(1 << GroundLayer));
+            Set(baja, "vehicleMask", (LayerMask)(1 << VehiclesLayer));
+            Set(baja, "checkpointPrefab", Checkpoint(root));
+            HostOnly.RegisterAsset("MultiplayerGameMode", baja);
+        }
+
+        private static ChallengeDesciptor[] Challenges()
+        {
+            return new[]
+            {
+                Challenge("steer-1", "challenge-steer", ChallengeDifficulty.Tutorial, TutorialHintType.Steering, ChallengeActionType.DoSteerAny, 1, 1, 50),
+                Challenge("flip-1", "challenge-flip-back", ChallengeDifficulty.Easy, TutorialHintType.Flipping, ChallengeActionType.DoFlipBack, 1, 2, 75),
+                Challenge("drift-1", "challenge-drift", ChallengeDifficulty.Easy, TutorialHintType.Drift, ChallengeActionType.DoDrift, 10, 20, 100),
+                Challenge("spin-1", "challenge-spin-right", ChallengeDifficulty.Medium, TutorialHintType.Spinning, ChallengeActionType.DoSpinRight, 1, 3, 100),
+            };
+        }
+
+        private static ChallengeDesciptor Challenge(string hash, string key, ChallengeDifficulty difficulty, TutorialHintType hint, ChallengeActionType action, int min, int max, int reward)
+        {
+            ChallengeDesciptor d = ScriptableObject.CreateInstance<ChallengeDesciptor>();
+            d.name = hash;
+            Set(d, "hash", hash);
+            Set(d, "textKey", key);
+            Set(d, "difficulty", difficulty);
+            Set(d, "tutorialHint", hint);
+            Set(d, "action", action);
+            Set(d, "minAmount", min);
+            Set(d, "maxAmount", max);
+            Set(d, "reward", reward);
+            return d;
+        }
+
+        private static CarCustomizationDataObject[] Customizations(params string[] ids)
+        {
+            return Array.ConvertAll(ids, id =>
+            {
+                CarCustomizationDataObject c = ScriptableObject.CreateInstance<CarCustomizationDataObject>();
+                c.name = id;
+                Set(c, "id", id);
+                return c;
+            });
+        }
+
+        private static VehicleParent CarPrefab(Transform root)
+        {
+            GameObject go = Make("CarPrefab", root);
+            go.SetActive(false);
+            go.tag = "Car";
+            go.layer = VehiclesLayer;
+            go.AddComponent<Rigidbody>().mass = 1000f;
+            go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 0.8f, 4f);
+            go.AddComponent<Motor>();
+            go.AddComponent<FlipControl>().flipPower = 5f;
+            VehicleParent vp = go.AddComponent<VehicleParent>();
+            go.AddComponent<CarInput>();
+            Set(go.GetComponent<CarInput>(), "steerInputCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            go.AddComponent<StuntDetect>();
+            go.AddComponent<StuntJumpDetector>();
+            go.AddComponent<StuntFlipDetector>();
+            go.AddComponent<StuntDriftDetector>();
+            go.AddComponent<StuntWheelsDetector>();
+            go.AddComponent<StuntGrindDetector>();
+            go.AddComponent<CarCollisionHandler>();
+            go.AddComponent<VehicleDebug>();
+            go.AddComponent<VehicleChanger>();
+            for (int i = 0; i < 4; i++)
+            {
+                Make("Wheel" + i, go.transform, typeof(Wheel)).transform.localPosition = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0f, i < 2 ? 1.3f : -1.3f);
+            }
+            Make("r_CarDebugInfoText", go.transform, typeof(TextMesh));
+            Make("visual", Make("StabilizeVisual", go.transform, typeof(StabilizeVisual)).transform);
+            return vp;
+        }
+
+        private static CameraController CameraPrefab(Transform root)
+        {
+            GameObject go = Make("CameraPrefab", root);
+            go.SetActive(false);
+            Camera cam = go.AddComponent<Camera>();
+            go.AddComponent<RektFMODListener>();
+            CameraShake shake = go.AddComponent<CameraShake>();
+            CameraController controller = go.AddComponent<CameraController>();
+            Set(controller, "cam", cam);
+            Set(controller, "cameraShake", shake);
+            Set(controller, "carMask", (LayerMask)(1 << VehiclesLayer));
+            Set(controller, "castMask", (LayerMask)(1 << GroundLayer));
+            Set(controller, "boostLines", Make<MeshRenderer>("boostLines", go.transform));
+            Set(controller, "speedWaves", Make<MeshRenderer>("speedWaves", go.transform));
+            Make("rektText", go.transform);
+            Make("bankedText", go.transform);
+            Arrow arrow = Make<Arrow>("Arrow", go.transform);
+            Set(arrow, "myCamera", cam);
+            Make("onScreenGO", arrow.transform, typeof(MeshRenderer));
+            Make("offScreenGO", arrow.transform, typeof(MeshRenderer));
+            Transform[] corners = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                corners[i] = Make("Corner" + i, arrow.transform).transform;
+            }
+            Set(arrow, "onScreenCorners", corners);
+            return controller;
+        }
+
+        private static CollectibleBaja Checkpoint(Transform root)
+        {
+            GameObject go = Make("CheckpointPrefab", root);
+            go.SetActive(false);
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            return go.AddComponent<CollectibleBaja>();
+        }
+
+        private static void Arena(Transform root)
+        {
+            Make("ArenaEffectsManager", root, typeof(ArenaEffectsManager));
+            Box("Ground", root, new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f), "Ground", GroundLayer);
+            Box("Ramp", root, new Vector3(0f, 1f, 40f), new Vector3(8f, 1f, 12f), "Ground", GroundLayer).transform.rotation = Quaternion.Euler(-20f, 0f, 0f);
+            Box("Rail", root, new Vector3(-20f, 0.6f, 20f), new Vector3(0.2f, 0.2f, 20f), "Rail", GroundLayer);
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject clock = Box("Clock" + i, root, new Vector3(20f, 1f, 20f + i * 15f), Vector3.one * 2f, "Untagged", 0);
+                clock.GetComponent<BoxCollider>().isTrigger = true;
+                Set(clock.AddComponent<Collectible>(), "subject", Collectible.Type.Clock);
+            }
+            GameObject crate = Make("UnlockBox", root, typeof(UnlockBox));
+            crate.transform.position = new Vector3(-40f, 0f, -20f);
+            Make("explosionPosition", crate.transform);
+            Make("explosionParticles", crate.transform, typeof(ParticleSystem));
+            for (int i = 0; i < 4; i++)
+            {
+                Box("Wall" + i, crate.transform, new Vector3(-40f + (i - 1.5f), 1f, -20f), new Vector3(1f, 2f, 0.2f), "Untagged", 0).AddComponent<Rigidbody>();
+            }
+            GameObject falcon = Box("UnlockFalcon", root, new Vector3(60f, 1f, 60f), new Vector3(6f, 4f, 6f), "Untagged", 0);
+            falcon.GetComponent<BoxCollider>().isTrigger = true;
+            falcon.AddComponent<UnlockFalcon>();
+            UFOPickupSpawner spawner = Make<UFOPickupSpawner>("UFOPickupSpawner", root);
+            spawner.transform.position = new Vector3(-60f, 0f, 60f);
+            GameObject ufo = Make("UFOPickup", root);
+            ufo.SetActive(false);
+            ufo.AddComponent<BoxCollider>().isTrigger = true;
+            ufo.AddComponent<Rigidbody>().isKinematic = true;
+            Make("beam", ufo.transform, typeof(MeshRenderer));
+            Set(spawner, "ufoPrefab", ufo.AddComponent<UFOPickup>());
+            GameObject train = Box("Train", root, new Vector3(100f, 1.5f, 0f), new Vector3(3f, 3f, 12f), "Obstacle", 0);
+            train.AddComponent<Rigidbody>().isKinematic = true;
+            train.AddComponent<TrainMovement>();
+            Make("Windmill", root, typeof(TransformRotator));
+        }
+
+        private static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag, int layer)
+        {
+            GameObject go = Make(name, parent, typeof(BoxCollider));
+            go.transform.position = position;
+            go.transform.localScale = size;
+            go.tag = tag;
+            go.layer = layer;
+            return go;
+        }
+
+        private static void Canvas(Transform canvas)
+        {
+            foreach (Type screen in new[]
+            {
+                typeof(LoadingUI), typeof(HudUI), typeof(ControlUI), typeof(GameoverUI), typeof(TimedBriefingUI), typeof(ScoreUI),
+                typeof(GameSettingsUI), typeof(SwitchControlGuideUI), typeof(ConfirmWidgetUI), typeof(CarSelectionUI),
+                typeof(CheatUI), typeof(SpinUI), typeof(MenuSettingsUI), typeof(MultiplayerSetupUI), typeof(MultiplayerCarSelectionUI),
+                typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(IntroductionUI),
+            })
+            {
+                Make(screen.Name, canvas, typeof(RectTransform), screen).SetActive(false);
+            }
+            Make("SavingWidgetUI", canvas, typeof(RectTransform), typeof(SavingWidgetUI));
+            Make<LoaderOverlay>("LoaderOverlay", canvas);
+        }
+
+        private static void States(Transform machine, Transform canvas)
+        {
+            MenuState menu = Make<MenuState>("MenuState", machine);
+            GameObject menuUI = Make("MenuUI", canvas, typeof(RectTransform));
+            Set(menu, "menuUI", menuUI);
+            foreach (string button in new[] { "playButton", "modeButton", "multiplayerButton", "settingsButton", "statsButton", "spinButton" })
+            {
+                Set(menu, button, Ui<Button>(button, menuUI.transform));
+            }
+            Set(menu, "modeText", Ui<Text>("modeText", menuUI.transform));
+            Set(menu, "backButton", Ui<Button>("backButton", canvas));
+            Make<LoadLevelState>("LoadLevelState", machine);
+            Make<CarSelectionState>("CarSelectionState", machine);
+            Make<SpinState>("SpinState", machine);
+            Make<StatsState>("StatsState", machine);
+            Make<MultiplayerSetupState>("MultiplayerSetupState", machine);
+            Make<MultiplayerCarSelectionState>("MultiplayerCarSelectionState", machine);
+
+            Transform timed = Make("TimedGameplayStateMachine", machine, typeof(TimedGameplayStateMachine)).transform;
+            Set(Make<BaseResetLevelState>("BaseResetLevelState", timed), "defaultLoadDuration", 2f);
+            Make<TimedBriefingState>("TimedBriefingState", timed);
+            Make<BaseCountdownState>("BaseCountdownState", timed);
+            Set(Make<TimedDriveState>("TimedDriveState", timed), "runDuration", 60f);
+            Make<PauseState>("PauseState", timed);
+            Make<GameOverState>("GameOverState", timed);
+            Make<DebriefState>("DebriefState", timed);
+            Make<ScoreState>("ScoreState", timed);
+
+            Transform freeroam = Make("FreeroamGameplayStateMachine", machine, typeof(FreeroamGameplayStateMachine)).transform;
+            Set(Make<BaseResetLevelState>("BaseResetLevelState", freeroam), "defaultLoadDuration", 2f);
+            Make<FreeroamBriefingState>("FreeroamBriefingState", freeroam);
+            Make<BaseCountdownState>("BaseCountdownState", freeroam);
+            Make<FreeroamDriveState>("FreeroamDriveState", freeroam);
+            Make<PauseState>("PauseState", freeroam);
+
+            Transform multiplayer = Make("MultiplayerGameplayStateMachine", machine, typeof(MultiplayerGameplayStateMachine)).transform;
+            Set(Make<MultiplayerResetLevelState>("MultiplayerResetLevelState", multiplayer), "defaultLoadDuration", 2f);
+            Make<MultiplayerDriveState>("MultiplayerDriveState", multiplayer);
+            Make<PauseState>("PauseState", multiplayer);
+            Make<MultiplayerGameOverState>("MultiplayerGameOverState", multiplayer);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public enum Achievement
+{
+	Supersonic,
+	REKT,
+	DK,
+	CompleteControl,
+	Impatient,
+}

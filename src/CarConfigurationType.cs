@@ -1,0 +1,19 @@
+public enum CarConfigurationType
+{
+	FlipPower,
+	DriftAngle,
+	SteerRate,
+	MaxSpeed,
+	EnginePower,
+	EngineInertia,
+	BoostBurnRate,
+	SuspensionChamberAngle,
+	SuspensionDampening,
+	SuspensionForce,
+	SuspensionDistance,
+	SuspensionHardContactForce,
+	WheelsFrontForwardFriction,
+	WheelsFrontSidewaysFriction,
+	WheelsRearForwardFriction,
+	WheelsRearSidewaysFriction,
+}

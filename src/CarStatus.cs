@@ -1,0 +1,6 @@
+public enum CarStatus
+{
+	UNAVAILABLE,
+	UNLOCKABLE,
+	AVAILABLE,
+}

@@ -1,0 +1,6 @@
+public enum CarUpgradeType
+{
+	EnginePower,
+	Boost,
+	FlipPower,
+}

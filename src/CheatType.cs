@@ -1,0 +1,7 @@
+public enum CheatType
+{
+	ShowCheatMenu,
+	MoonGravity,
+	Night,
+	CinematicCamera,
+}

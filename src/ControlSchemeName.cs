@@ -1,0 +1,4 @@
+public enum ControlSchemeName
+{
+	LEGACY_TOUCH_CONTROLS,
+}

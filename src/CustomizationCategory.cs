@@ -1,0 +1,7 @@
+public enum CustomizationCategory
+{
+	Car,
+	Wheels,
+	Spoiler,
+	Sticker,
+}

@@ -1,0 +1,144 @@
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// A screen. The GameStateMachine initializes every screen at its start; SetActive shows or hides
+/// it. While active it gets OnUpdate each frame and the players' Rewired UI actions.
+/// </summary>
+public abstract class GuiState : MonoBehaviour
+{
+    public const int UIHorizontalAction = 40;
+    public const int UIVerticalAction = 41;
+    public const int UISubmitAction = 42;
+    public const int UICancelAction = 43;
+    public const int UIOptionAction = 44;
+    public const int UIAlternateOptionAction = 45;
+
+    [SerializeField]
+    protected GameObject selectOnControllerInput;
+
+    private bool initialized;
+
+    public bool IsActive { get; private set; }
+
+    public void Initialize()
+    {
+        if (initialized)
+            return;
+        initialized = true;
+        OnInitialize();
+    }
+
+    public void SetActive(bool active)
+    {
+        Initialize();
+        if (active)
+            gameObject.SetActive(true);
+        if (active != IsActive)
+        {
+            IsActive = active;
+            if (active)
+            {
+                OnActivate();
+                SelectElementForControllerInput(false);
+            }
+            else
+            {
+                OnDeactivate();
+            }
+        }
+        if (!active)
+            gameObject.SetActive(false);
+    }
+
+    protected void SelectElementForControllerInput(bool force)
+    {
+        if (selectOnControllerInput != null && (force || DetectInput.ShowSelected))
+            EventSystem.current.SetSelectedGameObject(selectOnControllerInput);
+    }
+
+    private void Update()
+    {
+        if (!IsActive)
+            return;
+        OnUpdate();
+        foreach (Player player in ReInput.players.Players)
+        {
+            if (!IsActive)
+                return;
+            ReadInput(player);
+        }
+    }
+
+    private void ReadInput(Player player)
+    {
+        if (player.GetButtonDown(UISubmitAction))
+            OnSubmitInput();
+        else if (player.GetButtonDown(UICancelAction))
+            OnCancelInput();
+        else if (player.GetButtonDown(UIOptionAction))
+            OnOptionInput();
+        else if (player.GetButtonDown(UIAlternateOptionAction))
+            OnAlternateOptionInput();
+        else if (player.GetButtonDown(UIHorizontalAction))
+            OnNavigateInput(player.GetAxis(UIHorizontalAction) < 0f ? MoveDirection.Left : MoveDirection.Right);
+        else if (player.GetButtonDown(UIVerticalAction))
+            OnNavigateInput(player.GetAxis(UIVerticalAction) < 0f ? MoveDirection.Down : MoveDirection.Up);
+    }
+
+    protected virtual void OnInitialize()
+    {
+    }
+
+    protected virtual void OnActivate()
+    {
+    }
+
+    protected virtual void OnDeactivate()
+    {
+    }
+
+    protected virtual void OnUpdate()
+    {
+    }
+
+    protected virtual void OnSubmitInput()
+    {
+    }
+
+    protected virtual void OnCancelInput()
+    {
+    }
+
+    protected virtual void OnOptionInput()
+    {
+    }
+
+    protected virtual void OnAlternateOptionInput()
+    {
+    }
+
+    /// <summary>
+    /// Moves the controller selection along the selected element's navigation, as Unity's input
+    /// module does.
+    /// </summary>
+    protected virtual void OnNavigateInput(MoveDirection direction)
+    {
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        Selectable current = selected != null ? selected.GetComponent<Selectable>() : null;
+        if (current == null)
+            return;
+        Selectable next = null;
+        switch (direction)
+        {
+            case MoveDirection.Left: next = current.FindSelectableOnLeft(); break;
+            case MoveDirection.Right: next = current.FindSelectableOnRight(); break;
+            case MoveDirection.Up: next = current.FindSelectableOnUp(); break;
+            case MoveDirection.Down: next = current.FindSelectableOnDown(); break;
+        }
+        if (next != null)
+            next.Select();
+    }
+}

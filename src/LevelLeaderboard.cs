@@ -1,0 +1,7 @@
+public enum LevelLeaderboard
+{
+	None,
+	StuntArena,
+	SkatePark,
+	City,
+}

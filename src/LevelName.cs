@@ -1,0 +1,9 @@
+public enum LevelName
+{
+	None,
+	TutorialLevel,
+	StuntArena,
+	SkatePark,
+	City,
+	Random,
+}

@@ -1,0 +1,6 @@
+public enum ModeName
+{
+	CHALLENGE,
+	Classic,
+	FREEROAM,
+}

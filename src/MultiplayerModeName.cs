@@ -1,0 +1,7 @@
+public enum MultiplayerModeName
+{
+	None,
+	ELIMINATION,
+	Baja,
+	ScoreAttack,
+}

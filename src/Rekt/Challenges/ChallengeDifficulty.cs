@@ -1,0 +1,10 @@
+namespace Rekt.Challenges
+{
+	public enum ChallengeDifficulty
+	{
+		Tutorial,
+		Easy,
+		Medium,
+		Hard,
+	}
+}

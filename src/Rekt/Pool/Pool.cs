@@ -1,0 +1,4 @@
+// StuntFlipDetector imports this namespace and uses nothing from it.
+namespace Rekt.Pool
+{
+}

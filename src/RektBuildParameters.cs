@@ -1,0 +1,4 @@
+public static class RektBuildParameters
+{
+    public static readonly bool DEBUG_BUILD = false;
+}

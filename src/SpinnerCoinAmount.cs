@@ -1,0 +1,6 @@
+public enum SpinnerCoinAmount
+{
+	Low,
+	Medium,
+	High,
+}

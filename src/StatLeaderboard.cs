@@ -1,0 +1,6 @@
+public enum StatLeaderboard
+{
+	None,
+	Height,
+	Airtime,
+}

@@ -1,0 +1,11 @@
+using System;
+
+public class StatsState : State
+{
+    [Serializable]
+    public class LevelLeaderboardLocalisationMap
+    {
+        public LevelLeaderboard leaderboard;
+        public string localisationKey;
+    }
+}

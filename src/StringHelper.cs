@@ -1,0 +1,7 @@
+public static class StringHelper
+{
+    public static string WrapInColor(string text, string color)
+    {
+        return "<color=" + color + ">" + text + "</color>";
+    }
+}

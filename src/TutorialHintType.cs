@@ -1,0 +1,11 @@
+public enum TutorialHintType
+{
+	None,
+	DriveReverse,
+	Steering,
+	Flipping,
+	Spinning,
+	Stabilize,
+	Handbrake,
+	Drift,
+}
