@@ -89,10 +89,22 @@ quit";
             return pressed;
         }
 
+        // By the end of its path, else (for cloned buttons) by the path of its parent and its label.
         public static GameObject Find(string path)
         {
-            List<GameObject> hits = HostOnly.AllObjects.Where(g => g.activeInHierarchy && ("/" + Path(g)).EndsWith("/" + path)).ToList();
-            return hits.Count == 1 ? hits[0] : hits.FirstOrDefault(g => g.GetComponent<Selectable>() != null);
+            List<GameObject> hits = HostOnly.AllObjects.Where(g => g.activeInHierarchy && g.transform.parent != null && ("/" + Path(g)).EndsWith("/" + path)).ToList();
+            if (hits.Count == 0)
+            {
+                hits = HostOnly.AllObjects.Where(g => g.activeInHierarchy && g.transform.parent != null && ("/" + Path(g.transform.parent.gameObject) + "/" + Label(g)).EndsWith("/" + path)).ToList();
+            }
+            return hits.FirstOrDefault(g => g.GetComponent<Selectable>() != null) ?? hits.FirstOrDefault();
+        }
+
+        private static string Label(GameObject go)
+        {
+            Transform sibling = go.transform.parent.Find("label");
+            Text text = go.GetComponentInChildren<Text>() ?? (sibling != null ? sibling.GetComponent<Text>() : null);
+            return go.GetComponent<Selectable>() != null && text != null ? text.text : null;
         }
 
         public static string Path(GameObject go)
@@ -158,16 +170,26 @@ quit";
                     s.Append("state ").Append(machine.name).Append(" > ").Append(machine.CurrentState.name).AppendLine();
                 }
             }
-            foreach (GuiState screen in UnityEngine.Object.FindObjectsOfType<GuiState>().Where(g => g.IsActive && g.gameObject.activeInHierarchy))
+            foreach (Canvas canvas in UnityEngine.Object.FindObjectsOfType<Canvas>())
             {
-                s.Append("screen ").Append(screen.name).AppendLine();
-                foreach (Text text in screen.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)))
+                foreach (Transform screen in canvas.transform)
                 {
-                    s.Append("  text ").Append(text.name).Append(": ").Append(text.text.Replace("\n", " ")).AppendLine();
-                }
-                foreach (Selectable button in screen.GetComponentsInChildren<Selectable>().Where(b => b.interactable))
-                {
-                    s.Append("  button ").Append(Path(button.gameObject)).AppendLine();
+                    List<Text> texts = screen.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text)).ToList();
+                    List<Selectable> buttons = screen.GetComponentsInChildren<Selectable>().Where(b => b.gameObject.activeInHierarchy && b.interactable).ToList();
+                    if (!screen.gameObject.activeInHierarchy || texts.Count + buttons.Count == 0)
+                    {
+                        continue;
+                    }
+                    s.Append("screen ").Append(screen.name).AppendLine();
+                    foreach (Text text in texts)
+                    {
+                        s.Append("  text ").Append(text.name).Append(": ").Append(text.text.Replace("\n", " ")).AppendLine();
+                    }
+                    foreach (Selectable button in buttons)
+                    {
+                        string label = Label(button.gameObject);
+                        s.Append("  button ").Append(Path(button.gameObject)).Append(string.IsNullOrEmpty(label) ? "" : " \"" + label + "\"").AppendLine();
+                    }
                 }
             }
             return s.ToString();

@@ -51,9 +51,9 @@ namespace Host
             Visual visual = Make<Visual>("Visual", root);
             Set(visual, "effectsProfiles", new[]
             {
-                new Visual.EffectsProfile { Name = "settings-effects-high", PostProcessing = true, Pixelization = false },
-                new Visual.EffectsProfile { Name = "settings-effects-retro", PostProcessing = true, Pixelization = true },
-                new Visual.EffectsProfile { Name = "settings-effects-off" },
+                new Visual.EffectsProfile { Name = "High", PostProcessing = true, Pixelization = false },
+                new Visual.EffectsProfile { Name = "Retro", PostProcessing = true, Pixelization = true },
+                new Visual.EffectsProfile { Name = "Off" },
             });
             Set(visual, "qualityLevels", new[] { "Low", "Medium", "High" });
             Set(visual, "defaultQualityLevel", 2);
@@ -183,8 +183,12 @@ namespace Host
             Set(controller, "cameraShake", shake);
             Set(controller, "carMask", (LayerMask)(1 << VehiclesLayer));
             Set(controller, "castMask", (LayerMask)(1 << GroundLayer));
-            Set(controller, "boostLines", Make<MeshRenderer>("boostLines", go.transform));
-            Set(controller, "speedWaves", Make<MeshRenderer>("speedWaves", go.transform));
+            foreach (string effect in new[] { "boostLines", "speedWaves" })
+            {
+                MeshRenderer renderer = Make<MeshRenderer>(effect, go.transform);
+                renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                Set(controller, effect, renderer);
+            }
             Make("rektText", go.transform);
             Make("bankedText", go.transform);
             Arrow arrow = Make<Arrow>("Arrow", go.transform);
@@ -210,8 +214,14 @@ namespace Host
 
         private static void Arena(Transform root)
         {
-            Make("ArenaEffectsManager", root, typeof(ArenaEffectsManager));
-            Box("Ground", root, new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f), "Ground", GroundLayer);
+            ShaderColorController colors = Make("ArenaEffectsManager", root, typeof(ArenaEffectsManager), typeof(ShaderColorController)).GetComponent<ShaderColorController>();
+            Set(colors, "colorGroups", new[]
+            {
+                new ShaderColorController.ColorGroup { Colors = new[] { Color.white, Color.yellow, new Color(1f, 0.5f, 0f), Color.red } },
+                new ShaderColorController.ColorGroup { Colors = new[] { Color.white, Color.cyan, Color.blue, Color.magenta } },
+            });
+            Set(colors, "darkModeGroup", new ShaderColorController.ColorGroup { Colors = new[] { Color.black, Color.grey } });
+            Box("Ground", root, new Vector3(0f, -0.5f, 0f), new Vector3(6000f, 1f, 6000f), "Ground", GroundLayer);
             Box("Ramp", root, new Vector3(0f, 1f, 40f), new Vector3(8f, 1f, 12f), "Ground", GroundLayer).transform.rotation = Quaternion.Euler(-20f, 0f, 0f);
             Box("Rail", root, new Vector3(-20f, 0.6f, 20f), new Vector3(0.2f, 0.2f, 20f), "Rail", GroundLayer);
             for (int i = 0; i < 3; i++)
@@ -267,6 +277,18 @@ namespace Host
             {
                 Make(screen.Name, canvas, typeof(RectTransform), screen).SetActive(false);
             }
+            TimedBriefingUI briefing = canvas.Find("TimedBriefingUI").GetComponent<TimedBriefingUI>();
+            Many<Text>(briefing, "descriptionLabels", "description0", "description1", "description2");
+            Many<Text>(briefing, "progressLabels", "progress0", "progress1", "progress2");
+            Many<Text>(briefing, "rewardLabels", "reward0", "reward1", "reward2");
+            foreach (Button collect in Many<Button>(briefing, "collectButtons", "collect0", "collect1", "collect2"))
+            {
+                collect.gameObject.AddComponent<Image>();
+            }
+            Button key = Ui<Button>("buttonTemplate", canvas.Find("CheatUI"));
+            key.gameObject.AddComponent<Image>();
+            Ui<Text>("label", key.transform);
+            Many<CanvasGroup>(canvas.Find("ControlUI").GetComponent<ControlUI>(), "buttons", "left", "right", "brake");
             Make("SavingWidgetUI", canvas, typeof(RectTransform), typeof(SavingWidgetUI));
             Make<LoaderOverlay>("LoaderOverlay", canvas);
         }

@@ -48,6 +48,14 @@ namespace Host
             return Make(name, parent, typeof(RectTransform), typeof(T)).GetComponent<T>();
         }
 
+        // An array field of UI parts, one child each, named after the field and its index (or given names).
+        public static T[] Many<T>(Component owner, string field, params string[] names) where T : Component
+        {
+            T[] parts = Array.ConvertAll(names, n => Ui<T>(n, owner.transform));
+            Set(owner, field, parts);
+            return parts;
+        }
+
         public static void Set(object target, string field, object value)
         {
             FieldInfo f = Field(target.GetType(), field);
@@ -76,12 +84,14 @@ namespace Host
             return null;
         }
 
-        // Fills every null serialized reference of every behaviour under root.
+        // Fills every null serialized reference of every behaviour under root, and of the parts made for them.
         public static void Fill(GameObject root)
         {
             List<Component> all = HostOnly.AllObjects.SelectMany(g => g.GetComponents<Component>()).ToList();
-            foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
+            Queue<MonoBehaviour> queue = new Queue<MonoBehaviour>(root.GetComponentsInChildren<MonoBehaviour>(true).Where(b => b.GetType().Assembly == typeof(GameStateMachine).Assembly));
+            while (queue.Count > 0)
             {
+                MonoBehaviour behaviour = queue.Dequeue();
                 for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
                 {
                     foreach (FieldInfo f in type.GetFields(Fields | BindingFlags.DeclaredOnly))
@@ -96,6 +106,15 @@ namespace Host
                         {
                             f.SetValue(behaviour, value);
                         }
+                        else if (Environment.GetEnvironmentVariable("HOST_NULLS") != null)
+                        {
+                            Console.WriteLine("null: " + behaviour.GetType().Name + "." + f.Name + " on " + behaviour.name);
+                        }
+                        if (value is MonoBehaviour made && !all.Contains(made) && made.GetType().Assembly == typeof(GameStateMachine).Assembly)
+                        {
+                            all.Add(made);
+                            queue.Enqueue(made);
+                        }
                     }
                 }
             }
@@ -104,6 +123,10 @@ namespace Host
         private static UnityEngine.Object Find(MonoBehaviour owner, FieldInfo f, List<Component> all)
         {
             Type type = f.FieldType;
+            if (type != typeof(GameObject) && type != typeof(Transform) && owner.GetComponent(type) != null)
+            {
+                return owner.GetComponent(type);
+            }
             Transform child = owner.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != owner.transform && string.Equals(t.name, f.Name, StringComparison.OrdinalIgnoreCase));
             if (child != null)
             {
@@ -117,7 +140,8 @@ namespace Host
                     return hits[0];
                 }
             }
-            if (!(owner.transform is RectTransform) || !Parts.Contains(type))
+            bool behaviour = typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract;
+            if (!(owner.transform is RectTransform) || !(Parts.Contains(type) || behaviour))
             {
                 return null;
             }

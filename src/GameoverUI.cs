@@ -13,7 +13,7 @@ public class GameoverUI : GuiState
     [SerializeField]
     private Text headerLabel;
     [SerializeField]
-    private string[] headerKeys = { "gameover-header" };
+    private string[] headerKeys = { "gameover-header-0", "gameover-header-1", "gameover-header-2" };
     [SerializeField]
     private Text scoreLabel;
     [SerializeField]

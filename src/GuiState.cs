@@ -28,7 +28,12 @@ public abstract class GuiState : MonoBehaviour
         if (initialized)
             return;
         initialized = true;
+        // Runs with the screen's object active, as the scene holds it, so lookups that skip
+        // inactive objects find its parts; then the screen is left as it was.
+        bool wasActive = gameObject.activeSelf;
+        gameObject.SetActive(true);
         OnInitialize();
+        gameObject.SetActive(wasActive);
     }
 
     public void SetActive(bool active)

@@ -2,8 +2,9 @@ using System;
 
 /// <summary>
 /// Scores of the run and the bests. A level's highscore is its leaderboard's local best kept by
-/// GameServices (saved through PlayerData); multiplayer highscores are kept per level in
-/// PlayerData. Jumps made while a session runs count for the height and airtime bests.
+/// GameServices, or for a level without a leaderboard its own local score; multiplayer highscores
+/// are kept per level. All are saved through PlayerData. Jumps made while a session runs count for
+/// the height and airtime bests.
 /// </summary>
 public class Score : Singleton<Score>
 {

@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    // Starts the game as a player does (the host program), on a save folder of the test's own,
+    // types the commands and returns what the game printed.
+    public sealed class HostProcess : IDisposable
+    {
+        public readonly string DataDir = Directory.CreateTempSubdirectory("rekt-test").FullName;
+
+        public string Run(params string[] commands)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.Environment["REKT_DATA_DIR"] = DataDir;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(DataDir, true);
+        }
+    }
+}
