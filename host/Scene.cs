@@ -10,7 +10,7 @@ namespace Host
 {
     // What the game's scene, prefabs and assets would hold: the values are set here, the other
     // references are filled by rule (SceneTools.Fill).
-    public static class Scene
+    public static partial class Scene
     {
         public const int VehiclesLayer = 8;
         public const int GroundLayer = 9;
@@ -31,9 +31,19 @@ namespace Host
             Canvas(canvas);
             Arena(Make("Arena", root).transform);
             States(Make("GameStateMachine", root, typeof(GameStateMachine)).transform, canvas);
+            BuildRuns(root, canvas);
+            BuildDriving(root, canvas);
+            BuildMenus(root, canvas);
+            BuildWorld(root, canvas);
             Fill(scene);
             scene.SetActive(true);
         }
+
+        // Each area's extra scene values, in a file of its own (Scene.<Area>.cs) where it has any.
+        static partial void BuildRuns(Transform root, Transform canvas);
+        static partial void BuildDriving(Transform root, Transform canvas);
+        static partial void BuildMenus(Transform root, Transform canvas);
+        static partial void BuildWorld(Transform root, Transform canvas);
 
         private static void Systems(Transform root)
         {
