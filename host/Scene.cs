@@ -34,7 +34,7 @@ namespace Host
             BuildRuns(root, canvas);
             BuildDriving(root, canvas);
             BuildMenus(root, canvas);
-            BuildWorld(root, canvas);
+            BuildSettings(root, canvas);
             Fill(scene);
             scene.SetActive(true);
         }
@@ -43,7 +43,7 @@ namespace Host
         static partial void BuildRuns(Transform root, Transform canvas);
         static partial void BuildDriving(Transform root, Transform canvas);
         static partial void BuildMenus(Transform root, Transform canvas);
-        static partial void BuildWorld(Transform root, Transform canvas);
+        static partial void BuildSettings(Transform root, Transform canvas);
 
         private static void Systems(Transform root)
         {
