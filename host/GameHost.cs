@@ -47,7 +47,7 @@ quit";
             {
                 switch (a[0])
                 {
-                    case "press": Console.WriteLine(Press(a[1]) ? "pressed " + a[1] : "not pressable: " + a[1]); break;
+                    case "press": string path = line.Trim().Substring(6).Trim(); Console.WriteLine(Press(path) ? "pressed " + path : "not pressable: " + path); break;
                     case "key": Hold(() => HostOnly.SetKey(Parse<KeyCode>(a[1]), true), () => HostOnly.SetKey(Parse<KeyCode>(a[1]), false), Seconds(a, 2)); break;
                     case "mouse": Hold(() => HostOnly.SetMouseButton(int.Parse(a[1]), true), () => HostOnly.SetMouseButton(int.Parse(a[1]), false), Seconds(a, 2)); break;
                     case "action": Hold(() => ReInput.SetAction(int.Parse(a[1]), int.Parse(a[2]), float.Parse(a[3], Invariant)), () => ReInput.SetAction(int.Parse(a[1]), int.Parse(a[2]), 0f), Seconds(a, 4)); break;
@@ -92,12 +92,11 @@ quit";
         // By the end of its path, else (for cloned buttons) by the path of its parent and its label.
         public static GameObject Find(string path)
         {
-            List<GameObject> hits = HostOnly.AllObjects.Where(g => g.activeInHierarchy && g.transform.parent != null && ("/" + Path(g)).EndsWith("/" + path)).ToList();
-            if (hits.Count == 0)
-            {
-                hits = HostOnly.AllObjects.Where(g => g.activeInHierarchy && g.transform.parent != null && ("/" + Path(g.transform.parent.gameObject) + "/" + Label(g)).EndsWith("/" + path)).ToList();
-            }
-            return hits.FirstOrDefault(g => g.GetComponent<Selectable>() != null) ?? hits.FirstOrDefault();
+            List<GameObject> live = HostOnly.AllObjects.Where(g => g.activeInHierarchy).ToList();
+            List<GameObject> hits = live.Where(g => ("/" + Path(g)).EndsWith("/" + path)).ToList();
+            return hits.FirstOrDefault(g => g.GetComponent<Selectable>() != null)
+                ?? live.FirstOrDefault(g => g.transform.parent != null && Label(g) != null && ("/" + Path(g.transform.parent.gameObject) + "/" + Label(g)).EndsWith("/" + path))
+                ?? hits.FirstOrDefault();
         }
 
         private static string Label(GameObject go)

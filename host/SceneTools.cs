@@ -106,10 +106,6 @@ namespace Host
                         {
                             f.SetValue(behaviour, value);
                         }
-                        else if (Environment.GetEnvironmentVariable("HOST_NULLS") != null)
-                        {
-                            Console.WriteLine("null: " + behaviour.GetType().Name + "." + f.Name + " on " + behaviour.name);
-                        }
                         if (value is MonoBehaviour made && !all.Contains(made) && made.GetType().Assembly == typeof(GameStateMachine).Assembly)
                         {
                             all.Add(made);
@@ -123,7 +119,7 @@ namespace Host
         private static UnityEngine.Object Find(MonoBehaviour owner, FieldInfo f, List<Component> all)
         {
             Type type = f.FieldType;
-            if (type != typeof(GameObject) && type != typeof(Transform) && owner.GetComponent(type) != null)
+            if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && owner.GetComponent(type) != null)
             {
                 return owner.GetComponent(type);
             }

@@ -88,9 +88,9 @@ public abstract class GuiState : MonoBehaviour
         else if (player.GetButtonDown(UIAlternateOptionAction))
             OnAlternateOptionInput();
         else if (player.GetButtonDown(UIHorizontalAction))
-            OnNavigateInput(player.GetAxis(UIHorizontalAction) < 0f ? MoveDirection.Left : MoveDirection.Right);
+            Navigate(player.GetAxis(UIHorizontalAction) < 0f ? MoveDirection.Left : MoveDirection.Right);
         else if (player.GetButtonDown(UIVerticalAction))
-            OnNavigateInput(player.GetAxis(UIVerticalAction) < 0f ? MoveDirection.Down : MoveDirection.Up);
+            Navigate(player.GetAxis(UIVerticalAction) < 0f ? MoveDirection.Down : MoveDirection.Up);
     }
 
     protected virtual void OnInitialize()
@@ -125,12 +125,17 @@ public abstract class GuiState : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// Moves the controller selection along the selected element's navigation, as Unity's input
-    /// module does.
-    /// </summary>
     protected virtual void OnNavigateInput(MoveDirection direction)
     {
+    }
+
+    /// <summary>
+    /// The screen's hook, then the controller selection moves along the selected element's
+    /// navigation, as Unity's input module does whatever the screen overrides.
+    /// </summary>
+    private void Navigate(MoveDirection direction)
+    {
+        OnNavigateInput(direction);
         GameObject selected = EventSystem.current.currentSelectedGameObject;
         Selectable current = selected != null ? selected.GetComponent<Selectable>() : null;
         if (current == null)

@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The driving HUD: time, the first car's score and, in free roam, the clocks collected. Free roam
-/// has no time limit, so there the time shown is the time driven.
+/// The driving HUD: time, the first car's score, its running stunts with the multiplier and message
+/// and, in free roam, the clocks collected. Free roam has no time limit, so there the time shown is
+/// the time driven.
 /// </summary>
 public class HudUI : GuiState
 {
@@ -13,6 +14,8 @@ public class HudUI : GuiState
     private Text scoreLabel;
     [SerializeField]
     private Text clocksLabel;
+    [SerializeField]
+    private Text stuntLabel;
 
     private Timer timer;
     // Set by SetTotalClocks for the next session only; -1 means a session without clocks.
@@ -53,7 +56,9 @@ public class HudUI : GuiState
     {
         int seconds = totalClocks >= 0 ? Mathf.FloorToInt(timer.TimeElapsed) : Mathf.CeilToInt(timer.TimeLeft);
         timerLabel.text = string.Format("{0}:{1:00}", seconds / 60, seconds % 60);
-        scoreLabel.text = NumberFormat.ScoreToString(Car.Instance.GetVehicleParent(0).StuntDetect.TotalScore);
+        StuntDetect stunts = Car.Instance.GetVehicleParent(0).StuntDetect;
+        scoreLabel.text = NumberFormat.ScoreToString(stunts.TotalScore);
+        stuntLabel.text = (stunts.StuntString + (stunts.Multiplier > 0 ? " x" + stunts.Multiplier : "") + " " + stunts.Message).Trim();
     }
 
     private void OnCollected(Collectible collectible)

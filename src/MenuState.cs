@@ -1,3 +1,4 @@
+using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,12 +25,14 @@ public class MenuState : StateWithData<MenuState.Data>
     [SerializeField] private Button backButton;
     [SerializeField] private MenuSettingsUI settingsUI;
     [SerializeField] private CheatUI cheatUI;
+    [SerializeField] private Introduction introduction;
+    [SerializeField] private IntroductionUI introductionUI;
 
     private void Awake()
     {
         playButton.onClick.AddListener(() => gameStateMachine.GotoState<CarSelectionState>());
         modeButton.onClick.AddListener(OnModeTapped);
-        multiplayerButton.onClick.AddListener(() => gameStateMachine.GotoState<MultiplayerSetupState>());
+        multiplayerButton.onClick.AddListener(() => gameStateMachine.GotoState<MultiplayerCarSelectionState>());
         settingsButton.onClick.AddListener(() => ShowSettings(true));
         statsButton.onClick.AddListener(() => gameStateMachine.GotoState<StatsState>());
         spinButton.onClick.AddListener(() => gameStateMachine.GotoState<SpinState>());
@@ -38,8 +41,15 @@ public class MenuState : StateWithData<MenuState.Data>
 
     protected override void OnActivate()
     {
-        Car.Instance.SpawnMenuCar(stateData != null ? stateData.MenuCarSpawnPosition : MenuCar.SpawnPosition.Standing);
+        MenuCar menuCar = Car.Instance.SpawnMenuCar(stateData != null ? stateData.MenuCarSpawnPosition : MenuCar.SpawnPosition.Standing);
+        if (!PlayerData.HasCompletedIntroduction)
+        {
+            StartIntroduction(menuCar);
+        }
         settingsUI.OnCheatsTapped += OnCheatsTapped;
+        settingsUI.OnTutorialTapped += OnTutorialTapped;
+        ReInput.ControllerConnectedEvent += CountPlayers;
+        ReInput.ControllerDisconnectedEvent += CountPlayers;
         cheatUI.OnBackTapped += OnBackTapped;
         cheatUI.OnCheatEntered += OnCheatEntered;
         cheatUI.OnResetCheats += OnResetCheats;
@@ -50,12 +60,57 @@ public class MenuState : StateWithData<MenuState.Data>
     protected override void OnDeactivate()
     {
         settingsUI.OnCheatsTapped -= OnCheatsTapped;
+        settingsUI.OnTutorialTapped -= OnTutorialTapped;
+        ReInput.ControllerConnectedEvent -= CountPlayers;
+        ReInput.ControllerDisconnectedEvent -= CountPlayers;
         cheatUI.OnBackTapped -= OnBackTapped;
         cheatUI.OnCheatEntered -= OnCheatEntered;
         cheatUI.OnResetCheats -= OnResetCheats;
         settingsUI.SetActive(false);
         cheatUI.SetActive(false);
         menuUI.SetActive(false);
+        StopIntroduction();
+    }
+
+    // The first-run introduction runs over the menu with the menu car held in the air.
+    private void StartIntroduction(MenuCar menuCar)
+    {
+        menuCar.VehicleParent.CanControl = true;
+        menuCar.VehicleParent.StuntDetect.DetectStunts = true;
+        // Stunts report to the arena, which a run's level reset sets up.
+        ArenaEffectsManager.Instance.ResetVisuals();
+        introductionUI.SetActive(true);
+        introduction.Initialize(menuCar, introductionUI);
+        introduction.OnComplete = OnIntroductionComplete;
+    }
+
+    private void OnIntroductionComplete()
+    {
+        PlayerData.HasCompletedIntroduction = true;
+        StopIntroduction();
+    }
+
+    private void StopIntroduction()
+    {
+        if (introduction.OnComplete == null)
+        {
+            return;
+        }
+        introduction.OnComplete = null;
+        introduction.Deinitialize();
+        introductionUI.SetActive(false);
+        MenuCar menuCar = Car.Instance.MenuCar;
+        if (menuCar != null)
+        {
+            menuCar.VehicleParent.CanControl = false;
+            menuCar.VehicleParent.StuntDetect.DetectStunts = false;
+        }
+    }
+
+    // One multiplayer player per joystick, shown on the multiplayer button.
+    private void CountPlayers(ControllerStatusChangedEventArgs args)
+    {
+        PlayerData.PlayerCount = ReInput.controllers.Joysticks.Count;
     }
 
     private void OnModeTapped()
@@ -88,6 +143,15 @@ public class MenuState : StateWithData<MenuState.Data>
         {
             ShowSettings(false);
         }
+    }
+
+    // Replays the introduction from its start over the menu.
+    private void OnTutorialTapped()
+    {
+        PlayerData.HasCompletedIntroduction = false;
+        ShowSettings(false);
+        StopIntroduction();
+        StartIntroduction(Car.Instance.MenuCar);
     }
 
     private void OnCheatEntered(string code)

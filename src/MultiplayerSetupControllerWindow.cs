@@ -71,7 +71,7 @@ public class MultiplayerSetupControllerWindow : MonoBehaviour
     private void OnPreviousClicked()
     {
         timer = 0f;
-        ShowNextSlide(0);
+        ShowNextSlide(-1);
     }
 
     private void Update()
@@ -90,14 +90,12 @@ public class MultiplayerSetupControllerWindow : MonoBehaviour
     {
         slideItems[activeItemIndex].SetActive(false);
 
-        // The delta value is not read; every call moves forward one slide and wraps from the last
-        // back to 0.
-        activeItemIndex++;
+        activeItemIndex += delta;
         if(activeItemIndex >= slideItems.Count)
         {
             activeItemIndex = 0;
         }
-        else if(activeItemIndex <= 0)
+        else if(activeItemIndex < 0)
         {
             activeItemIndex = slideItems.Count-1;
         }

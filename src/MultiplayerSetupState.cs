@@ -75,14 +75,19 @@ public class MultiplayerSetupState : State
     {
         MultiplayerModeName mode = PlayerData.MultiplayerSelectedMode;
 
-        if (obj == MoveDirection.Right)
+        // Only the modes with an asset in Resources are offered.
+        do
         {
-            mode = mode.Next();
+            if (obj == MoveDirection.Right)
+            {
+                mode = mode.Next();
+            }
+            else
+            {
+                mode = mode.Previous();
+            }
         }
-        else
-        {
-            mode = mode.Previous();
-        }
+        while (gameModes.Find(x => x.Mode == mode) == null);
 
         SetGameMode(mode);
     }

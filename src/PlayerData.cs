@@ -49,7 +49,7 @@ public static class PlayerData
     {
         get
         {
-            return (MultiplayerModeName)GetInt(Keys.SELECTED_MULTIPLAYER_MODE, (int)MultiplayerModeName.ELIMINATION);
+            return (MultiplayerModeName)GetInt(Keys.SELECTED_MULTIPLAYER_MODE, (int)MultiplayerModeName.Baja);
         }
         set
         {

@@ -356,7 +356,7 @@ public class Tutorial : MonoBehaviour
         // state.
         if(!string.IsNullOrEmpty(hintText))
         {
-            hint.GetComponentInChildren<Text>().text = hintText;
+            hint.GetComponentInChildren<Text>(true).text = hintText;
             hint.gameObject.SetActive(true);
         }
 

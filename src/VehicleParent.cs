@@ -263,6 +263,10 @@ public class VehicleParent : MonoBehaviour
         motor.accelInput = accelInput;
         motor.boostInput = boostInput && CanControl;
         motor.UpdateBoost(dt);
+        if (SROptions.Current.UnlimitedBoost)
+        {
+            motor.boost = motor.maxBoost;
+        }
         Boosting = motor.boosting;
         if (Boosting)
         {

@@ -1,0 +1,152 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RunsTests
+    {
+        private static readonly string[] StartRun = { "press playButton", "action 0 42 1", "wait 3", "mouse 0" };
+
+        private static string[] Commands(params string[][] parts)
+        {
+            return parts.SelectMany(p => p).ToArray();
+        }
+
+        private static string Prefs(HostProcess game)
+        {
+            return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
+        }
+
+        private static float Saved(string prefs, string key)
+        {
+            Match m = Regex.Match(prefs, "\\t" + key + "\\t([0-9.]+)");
+            return m.Success ? float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) : -1f;
+        }
+
+        private static string[] Timers(string output)
+        {
+            return Regex.Matches(output, "timerLabel: ([0-9:]+)").Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        [Fact]
+        public void TimedRunGoesThroughItsStatesToTheScoreAndSavesCoinsAndHighscore()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string output = game.Run(Commands(
+                    new[] { "press playButton", "action 0 42 1", "wait 1.5", "screen", "wait 1.5", "screen", "mouse 0", "screen", "wait 9", "screen" },
+                    new[] { "action 0 0 1 1", "action 0 0 -1 1", "wait 50", "screen", "wait 3", "screen", "wait 2", "screen" },
+                    new[] { "press collect0", "press nextButton", "screen", "press exitButton", "wait 1", "screen" }));
+                string states = string.Join(" ", Regex.Matches(output, "TimedGameplayStateMachine > (\\w+)")
+                    .Select(m => m.Groups[1].Value).Distinct());
+                Assert.Equal("BaseResetLevelState TimedBriefingState BaseCountdownState TimedDriveState GameOverState DebriefState ScoreState", states);
+                Assert.Matches("text timerLabel: 0:0[1-9]", output);
+                Assert.Contains("screen GameoverUI", output);
+                Assert.Contains("text progress0: 1/1", output);
+                Assert.DoesNotContain("continueButton", output);
+                Assert.Contains("state GameStateMachine > MenuState", output);
+                Assert.Contains("Analytics: game_start", output);
+                Assert.Contains("Analytics: completedChallenge hash=steer-1, reward=50", output);
+                Assert.Matches("Analytics: game_over level_name=TutorialLevel, sessionScore=[1-9]", output);
+                Assert.DoesNotContain("Exception", output);
+
+                string prefs = Prefs(game);
+                Assert.Equal(50f, Saved(prefs, "coinsAmount"));
+                Assert.True(Saved(prefs, "s_TutorialLevel") > 0f);
+            }
+        }
+
+        [Fact]
+        public void AdsShowAnInterstitialAfterTheGapAndTheCoinDoublerPaysTheCollectedRewardAgain()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string output = game.Run(Commands(
+                    new[] { "wait 70" }, StartRun,
+                    new[] { "wait 9", "action 0 0 1 1", "action 0 0 -1 1", "wait 55", "screen", "press continueButton", "wait 1", "screen" },
+                    new[] { "press confirmButton", "press collect0", "press coinDoublerButton", "wait 1", "screen", "press confirmButton", "screen" }));
+                Assert.Contains("Appodeal: blank ad 3", output);
+                Assert.Contains("Appodeal: blank ad 128", output);
+                Assert.Contains("text messageLabel: Thanks for watching!", output);
+                Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
+                Assert.DoesNotContain("Exception", output);
+
+                string prefs = Prefs(game);
+                Assert.Equal(100f, Saved(prefs, "coinsAmount"));
+                Assert.Equal(0f, Saved(prefs, "muteMusic"));
+            }
+        }
+
+        [Fact]
+        public void FreeroamCountsTheClocksDrivenThroughAndPausesBackToTheMenu()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string output = game.Run(Commands(
+                    new[] { "press modeButton", "press modeButton" }, StartRun,
+                    new[] { "wait 3.5", "screen", "action 0 0 1 0.35", "wait 2.5", "screen", "action 0 2 1", "screen", "press menuButton", "wait 2", "screen" }));
+                Assert.Contains("text modeText: FREEROAM", output);
+                Assert.Contains("FreeroamGameplayStateMachine > FreeroamDriveState", output);
+                Assert.Contains("text clocksLabel: 0/3", output);
+                Assert.Contains("text clocksLabel: 1/3", output);
+                string[] times = Timers(output);
+                Assert.True(string.CompareOrdinal(times[0], times[1]) < 0, "freeroam time counts up: " + string.Join(",", times));
+                Assert.Contains("FreeroamGameplayStateMachine > PauseState", output);
+                Assert.EndsWith("MenuState", Regex.Matches(output, "state GameStateMachine > \\w+").Last().Value);
+                Assert.DoesNotContain("Exception", output);
+            }
+        }
+
+        [Fact]
+        public void PauseFreezesTheTimerAndResumesResetsRestartsOrLeaves()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string output = game.Run(Commands(StartRun,
+                    new[] { "wait 5.5", "screen", "action 0 2 1", "wait 5", "screen", "press controlsButton", "screen", "press closeButton", "press resumeButton", "screen" },
+                    new[] { "pause", "screen", "resume", "press resumeButton", "press pauseButton", "press resetButton", "screen" },
+                    new[] { "key Escape", "press restartButton", "screen", "wait 3", "mouse 0", "wait 4", "press pauseButton", "press menuButton", "wait 2", "screen" }));
+                string[] screens = output.Split("state GameStateMachine >");
+                string[] times = Timers(output);
+                Assert.Equal(times[0], times[1]);
+                Assert.Contains("TimedGameplayStateMachine > PauseState", screens[2]);
+                Assert.Contains("button Scene/Canvas/GameSettingsUI/controlsButton", screens[2]);
+                Assert.Contains("screen SwitchControlGuideUI", screens[3]);
+                Assert.Contains("TimedGameplayStateMachine > TimedDriveState", screens[4]);
+                Assert.Contains("TimedGameplayStateMachine > PauseState", screens[5]);
+                Assert.Contains("TimedGameplayStateMachine > TimedDriveState", screens[6]);
+                Assert.Contains("TimedGameplayStateMachine > BaseResetLevelState", screens[7]);
+                Assert.Contains("MenuState", screens[8]);
+                Assert.DoesNotContain("Exception", output);
+            }
+        }
+
+        [Fact]
+        public void IntroductionTeachesSpinStopFlipAndLandOnceAndDrivingHintsAreCounted()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string intro = game.Run("screen", "wait 4", "action 0 11 1 1.5", "screen", "action 0 16 1 1", "wait 1", "screen",
+                    "action 0 12 1 1.2", "action 0 16 1 1.5", "screen", "wait 3", "screen");
+                Assert.Contains("text introductionText: Welcome to the arena!", intro);
+                Assert.Contains("text stuntText: Right spin", intro);
+                Assert.Contains("text introductionText: Hold SHIFT to stop turning", intro);
+                Assert.Contains("text introductionText: Press UP or DOWN in the air to flip", intro);
+                Assert.Contains("text introductionText: You're ready!", intro);
+                Assert.Contains("Analytics: tutorial_start tutorial_id=Introduction", intro);
+                Assert.Contains("Analytics: tutorial_step step_index=6, tutorial_id=Introduction", intro);
+                Assert.DoesNotContain("Exception", intro);
+                Assert.Equal(1f, Saved(Prefs(game), "HasCompletedTutorial"));
+
+                string run = game.Run(Commands(new[] { "screen" }, StartRun,
+                    new[] { "wait 8", "screen", "action 0 0 1 1", "action 0 0 -1 1", "wait 3" }));
+                Assert.DoesNotContain("screen IntroductionUI", run);
+                Assert.Contains("text hintText: Hold SHIFT to stop turning", run);
+                Assert.DoesNotContain("Exception", run);
+                Assert.Equal(1f, Saved(Prefs(game), "tutSteeringShown"));
+            }
+        }
+    }
+}

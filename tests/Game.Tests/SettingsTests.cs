@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SettingsTests
+    {
+        private const string BoughtCheats = "i\t45ijerft9ikr\t1\n";
+
+        private static string Prefs(HostProcess game)
+        {
+            return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
+        }
+
+        [Fact]
+        public void SettingRowsChangeTheirValueAndSaveIt()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), "i\tHasCompletedTutorial\t1\n");
+                string shown = game.Run("press settingsButton", "press Music", "press Effects", "press Effects", "screen", "press backButton", "screen",
+                    "press settingsButton", "press settingTemplate(Clone)/Tutorial", "wait 1", "screen");
+                Assert.Contains("text label: Music\n  text value: Off", shown);
+                Assert.Contains("text label: Effects\n  text value: Off", shown);
+                Assert.Contains("screen MenuUI", shown);
+                Assert.Contains("i\tmuteMusic\t1", Prefs(game));
+                Assert.Contains("i\tFX\t2", Prefs(game));
+                Assert.Contains("text introductionText: Welcome to the arena!", shown.Substring(shown.LastIndexOf("state ")));
+                Assert.Contains("i\tHasCompletedTutorial\t0", Prefs(game));
+            }
+        }
+
+        [Fact]
+        public void TextsFollowTheLanguageAcrossARestart()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string first = game.Run("press settingsButton", "press Language", "screen");
+                Assert.Contains("text label: Sprache\n  text value: Deutsch", first);
+                Assert.Contains("text label: Musik", first);
+
+                string second = game.Run("press settingsButton", "screen");
+                Assert.Contains("text label: Grafik", second);
+                Assert.Contains("i\tSelectedLanguageIndex\t1", Prefs(game));
+            }
+        }
+
+        [Fact]
+        public void BoughtCheatsAreToggledByCodeAndReset()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), BoughtCheats);
+                string shown = game.Run("press settingsButton", "press cheatButton",
+                    "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen",
+                    "press CheatUI/R", "screen");
+                string[] parts = shown.Split("pressed CheatUI/R");
+                Assert.Contains("text activeMark: ON\n  text nameLabel: ShowCheatMenu", parts[0]);
+                Assert.Contains("text confirmLabel: ShowCheatMenu", parts[0]);
+                Assert.Contains("No highscores while cheats are on", parts[0]);
+                Assert.DoesNotContain("nameLabel", parts[1]);
+                Assert.DoesNotContain("No highscores", parts[1]);
+            }
+        }
+
+        [Fact]
+        public void CheatsStayLockedUntilBought()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string shown = game.Run("press settingsButton", "press cheatButton",
+                    "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen");
+                Assert.Contains("screen CheatUI", shown);
+                Assert.DoesNotContain("nameLabel", shown);
+                Assert.DoesNotContain("confirmLabel", shown);
+            }
+        }
+
+        [Fact]
+        public void WritesAreBatchedAndShownWhileSaving()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                string shown = game.Run("press settingsButton", "wait 2",
+                    "press Music", "press Music", "press Music", "press Music", "press Music", "screen",
+                    "wait 31", "press Music", "screen", "wait 2", "screen");
+                string[] parts = shown.Split("state ");
+                Assert.DoesNotContain("Saving...", parts[1]);
+                Assert.Contains("screen SavingWidgetUI\n  text savingText: Saving...", parts[2]);
+                Assert.DoesNotContain("Saving...", parts[3]);
+            }
+        }
+
+        [Fact]
+        public void ChangesFromAnotherDeviceAreMergedByEachKeysRule()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                game.Run("press settingsButton", "press Graphics");
+                string shown = game.Run("cloud ints coinsAmount 500", "cloud ints Quality 2", "cloud floats s_City 120",
+                    "press playButton", "screen");
+                Assert.Contains("text coinAmountLabel: 500", shown);
+                Assert.Contains("text savingText: Saving...", shown);
+                game.Run("cloud ints coinsAmount 100", "cloud floats s_City 80");
+                string prefs = Prefs(game);
+                Assert.Contains("i\tcoinsAmount\t500", prefs);
+                Assert.Contains("f\ts_City\t120", prefs);
+                Assert.Contains("i\tQuality\t2", prefs);
+                Assert.Contains("\"coinsAmount\":500", File.ReadAllText(Path.Combine(game.DataDir, "CloudKeyValueStore.json")));
+
+                File.Delete(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
+                Assert.Contains("text coinAmountLabel: 500", game.Run("press playButton", "screen"));
+            }
+        }
+    }
+
+    [Collection("InProcess")]
+    public class SettingsInProcessTests : IDisposable
+    {
+        // Game classes keep static state: leave none of this test's behind for the next.
+        public void Dispose()
+        {
+            PlayerData.DeleteAllStats();
+            Cheat.ResetCheats();
+        }
+
+        private static GameHost StartOn(string prefs)
+        {
+            string dir = Directory.CreateTempSubdirectory("rekt-test").FullName;
+            Environment.SetEnvironmentVariable("REKT_DATA_DIR", dir);
+            PlayerData.DeleteAllStats();
+            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), prefs);
+            Cheat.ResetCheats();
+            return GameHost.Start();
+        }
+
+        [Fact]
+        public void TiltWrapsAfterTenAndShowControlsAndReplayToggle()
+        {
+            GameHost game = StartOn("");
+            game.Command("press settingsButton");
+            for (int i = 0; i < 8; i++)
+            {
+                Assert.True(game.Press("settingTemplate(Clone)/Tilt sensitivity"));
+            }
+            Assert.True(game.Press("settingTemplate(Clone)/Show controls"));
+            Assert.True(game.Press("Replay recording"));
+            string shown = game.Screen();
+            Assert.Contains("text label: Tilt sensitivity\n  text value: 1", shown);
+            Assert.Contains("text label: Show controls\n  text value: Visible", shown);
+            Assert.Contains("text label: Replay recording\n  text value: On", shown);
+            Assert.Equal(1, PlayerData.TiltSensitivity);
+            Assert.True(PlayerData.ShowControls);
+            Assert.True(PlayerData.UseReplayRecording);
+        }
+
+        [Fact]
+        public void ActiveCheatsChangeTheRun()
+        {
+            GameHost game = StartOn("i\t45ijerft9ikr\t1\n");
+            Assert.NotNull(Cheat.EnterCode("1969"));
+            Assert.NotNull(Cheat.EnterCode("2300"));
+            game.Command("press playButton");
+            game.Command("action 0 42 1");
+            game.Wait(4);
+            game.Command("mouse 0");
+            game.Wait(5);
+            Assert.Equal(-9.81f * 0.833f, Physics.gravity.y, 3);
+            Assert.True(ArenaEffectsManager.Instance.Darkmode);
+        }
+
+        [Fact]
+        public void AchievementsRewardCarsInClassicModeAndBestsAreSaved()
+        {
+            StartOn("");
+            GameServices services = Score.Instance.GameServices;
+            services.UnlockAchievement(Achievement.REKT);
+            Assert.False(Car.Instance.IsCarAvailable("logo"));
+            PlayerData.SelectedMode = ModeName.Classic;
+            services.UnlockAchievement(Achievement.REKT);
+            Assert.True(Car.Instance.IsCarAvailable("logo"));
+
+            services.PostToLevelLeaderboard(300f, LevelLeaderboard.City);
+            services.PostToLevelLeaderboard(200f, LevelLeaderboard.City);
+            services.SaveLocal();
+            Assert.Equal(300f, services.GetLocalHighscore(LevelLeaderboard.City));
+            Assert.Equal(300f, PlayerData.GetLocalScore("City"));
+            Assert.False(services.Authenticated);
+        }
+
+        [Fact]
+        public void DebugOptionsDoWhatTheySay()
+        {
+            GameHost game = StartOn("");
+            SROptions options = SROptions.Current;
+            int coins = Coins.Amount;
+            options.Give10000Coins();
+            Assert.Equal(coins + 10000, Coins.Amount);
+            options.UnlockCars();
+            Assert.True(Car.Instance.IsCarAvailable("logo"));
+            options.UnlockAllLevels();
+            Assert.True(PlayerData.LevelUnlocked(LevelName.City));
+            options.HideUI = true;
+            Assert.True(options.HideUI);
+            options.HideUI = false;
+
+            game.Command("press playButton");
+            game.Command("action 0 42 1");
+            game.Wait(4);
+            game.Command("mouse 0");
+            game.Wait(5);
+            StuntDetect stunts = UnityEngine.Object.FindObjectOfType<StuntDetect>();
+            float score = stunts.TotalScore;
+            options.AddPoints10000();
+            Assert.Equal(score + 10000f, stunts.TotalScore);
+            VehicleParent car = UnityEngine.Object.FindObjectOfType<VehicleParent>();
+            game.Command("action 0 27 1 0.5");
+            Assert.True(car.Boost < 1f);
+            options.UnlimitedBoost = true;
+            game.Command("action 0 27 1 0.5");
+            Assert.True(car.Boost >= 1f);
+            options.UnlimitedBoost = false;
+            options.FinishRun();
+            Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<Timer>().TimeLeft);
+            game.Wait(6);
+            Assert.DoesNotContain("TimedDriveState", game.Screen());
+
+            options.RemovePlayerPrefs();
+            Assert.False(PlayerData.LevelUnlocked(LevelName.City));
+        }
+
+        [Fact]
+        public void HelpersGiveTheDocumentedResults()
+        {
+            StartOn("");
+            Assert.Equal(8f, F.PowNatural(2f, 3));
+            Assert.Equal(1f, F.PowNatural(5f, -2));
+            Assert.Equal(-3f, F.MaxAbs(-3f, 2f));
+            Assert.Equal(new Vector2(40f, 60f), ConfigData.GetMinMax(CarConfigurationType.FlipPower));
+            Assert.Equal(768, (int)PhysicsHelper.IndexesToLayerMask(new[] { 8, 9 }));
+            Assert.Equal(new[] { 8, 9 }, PhysicsHelper.LayerMaskToIndexes(768));
+            Assert.Equal(512, (int)PhysicsHelper.NameToLayerMask("Ground"));
+
+            GameObject target = new GameObject("target");
+            Material original = new Material(Shader.Find("Standard"));
+            Texture texture = new Texture2D(2, 2);
+            original.SetTexture("_MainTex", texture);
+            MeshRenderer renderer = target.AddComponent<MeshRenderer>();
+            renderer.materials = new[] { original };
+            MaterialBackup backup = new MaterialBackup(target.transform);
+            Material[] changed = MaterialHelper.ChangeMaterials(target.transform, new Material(Shader.Find("Unlit/Texture")), new[] { "Standard", "_MainTex" }, "_BaseTex");
+            Assert.Same(texture, changed[0].GetTexture("_BaseTex"));
+            Assert.Equal("Unlit/Texture", renderer.materials[0].shader.name);
+            MaterialHelper.RestoreMaterials(backup);
+            Assert.Equal("Standard", renderer.materials[0].shader.name);
+
+            UnityEngine.PostProcessing.MaterialFactory factory = new UnityEngine.PostProcessing.MaterialFactory();
+            Assert.Same(factory.Get("Unlit/Color"), factory.Get("Unlit/Color"));
+            Assert.Equal("PostFX - Color", factory.Get("Unlit/Color").name);
+            Assert.Throws<ArgumentException>(() => factory.Get("Hidden/Missing"));
+        }
+    }
+}
