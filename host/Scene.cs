@@ -32,7 +32,6 @@ namespace Host
             Arena(Make("Arena", root).transform);
             States(Make("GameStateMachine", root, typeof(GameStateMachine)).transform, canvas);
             BuildRuns(root, canvas);
-            BuildDriving(root, canvas);
             BuildMenus(root, canvas);
             BuildSettings(root, canvas);
             Fill(scene);
@@ -41,7 +40,6 @@ namespace Host
 
         // Each area's extra scene values, in a file of its own (Scene.<Area>.cs) where it has any.
         static partial void BuildRuns(Transform root, Transform canvas);
-        static partial void BuildDriving(Transform root, Transform canvas);
         static partial void BuildMenus(Transform root, Transform canvas);
         static partial void BuildSettings(Transform root, Transform canvas);
 
@@ -185,9 +183,12 @@ namespace Host
         {
             GameObject go = Make("CameraPrefab", root);
             go.SetActive(false);
-            Camera cam = go.AddComponent<Camera>();
             go.AddComponent<RektFMODListener>();
-            CameraShake shake = go.AddComponent<CameraShake>();
+            // The shake moves its own object about its rest position, so it sits with the camera on
+            // a child of the rig that the controller moves.
+            GameObject view = Make("Camera", go.transform, typeof(Camera), typeof(CameraShake));
+            Camera cam = view.GetComponent<Camera>();
+            CameraShake shake = view.GetComponent<CameraShake>();
             CameraController controller = go.AddComponent<CameraController>();
             Set(controller, "cam", cam);
             Set(controller, "cameraShake", shake);
@@ -233,7 +234,13 @@ namespace Host
             Set(colors, "darkModeGroup", new ShaderColorController.ColorGroup { Colors = new[] { Color.black, Color.grey } });
             Box("Ground", root, new Vector3(0f, -0.5f, 0f), new Vector3(6000f, 1f, 6000f), "Ground", GroundLayer);
             Box("Ramp", root, new Vector3(0f, 1f, 40f), new Vector3(8f, 1f, 12f), "Ground", GroundLayer).transform.rotation = Quaternion.Euler(-20f, 0f, 0f);
-            Box("Rail", root, new Vector3(-20f, 0.6f, 20f), new Vector3(0.2f, 0.2f, 20f), "Rail", GroundLayer);
+            // The rail lies on the line a car takes after half a second of full left steer one second
+            // into a run, behind a kicker that lifts it onto the rail.
+            Quaternion heading = Quaternion.Euler(0f, 286.5f, 0f);
+            Vector3 kicker = new Vector3(-20.2f, 0.3f, 27.5f);
+            Box("Kicker", root, kicker, new Vector3(4f, 1f, 6f), "Ground", GroundLayer).transform.rotation = heading * Quaternion.Euler(-15f, 0f, 0f);
+            Box("Rail", root, new Vector3(kicker.x, 2.8f, kicker.z) + heading * Vector3.forward * 29f, new Vector3(0.6f, 0.4f, 30f), "Rail", GroundLayer).transform.rotation = heading;
+            Make("Crowd", root, typeof(Animator)).tag = "AnimatedSpot";
             for (int i = 0; i < 3; i++)
             {
                 GameObject clock = Box("Clock" + i, root, new Vector3(20f, 1f, 20f + i * 15f), Vector3.one * 2f, "Untagged", 0);
@@ -242,6 +249,9 @@ namespace Host
             }
             GameObject crate = Make("UnlockBox", root, typeof(UnlockBox));
             crate.transform.position = new Vector3(-40f, 0f, -20f);
+            Set(crate.GetComponent<UnlockBox>(), "explosionForce", 600f);
+            Set(crate.GetComponent<UnlockBox>(), "upForce", 5f);
+            Set(crate.GetComponent<UnlockBox>(), "vibrationAmount", 0.5f);
             Make("explosionPosition", crate.transform);
             Make("explosionParticles", crate.transform, typeof(ParticleSystem));
             for (int i = 0; i < 4; i++)
@@ -253,14 +263,19 @@ namespace Host
             falcon.AddComponent<UnlockFalcon>();
             UFOPickupSpawner spawner = Make<UFOPickupSpawner>("UFOPickupSpawner", root);
             spawner.transform.position = new Vector3(-60f, 0f, 60f);
+            Make("LandingPoint", spawner.transform);
+            // The spawner clones the prefab without activating it, so the template is an active one
+            // kept far below the arena.
             GameObject ufo = Make("UFOPickup", root);
-            ufo.SetActive(false);
-            ufo.AddComponent<BoxCollider>().isTrigger = true;
+            ufo.transform.position = Vector3.down * 1000f;
+            BoxCollider ufoTrigger = ufo.AddComponent<BoxCollider>();
+            ufoTrigger.isTrigger = true;
+            ufoTrigger.size = new Vector3(8f, 6f, 8f);
             ufo.AddComponent<Rigidbody>().isKinematic = true;
-            Make("beam", ufo.transform, typeof(MeshRenderer));
+            Make<MeshRenderer>("beam", ufo.transform).sharedMaterial = new Material(Shader.Find("Standard"));
             Set(spawner, "ufoPrefab", ufo.AddComponent<UFOPickup>());
             GameObject train = Box("Train", root, new Vector3(100f, 1.5f, 0f), new Vector3(3f, 3f, 12f), "Obstacle", 0);
-            train.AddComponent<Rigidbody>().isKinematic = true;
+            train.AddComponent<Rigidbody>().useGravity = false;
             train.AddComponent<TrainMovement>();
             Make("Windmill", root, typeof(TransformRotator));
         }

@@ -162,14 +162,17 @@ public class MenuState : StateWithData<MenuState.Data>
             cheatUI.FlashCheatName(cheat.Type.ToString());
         }
         cheatUI.FlashButtonBackground();
-        cheatUI.UpdateCheats();
-        cheatUI.UpdateCheatList();
-        cheatUI.UpdateHighscoreInfo();
+        RefreshCheats();
     }
 
     private void OnResetCheats()
     {
         Cheat.ResetCheats();
+        RefreshCheats();
+    }
+
+    private void RefreshCheats()
+    {
         cheatUI.UpdateCheats();
         cheatUI.UpdateCheatList();
         cheatUI.UpdateHighscoreInfo();
