@@ -18,7 +18,7 @@ namespace Host
         public const string Help = @"press PATH            press a button (its object path, or the end of it)
 key KEYCODE [S]       hold a key for S seconds (default one frame)
 mouse N [S]           hold mouse button N for S seconds
-action P ID V [S]     hold Rewired action ID of player P at value V for S seconds
+action P ID[,ID] V [S] hold Rewired actions of player P at value V for S seconds
 joystick connect|disconnect
 swipe left|right
 cloud DICT KEY VALUE  change an entry of a cloud dictionary as another device would
@@ -50,7 +50,7 @@ quit";
                     case "press": string path = line.Trim().Substring(6).Trim(); Console.WriteLine(Press(path) ? "pressed " + path : "not pressable: " + path); break;
                     case "key": Hold(() => HostOnly.SetKey(Parse<KeyCode>(a[1]), true), () => HostOnly.SetKey(Parse<KeyCode>(a[1]), false), Seconds(a, 2)); break;
                     case "mouse": Hold(() => HostOnly.SetMouseButton(int.Parse(a[1]), true), () => HostOnly.SetMouseButton(int.Parse(a[1]), false), Seconds(a, 2)); break;
-                    case "action": Hold(() => ReInput.SetAction(int.Parse(a[1]), int.Parse(a[2]), float.Parse(a[3], Invariant)), () => ReInput.SetAction(int.Parse(a[1]), int.Parse(a[2]), 0f), Seconds(a, 4)); break;
+                    case "action": Hold(() => Actions(a, float.Parse(a[3], Invariant)), () => Actions(a, 0f), Seconds(a, 4)); break;
                     case "joystick": Joystick(a[1] == "connect"); break;
                     case "swipe": Swipe(a[1]); break;
                     case "cloud": Cloud(a[1], a[2], a[3]); break;
@@ -119,6 +119,15 @@ quit";
             HostOnly.Run(seconds);
             up();
             HostOnly.Frame();
+        }
+
+        // "action P ID[,ID...] V": every listed action of player P at once (a chord).
+        private static void Actions(string[] a, float value)
+        {
+            foreach (string id in a[2].Split(','))
+            {
+                ReInput.SetAction(int.Parse(a[1]), int.Parse(id), value);
+            }
         }
 
         private static float Seconds(string[] a, int index)
