@@ -16,7 +16,7 @@ namespace Game.Tests
         {
             HostProcess game = new HostProcess();
             string keys = "tutReverseShown tutResetShown tutSteeringShown tutFlipShown tutSpinShown tutStabilizeShown tutLandToScoreShown tutBrakeShown tutDriftShown";
-            File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), "i\tHasCompletedTutorial\t1\n" + string.Concat(keys.Split(' ').Select(k => "i\t" + k + "\t99\n")));
+            game.Save("i\tHasCompletedTutorial\t1\n" + string.Concat(keys.Split(' ').Select(k => "i\t" + k + "\t99\n")));
             return game;
         }
 
@@ -64,7 +64,7 @@ namespace Game.Tests
             {
                 string output = game.Run(Run("wait 1", "action 0 0 1 0.38", "wait 4"));
                 Assert.Contains("FMOD event:/World/WinCarDuringGame", output);
-                Assert.Contains("i\tstatus_valk\t1", File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt")));
+                Assert.Contains("i\tstatus_valk\t1", game.Prefs());
             }
         }
     }

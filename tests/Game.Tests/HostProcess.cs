@@ -10,6 +10,17 @@ namespace Game.Tests
     {
         public readonly string DataDir = Directory.CreateTempSubdirectory("rekt-test").FullName;
 
+        // The save file: one "type<TAB>key<TAB>value" line a key (i, f or s).
+        public string Prefs()
+        {
+            return File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.txt"));
+        }
+
+        public void Save(string prefs)
+        {
+            File.WriteAllText(Path.Combine(DataDir, "PlayerPrefs.txt"), prefs);
+        }
+
         public string Run(params string[] commands)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))

@@ -8,12 +8,7 @@ namespace Game.Tests
     {
         private static void Save(HostProcess game, params string[] lines)
         {
-            File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), string.Join("\n", lines) + "\n");
-        }
-
-        private static string Saved(HostProcess game)
-        {
-            return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
+            game.Save(string.Join("\n", lines) + "\n");
         }
 
         [Fact]
@@ -50,8 +45,8 @@ namespace Game.Tests
                 Assert.Contains("button Scene/Canvas/MultiplayerGameOverUI/setupButton", parts[6]);
                 Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerDriveState", parts[7]);
                 Assert.DoesNotContain("Exception", output);
-                Assert.Contains("i\tMultiplayerSelectedMode\t2", Saved(game));
-                Assert.Contains("f\tMultiplayerHighscore_", Saved(game));
+                Assert.Contains("i\tMultiplayerSelectedMode\t2", game.Prefs());
+                Assert.Contains("f\tMultiplayerHighscore_", game.Prefs());
             }
         }
 
@@ -77,7 +72,7 @@ namespace Game.Tests
                 Assert.Contains("> CarSelectionState", parts[4]);
                 Assert.Contains("text statusLabel: Locked\n  text carLabel: Valk", parts[4]);
                 Assert.DoesNotContain("Exception", output);
-                string saved = Saved(game);
+                string saved = game.Prefs();
                 Assert.Contains("i\tcoinsAmount\t3500", saved);
                 Assert.Contains("i\tstatus_logo\t2", saved);
                 Assert.Contains("s\tupgrades_logo\tEnginePower,1,2|Boost,0,0|FlipPower,0,0", saved);
@@ -93,7 +88,7 @@ namespace Game.Tests
                 Save(game, "i\tcoinsAmount\t1000");
                 string poor = game.Run("press spinButton", "press spinButton", "wait 5", "screen");
                 Assert.Contains("text spinButtonText: SPIN", poor);
-                Assert.Contains("i\tcoinsAmount\t1000", Saved(game));
+                Assert.Contains("i\tcoinsAmount\t1000", game.Prefs());
 
                 Save(game, "i\tcoinsAmount\t5000");
                 string output = game.Run("press spinButton", "press spinButton", "wait 5", "screen", "mouse 0", "screen");
@@ -101,7 +96,7 @@ namespace Game.Tests
                 Assert.Contains("text tickerText: +1,000", output);
                 Assert.Contains("state GameStateMachine > MenuState", output);
                 Assert.DoesNotContain("Exception", output);
-                Assert.Contains("i\tcoinsAmount\t4000", Saved(game));
+                Assert.Contains("i\tcoinsAmount\t4000", game.Prefs());
             }
         }
 

@@ -14,11 +14,6 @@ namespace Game.Tests
             return parts.SelectMany(p => p).ToArray();
         }
 
-        private static string Prefs(HostProcess game)
-        {
-            return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
-        }
-
         private static float Saved(string prefs, string key)
         {
             Match m = Regex.Match(prefs, "\\t" + key + "\\t([0-9.]+)");
@@ -52,7 +47,7 @@ namespace Game.Tests
                 Assert.Matches("Analytics: game_over level_name=TutorialLevel, sessionScore=[1-9]", output);
                 Assert.DoesNotContain("Exception", output);
 
-                string prefs = Prefs(game);
+                string prefs = game.Prefs();
                 Assert.Equal(50f, Saved(prefs, "coinsAmount"));
                 Assert.True(Saved(prefs, "s_TutorialLevel") > 0f);
             }
@@ -73,7 +68,7 @@ namespace Game.Tests
                 Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
                 Assert.DoesNotContain("Exception", output);
 
-                string prefs = Prefs(game);
+                string prefs = game.Prefs();
                 Assert.Equal(100f, Saved(prefs, "coinsAmount"));
                 Assert.Equal(0f, Saved(prefs, "muteMusic"));
             }
@@ -138,14 +133,14 @@ namespace Game.Tests
                 Assert.Contains("Analytics: tutorial_start tutorial_id=Introduction", intro);
                 Assert.Contains("Analytics: tutorial_step step_index=6, tutorial_id=Introduction", intro);
                 Assert.DoesNotContain("Exception", intro);
-                Assert.Equal(1f, Saved(Prefs(game), "HasCompletedTutorial"));
+                Assert.Equal(1f, Saved(game.Prefs(), "HasCompletedTutorial"));
 
                 string run = game.Run(Commands(new[] { "screen" }, StartRun,
                     new[] { "wait 8", "screen", "action 0 0 1 1", "action 0 0 -1 1", "wait 3" }));
                 Assert.DoesNotContain("screen IntroductionUI", run);
                 Assert.Contains("text hintText: Hold SHIFT to stop turning", run);
                 Assert.DoesNotContain("Exception", run);
-                Assert.Equal(1f, Saved(Prefs(game), "tutSteeringShown"));
+                Assert.Equal(1f, Saved(game.Prefs(), "tutSteeringShown"));
             }
         }
     }

@@ -10,26 +10,21 @@ namespace Game.Tests
     {
         private const string BoughtCheats = "i\t45ijerft9ikr\t1\n";
 
-        private static string Prefs(HostProcess game)
-        {
-            return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"));
-        }
-
         [Fact]
         public void SettingRowsChangeTheirValueAndSaveIt()
         {
             using (HostProcess game = new HostProcess())
             {
-                File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), "i\tHasCompletedTutorial\t1\n");
+                game.Save("i\tHasCompletedTutorial\t1\n");
                 string shown = game.Run("press settingsButton", "press Music", "press Effects", "press Effects", "screen", "press backButton", "screen",
                     "press settingsButton", "press settingTemplate(Clone)/Tutorial", "wait 1", "screen");
                 Assert.Contains("text label: Music\n  text value: Off", shown);
                 Assert.Contains("text label: Effects\n  text value: Off", shown);
                 Assert.Contains("screen MenuUI", shown);
-                Assert.Contains("i\tmuteMusic\t1", Prefs(game));
-                Assert.Contains("i\tFX\t2", Prefs(game));
+                Assert.Contains("i\tmuteMusic\t1", game.Prefs());
+                Assert.Contains("i\tFX\t2", game.Prefs());
                 Assert.Contains("text introductionText: Welcome to the arena!", shown.Substring(shown.LastIndexOf("state ")));
-                Assert.Contains("i\tHasCompletedTutorial\t0", Prefs(game));
+                Assert.Contains("i\tHasCompletedTutorial\t0", game.Prefs());
             }
         }
 
@@ -44,7 +39,7 @@ namespace Game.Tests
 
                 string second = game.Run("press settingsButton", "screen");
                 Assert.Contains("text label: Grafik", second);
-                Assert.Contains("i\tSelectedLanguageIndex\t1", Prefs(game));
+                Assert.Contains("i\tSelectedLanguageIndex\t1", game.Prefs());
             }
         }
 
@@ -53,7 +48,7 @@ namespace Game.Tests
         {
             using (HostProcess game = new HostProcess())
             {
-                File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.txt"), BoughtCheats);
+                game.Save(BoughtCheats);
                 string shown = game.Run("press settingsButton", "press cheatButton",
                     "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen",
                     "press CheatUI/R", "screen");
@@ -105,7 +100,7 @@ namespace Game.Tests
                 Assert.Contains("text coinAmountLabel: 500", shown);
                 Assert.Contains("text savingText: Saving...", shown);
                 game.Run("cloud ints coinsAmount 100", "cloud floats s_City 80");
-                string prefs = Prefs(game);
+                string prefs = game.Prefs();
                 Assert.Contains("i\tcoinsAmount\t500", prefs);
                 Assert.Contains("f\ts_City\t120", prefs);
                 Assert.Contains("i\tQuality\t2", prefs);
