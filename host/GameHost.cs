@@ -15,7 +15,7 @@ namespace Host
     {
         private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
-        public const string Help = @"press PATH            press a button (its object path, or the end of it)
+        public const string Help = @"press PATH            press a button (the end of its object path, or its parent's path and label)
 key KEYCODE [S]       hold a key for S seconds (default one frame)
 mouse N [S]           hold mouse button N for S seconds
 action P ID[,ID] V [S] hold Rewired actions of player P at value V for S seconds
@@ -183,7 +183,7 @@ quit";
                 foreach (Transform screen in canvas.transform)
                 {
                     List<Text> texts = screen.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text)).ToList();
-                    List<Selectable> buttons = screen.GetComponentsInChildren<Selectable>().Where(b => b.gameObject.activeInHierarchy && b.interactable).ToList();
+                    List<Selectable> buttons = screen.GetComponentsInChildren<Selectable>().Where(b => b.gameObject.activeInHierarchy && b.IsInteractable()).ToList();
                     if (!screen.gameObject.activeInHierarchy || texts.Count + buttons.Count == 0)
                     {
                         continue;

@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Contains("i\tstatus_adamski\t1", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("REKT_DATA_DIR"), "PlayerPrefs.txt")));
         }
 
-        // The host types one action at a time, so the respawn chord is held here.
+        // The car's speed is read while the chord is held, so it is held here.
         [Fact]
         public void HoldingTheRespawnChordTwoSecondsPutsTheCarBackAtRest()
         {

@@ -34,8 +34,13 @@ namespace Game.Tests
             {
                 process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
                 process.StandardInput.Close();
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
+                System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+                string output = process.StandardOutput.ReadToEnd();
+                if (!process.WaitForExit(300000))
+                {
+                    process.Kill();
+                }
+                output += errors.Result;
                 return output;
             }
         }

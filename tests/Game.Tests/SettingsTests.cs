@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -44,33 +45,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoughtCheatsAreToggledByCodeAndReset()
+        public void CheatsStayLockedUntilBoughtThenAreToggledByCodeAndReset()
         {
             using (HostProcess game = new HostProcess())
             {
+                string[] code = { "press settingsButton", "press cheatButton", "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen" };
+                string locked = game.Run(code);
+                Assert.Contains("screen CheatUI", locked);
+                Assert.DoesNotContain("nameLabel", locked);
+                Assert.DoesNotContain("confirmLabel", locked);
+
                 game.Save(BoughtCheats);
-                string shown = game.Run("press settingsButton", "press cheatButton",
-                    "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen",
-                    "press CheatUI/R", "screen");
+                string shown = game.Run(code.Concat(new[] { "press CheatUI/R", "screen" }).ToArray());
                 string[] parts = shown.Split("pressed CheatUI/R");
                 Assert.Contains("text activeMark: ON\n  text nameLabel: ShowCheatMenu", parts[0]);
                 Assert.Contains("text confirmLabel: ShowCheatMenu", parts[0]);
                 Assert.Contains("No highscores while cheats are on", parts[0]);
                 Assert.DoesNotContain("nameLabel", parts[1]);
                 Assert.DoesNotContain("No highscores", parts[1]);
-            }
-        }
-
-        [Fact]
-        public void CheatsStayLockedUntilBought()
-        {
-            using (HostProcess game = new HostProcess())
-            {
-                string shown = game.Run("press settingsButton", "press cheatButton",
-                    "press CheatUI/1", "press CheatUI/3", "press CheatUI/3", "press CheatUI/7", "press CheatUI/E", "screen");
-                Assert.Contains("screen CheatUI", shown);
-                Assert.DoesNotContain("nameLabel", shown);
-                Assert.DoesNotContain("confirmLabel", shown);
             }
         }
 
@@ -199,7 +191,7 @@ namespace Game.Tests
             options.UnlockAllLevels();
             Assert.True(PlayerData.LevelUnlocked(LevelName.City));
             options.HideUI = true;
-            Assert.True(options.HideUI);
+            Assert.False(UnityEngine.Object.FindObjectOfType<Canvas>().enabled);
             options.HideUI = false;
 
             game.Command("press playButton");
