@@ -420,6 +420,8 @@ public class Car : Singleton<Car>
             return;
         }
         vehicles[slot] = CreateVehicle(vp.PlayerID, vp.tr.position, vp.tr.rotation);
+        vehicles[slot].CanControl = vp.CanControl;
+        vehicles[slot].StuntDetect.DetectStunts = vp.StuntDetect.DetectStunts;
         Destroy(vp.CameraController.gameObject);
         Destroy(vp.gameObject);
     }

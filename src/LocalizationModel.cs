@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using UnityEngine;
 
 /// <summary>
 /// A set of texts by key, read with XmlSerializer from a Resources file. A key without a text in
@@ -32,15 +33,16 @@ public class LocalizationModel
 			return key;
 		}
 
-		Localization localization = Localization.Instance;
+		SystemLanguage language = Localization.Instance.CurrentLanguage;
+		Localization.Platform platform = Localization.Instance.CurrentPlatform;
 		string text = key;
 		foreach (Translation translation in found.Translations)
 		{
-			if (translation.Language != localization.CurrentLanguage)
+			if (translation.Language != language)
 			{
 				continue;
 			}
-			if (translation.Platform == localization.CurrentPlatform)
+			if (translation.Platform == platform)
 			{
 				return translation.Value;
 			}

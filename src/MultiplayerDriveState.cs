@@ -75,6 +75,10 @@ public class MultiplayerDriveState : BaseDriveState
             MultiplayerData data = new MultiplayerData { PlayerID = i, GameModeScore = GameMode.GetPlayerScore(i) };
             data.ScoreChange = GameMode.GetPlayerScoreChange(i, out data.ScoreChanged);
             driveUI.UpdateInfo(data);
+            if (GameMode.ShowComboBanking)
+            {
+                driveUI.UpdatePlayerComboCooldown(i, Mathf.CeilToInt(car.GetVehicleParent(i).StuntDetect.ComboTimeLeft));
+            }
         }
         int seconds = Mathf.CeilToInt(timer.TimeLeft);
         driveUI.UpdateTimeRemainingText(string.Format("{0}:{1:00}", seconds / 60, seconds % 60));

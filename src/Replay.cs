@@ -18,11 +18,6 @@ public class Replay : Singleton<Replay>
 
 	private RecordingState state = RecordingState.Idle;
 
-	public bool IsRecording
-	{
-		get { return state == RecordingState.Recording; }
-	}
-
 	public void StartRecording()
 	{
 		if (state == RecordingState.Idle && PlatformDependent.AllowReplayRecording && PlayerData.UseReplayRecording)

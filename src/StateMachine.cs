@@ -52,12 +52,7 @@ public abstract class StateMachine : State
 
     protected void GotoState(State next, StateData data)
     {
-        State previous = CurrentState;
-        CurrentState = null;
-        if (previous != null)
-        {
-            previous.Deactivate();
-        }
+        LeaveCurrentState();
         if (data != null)
         {
             next.SetStateData(data);

@@ -40,7 +40,6 @@ public class StuntDetect : MonoBehaviour
     public int Multiplier { get; private set; }
     public string StuntString { get; private set; } = string.Empty;
     public string Message { get; private set; } = string.Empty;
-    public float TakeOffRotationY { get; private set; }
     public Tutorial Tutorial { get; set; }
 
     public bool IsJumping
@@ -140,10 +139,6 @@ public class StuntDetect : MonoBehaviour
     /// </summary>
     public void RegisterRotation(bool airborne, float rotationY)
     {
-        if (!airborne)
-        {
-            TakeOffRotationY = rotationY;
-        }
         this.airborne = airborne;
     }
 

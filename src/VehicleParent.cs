@@ -207,10 +207,10 @@ public class VehicleParent : MonoBehaviour
     /// </summary>
     public void SetCrashing(bool crashing, bool shakeCamera)
     {
-        if (crashing)
+        if (crashing && !Crashing)
         {
             StuntDetect.Crash();
-            if (shakeCamera && !Crashing && CameraController != null)
+            if (shakeCamera && CameraController != null)
             {
                 CameraController.DoShake();
             }

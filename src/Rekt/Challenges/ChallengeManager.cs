@@ -11,8 +11,6 @@ namespace Rekt.Challenges
 	{
 		public const int ActiveChallengeCount = 3;
 
-		public event Action<ChallengeInstance> OnChallengeFinished;
-
 		[SerializeField]
 		private ChallengeDesciptor[] descriptors;
 
@@ -85,9 +83,9 @@ namespace Rekt.Challenges
 			}
 			foreach (ChallengeInstance challenge in ActiveChallenges)
 			{
-				if (challenge.Descriptor.Action == action && challenge.ReportStuntComplete() && OnChallengeFinished != null)
+				if (challenge.Descriptor.Action == action)
 				{
-					OnChallengeFinished(challenge);
+					challenge.ReportStuntComplete();
 				}
 			}
 		}
