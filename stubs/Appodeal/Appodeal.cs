@@ -34,12 +34,7 @@ namespace AppodealAds.Unity.Api
         {
             Debug.Log("Appodeal: blank ad " + adTypes);
             if (runner == null)
-            {
-                GameObject go = new GameObject("[Appodeal]");
-                go.hideFlags = HideFlags.HideAndDontSave;
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<AppodealRunner>();
-            }
+                runner = GameObject.Hidden<AppodealRunner>("[Appodeal]");
             IRewardedVideoAdListener rewarded = rewardedVideoListener;
             IInterstitialAdListener interstitial = interstitialListener;
             runner.NextFrame(() =>

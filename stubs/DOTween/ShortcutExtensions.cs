@@ -17,13 +17,13 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        public static Tween DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = Vector3.zero;
             return DOTween.To(target, duration, () => from = target.position, p => target.position = from + (endValue - from) * p);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
+        public static Tween DOMoveY(this Transform target, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration, () => from = target.position.y, p =>
@@ -34,7 +34,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             Quaternion from = Quaternion.identity;
             return DOTween.To(target, duration, () => from = target.rotation, p => target.rotation = mode == RotateMode.WorldAxisAdd
@@ -42,14 +42,14 @@ namespace DG.Tweening
                 : Quaternion.SlerpUnclamped(from, Quaternion.Euler(endValue), p));
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        public static Tween DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = Vector3.zero;
             return DOTween.To(target, duration, () => from = target.localScale, p => target.localScale = from + (endValue - from) * p);
         }
 
         // Swings towards punch and back, vibrato times, shrinking to nothing at the end.
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Vector3 from = Vector3.zero;
             return DOTween.To(target, duration, () => from = target.localScale, p =>
@@ -61,7 +61,7 @@ namespace DG.Tweening
             }).SetEase(Ease.Linear);
         }
 
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        public static Tween DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
         {
             Vector3 from = Vector3.zero;
             return DOTween.To(target, duration, () => from = target.localScale, p =>
@@ -72,7 +72,7 @@ namespace DG.Tweening
         }
 
         // A Catmull-Rom curve from the current position through every point, ending on the last.
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType)
+        public static Tween DOPath(this Transform target, Vector3[] path, float duration, PathType pathType)
         {
             Vector3[] points = new Vector3[path.Length + 1];
             path.CopyTo(points, 1);
@@ -92,7 +92,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
+        public static Tween DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration, () => from = target.anchoredPosition.x, p =>
@@ -103,44 +103,32 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        public static Tween DOFade(this CanvasGroup target, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration, () => from = target.alpha, p => target.alpha = from + (endValue - from) * p);
         }
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration)
+        public static Tween DOColor(this Graphic target, Color endValue, float duration)
         {
             Color from = Color.clear;
             return DOTween.To(target, duration, () => from = target.color, p => target.color = Color.Lerp(from, endValue, p));
         }
 
-        public static Tweener DOFade(this Image target, float endValue, float duration)
+        public static Tween DOFade(this Graphic target, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration, () => from = target.color.a, p => target.color = WithAlpha(target.color, from + (endValue - from) * p));
         }
 
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        public static Tween DOFillAmount(this Image target, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration, () => from = target.fillAmount, p => target.fillAmount = from + (endValue - from) * p);
         }
 
-        public static Tweener DOColor(this Text target, Color endValue, float duration)
-        {
-            Color from = Color.clear;
-            return DOTween.To(target, duration, () => from = target.color, p => target.color = Color.Lerp(from, endValue, p));
-        }
-
-        public static Tweener DOFade(this Text target, float endValue, float duration)
-        {
-            float from = 0f;
-            return DOTween.To(target, duration, () => from = target.color.a, p => target.color = WithAlpha(target.color, from + (endValue - from) * p));
-        }
-
         // Writes the new text over the old one from the left; scrambling is not imitated.
-        public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
+        public static Tween DOText(this Text target, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
         {
             string from = "";
             return DOTween.To(target, duration, () => from = target.text ?? "", p =>

@@ -9,7 +9,7 @@ namespace DG.Tweening
 
     public enum Ease { Linear, InSine, InQuad, OutQuad, InCirc, OutCirc, OutBounce }
 
-    public abstract class Tween
+    public class Tween
     {
         internal object target;
         internal float duration, delay, time;
@@ -79,10 +79,6 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween
-    {
-    }
-
     public static class DOTween
     {
         static readonly List<Tween> tweens = new List<Tween>();
@@ -105,17 +101,14 @@ namespace DG.Tweening
             return count;
         }
 
-        internal static Tweener To(object target, float duration, Action begin, Action<float> apply)
+        internal static Tween To(object target, float duration, Action begin, Action<float> apply)
         {
             if (runner == null)
             {
                 tweens.Clear();
-                GameObject go = new GameObject("[DOTween]");
-                go.hideFlags = HideFlags.HideAndDontSave;
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<DOTweenComponent>();
+                runner = GameObject.Hidden<DOTweenComponent>("[DOTween]");
             }
-            Tweener tween = new Tweener { target = target, duration = duration, begin = begin, apply = apply };
+            Tween tween = new Tween { target = target, duration = duration, begin = begin, apply = apply };
             tweens.Add(tween);
             return tween;
         }

@@ -7,21 +7,13 @@ namespace HedgehogTeam.EasyTouch
     {
         public enum SwipeDirection { Left, Right }
 
-        public delegate void SwipeHandler(Gesture gesture);
-        public delegate void SwipeEndHandler(Gesture gesture);
-        public delegate void LongTapStartHandler(Gesture gesture);
-        public delegate void TouchUpHandler(Gesture gesture);
+        public delegate void GestureHandler(Gesture gesture);
 
-        public static event SwipeHandler On_Swipe;
-        public static event SwipeEndHandler On_SwipeEnd;
-        public static event LongTapStartHandler On_LongTapStart;
-        public static event TouchUpHandler On_TouchUp;
+        public static event GestureHandler On_Swipe, On_SwipeEnd, On_LongTapStart, On_TouchUp;
 
         // For the host alone; nothing in src/ calls these.
         public static void RaiseSwipe(Gesture gesture) { On_Swipe?.Invoke(gesture); }
         public static void RaiseSwipeEnd(Gesture gesture) { On_SwipeEnd?.Invoke(gesture); }
-        public static void RaiseLongTapStart(Gesture gesture) { On_LongTapStart?.Invoke(gesture); }
-        public static void RaiseTouchUp(Gesture gesture) { On_TouchUp?.Invoke(gesture); }
     }
 
     public class Gesture

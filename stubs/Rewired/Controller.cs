@@ -12,7 +12,8 @@ namespace Rewired
 
     public class Controller
     {
-        internal int presses, seenPresses, previousPresses, frame = -1;
+        // The frame of the last non-zero input; reads see it in the frame after.
+        internal int pressFrame = -2;
 
         internal Controller(int id, string name, ControllerType type)
         {
@@ -26,16 +27,7 @@ namespace Rewired
         public ControllerType type { get; }
         public bool enabled { get; set; } = true;
 
-        public bool GetAnyButtonDown()
-        {
-            if (frame != Time.frameCount)
-            {
-                frame = Time.frameCount;
-                previousPresses = seenPresses;
-                seenPresses = presses;
-            }
-            return seenPresses != previousPresses;
-        }
+        public bool GetAnyButtonDown() { return pressFrame == Time.frameCount - 1; }
     }
 
     public sealed class Keyboard : Controller

@@ -6,11 +6,14 @@ namespace Rewired
 {
     public class Player
     {
-        // The host sets value; cur and prev are the values seen this frame and the frame before.
+        // value was set in frame `frame` over old, and is seen from the frame after; since: the first
+        // frame of the current run of non-zero values.
         class ActionState
         {
-            public float value, cur, prev, activeSince;
-            public int frame = -1;
+            public float value, old;
+            public int frame, since;
+
+            public float At(int f) { return f > frame ? value : old; }
         }
 
         readonly Dictionary<int, ActionState> actions = new Dictionary<int, ActionState>();
@@ -27,16 +30,16 @@ namespace Rewired
         public bool isPlaying { get; set; }
         public ControllerHelper controllers { get; }
 
-        public bool GetButton(int actionId) { return Action(actionId).cur != 0f; }
-        public bool GetButtonDown(int actionId) { ActionState a = Action(actionId); return a.cur != 0f && a.prev == 0f; }
-        public float GetAxis(int actionId) { return Action(actionId).cur; }
+        public bool GetButton(int actionId) { return GetAxis(actionId) != 0f; }
+        public bool GetButtonDown(int actionId) { ActionState a = Action(actionId); return a.At(Time.frameCount) != 0f && a.At(Time.frameCount - 1) == 0f; }
+        public float GetAxis(int actionId) { return Action(actionId).At(Time.frameCount); }
         public Vector2 GetAxis2D(int xAxisActionId, int yAxisActionId) { return new Vector2(GetAxis(xAxisActionId), GetAxis(yAxisActionId)); }
-        public Vector2 GetAxis2DPrev(int xAxisActionId, int yAxisActionId) { return new Vector2(Action(xAxisActionId).prev, Action(yAxisActionId).prev); }
+        public Vector2 GetAxis2DPrev(int xAxisActionId, int yAxisActionId) { return new Vector2(Action(xAxisActionId).At(Time.frameCount - 1), Action(yAxisActionId).At(Time.frameCount - 1)); }
 
         public float GetAxisTimeActive(int actionId)
         {
             ActionState a = Action(actionId);
-            return a.cur != 0f ? Time.unscaledTime - a.activeSince : 0f;
+            return a.At(Time.frameCount) != 0f ? (float)((Time.frameCount - a.since) * Time.FrameTime) : 0f;
         }
 
         // No rumble hardware: vibration requests are accepted and have no effect.
@@ -45,7 +48,14 @@ namespace Rewired
 
         internal void SetValue(int actionId, float value)
         {
-            Action(actionId).value = value;
+            ActionState a = Action(actionId);
+            int f = Time.frameCount;
+            if (a.frame != f)
+                a.old = a.value;
+            if (a.old == 0f)
+                a.since = f + 1;
+            a.value = value;
+            a.frame = f;
         }
 
         ActionState Action(int actionId)
@@ -53,14 +63,6 @@ namespace Rewired
             ActionState a;
             if (!actions.TryGetValue(actionId, out a))
                 actions[actionId] = a = new ActionState();
-            if (a.frame != Time.frameCount)
-            {
-                a.frame = Time.frameCount;
-                a.prev = a.cur;
-                a.cur = a.value;
-                if (a.cur != 0f && a.prev == 0f)
-                    a.activeSince = Time.unscaledTime;
-            }
             return a;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Rewired: the hardware side of ReInput, for the host alone; nothing in src/ calls it
 using System;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -51,7 +52,7 @@ namespace Rewired
             }
             if (value == 0f)
                 return;
-            controller.presses++;
+            controller.pressFrame = Time.frameCount;
             foreach (Player player in playerHelper.all)
             {
                 if (player.controllers.Has(controller))

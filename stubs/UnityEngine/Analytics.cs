@@ -9,17 +9,12 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
-        public static bool enabled { get; set; } = true;
-
         internal static AnalyticsResult Print(string name, IDictionary<string, object> data)
         {
             string args = data == null ? "" : " " + string.Join(", ", data.Select(p => p.Key + "=" + Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture)));
             Console.WriteLine("Analytics: " + name + args);
             return AnalyticsResult.Ok;
         }
-
-        public static AnalyticsResult CustomEvent(string customEventName) { return Print(customEventName, null); }
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) { return Print(customEventName, eventData); }
 
         public static AnalyticsResult Transaction(string productId, decimal amount, string currency)
         {

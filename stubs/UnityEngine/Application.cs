@@ -21,8 +21,6 @@ namespace UnityEngine
         Unknown = 42, Hungarian = 18
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
     public class Application
     {
         internal static bool s_QuitRequested;
@@ -38,17 +36,9 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "2018.4.0f1"; } }
-        public static string productName { get { return "Rekt"; } }
-        public static string companyName { get { return "DefaultCompany"; } }
-        public static string identifier { get { return "com.DefaultCompany.Rekt"; } }
         public static string persistentDataPath { get { return DataFolder; } }
-        public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
         public static void Quit() { Console.WriteLine("Application.Quit"); s_QuitRequested = true; }
@@ -60,7 +50,6 @@ namespace UnityEngine
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
-        public static float dpi { get { return 96f; } }
     }
 
     public class Handheld
@@ -72,8 +61,6 @@ namespace UnityEngine
     {
         static int s_Level = 3;
         public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-        public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
         internal static void Reset() { s_Level = 3; }
     }
@@ -81,8 +68,6 @@ namespace UnityEngine
     public sealed class RenderSettings
     {
         public static bool fog { get; set; }
-        public static Color fogColor { get; set; } = Color.gray;
-        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f);
     }
 
     public class WWW

@@ -31,7 +31,6 @@ namespace UnityEngine
                 ng.m_ActiveSelf = g.m_ActiveSelf;
                 ng.layer = g.layer;
                 ng.tag = g.tag;
-                ng.isStatic = g.isStatic;
                 ng.m_Transform.CopyFrom(g.m_Transform);
                 map[g] = ng;
                 map[g.m_Transform] = ng.m_Transform;

@@ -73,9 +73,6 @@ namespace UnityEngine
             return true;
         }
 
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Cast(ray, maxDistance, out hitInfo); }
     }
 
     public class BoxCollider : Collider
@@ -101,6 +98,5 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 }

@@ -10,9 +10,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    public enum PersistentListenerMode { EventDefined = 0, Void = 1, Object = 2, Int = 3, Float = 4, String = 5, Bool = 6 }
-    public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -23,12 +20,6 @@ namespace UnityEngine.Events
 
         protected List<Delegate> Snapshot() { return new List<Delegate>(m_Calls); }
 
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
-        public string GetPersistentMethodName(int index) { return ""; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
-        public override string ToString() { return base.ToString() + " " + GetType().FullName; }
     }
 
     [Serializable]

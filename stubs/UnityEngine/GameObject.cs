@@ -12,6 +12,14 @@ namespace UnityEngine
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
+
+        // The hidden, kept object a stand-in package makes to run its per-frame work.
+        internal static T Hidden<T>(string name) where T : Component
+        {
+            var go = new GameObject(name) { hideFlags = HideFlags.HideAndDontSave };
+            DontDestroyOnLoad(go);
+            return go.AddComponent<T>();
+        }
         public GameObject(string name) : this(name, new Type[0]) { }
 
         public GameObject(string name, params Type[] components)
@@ -38,7 +46,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_ActiveSelf && !m_Destroyed && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
@@ -54,8 +61,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (componentType == typeof(RectTransform) || componentType == typeof(Transform))
             {
                 if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform)) m_Transform.ReplaceWith(new RectTransform());
@@ -84,15 +90,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public Component[] GetComponents(Type type)
         {
@@ -116,7 +113,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var go in Walk(includeInactive))
@@ -129,7 +125,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -165,7 +160,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var l = new List<T>();
@@ -203,13 +197,13 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (var go in Loop.Objects)
                 if (go.m_Tag == tag && go.activeInHierarchy) return go;
             return null;
         }
+
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var l = new List<GameObject>();

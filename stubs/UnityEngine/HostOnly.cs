@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: Members Unity doesn't have, for the host alone; nothing in src/ calls them
-using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -17,11 +16,8 @@ namespace UnityEngine
             Random.InitState(0);
             PlayerPrefs.Forget();
             LayerMask.ResetNames();
-            Shader.Known.Clear();
-            Shader.Known.UnionWith(Shader.BuiltIn);
             EventSystems.EventSystem.ResetAll();
             QualitySettings.Reset();
-            Messages.Errors.Clear();
             Application.s_QuitRequested = false;
             Screen.s_Width = 1920;
             Screen.s_Height = 1080;
@@ -37,10 +33,8 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down) { Input.Set(key, down); }
         public static void SetMouseButton(int button, bool down) { Input.Set(KeyCode.Mouse0 + button, down); }
-        public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
         public static void RegisterAsset(string path, Object asset) { Resources.Register(path, asset); }
         public static void AddLayer(string name, int index) { LayerMask.names[index] = name; }
-        public static void AddShader(string name) { Shader.Known.Add(name); }
 
         public static void SendApplicationPause(bool paused) { Loop.SendToAll("OnApplicationPause", paused); }
         public static void SendApplicationFocus(bool focused) { Loop.SendToAll("OnApplicationFocus", focused); }
@@ -62,7 +56,5 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> AllObjects { get { return Loop.Objects.ToArray(); } }
-        public static IEnumerable<GameObject> Roots { get { return Loop.Objects.FindAll(g => g.transform.parent == null); } }
-        public static IList<Exception> Errors { get { return Messages.Errors; } }
     }
 }

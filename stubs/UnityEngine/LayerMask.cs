@@ -31,16 +31,5 @@ namespace UnityEngine
         public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

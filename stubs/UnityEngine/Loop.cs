@@ -208,16 +208,14 @@ namespace UnityEngine
             Invokes.Run();
             Coroutines.Run(Coroutines.Phase.Update);
             Call("LateUpdate");
-            Coroutines.Run(Coroutines.Phase.EndOfFrame);
             ProcessDestroys(false);
             Input.EndFrame();
         }
 
         internal static void Reset()
         {
-            for (int pass = 0; pass < 3 && Objects.Count > 0; pass++)
-                foreach (var go in Objects.ToArray())
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+            foreach (var go in Objects.ToArray())
+                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
             foreach (var go in Objects.ToArray()) Forget(go);
             Objects.Clear();
             Behaviours.Clear();

@@ -8,7 +8,6 @@ namespace UnityEngine
     internal static class Messages
     {
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        internal static readonly List<Exception> Errors = new List<Exception>();
 
         internal static MethodInfo Find(Type type, string name)
         {
@@ -51,10 +50,6 @@ namespace UnityEngine
 
         internal static void SendOrNull(Object target, string name) { Send(target, name, null); }
 
-        internal static void Report(Exception e)
-        {
-            Errors.Add(e);
-            Debug.LogException(e);
-        }
+        internal static void Report(Exception e) { Debug.LogException(e); }
     }
 }

@@ -10,57 +10,41 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken;
         [NonSerialized] internal bool m_Started;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null, null); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var routine = Messages.Send(this, methodName, value == null ? null : new[] { value }) as IEnumerator;
+            var routine = Messages.Send(this, methodName, null) as IEnumerator;
             return routine == null ? null : Coroutines.Start(this, routine, methodName, null);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Invokes.Cancel(this, null); }
+        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-        public bool IsInvoking() { return Invokes.Any(this, null); }
-        public bool IsInvoking(string methodName) { return Invokes.Any(this, methodName); }
     }
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (T)Activator.CreateInstance(typeof(T), true);
             so.name = "";
-            Messages.SendOrNull(so, "Awake");
-            Messages.SendOrNull(so, "OnEnable");
-            return so;
+            return (T)Wake(so);
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
         internal override Object CloneAsset()
         {
             var so = (ScriptableObject)Activator.CreateInstance(GetType(), true);
             Cloner.CopyInto(this, so);
+            return Wake(so);
+        }
+
+        static ScriptableObject Wake(ScriptableObject so)
+        {
             Messages.SendOrNull(so, "Awake");
             Messages.SendOrNull(so, "OnEnable");
             return so;
-        }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-                foreach (var t in a.GetTypes())
-                    if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-            return null;
         }
     }
 
@@ -85,40 +69,8 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntil;
-                if (!wait) m_WaitUntil = -1f;
-                return wait;
-            }
-        }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     internal static class Coroutines
     {
@@ -166,7 +118,7 @@ namespace UnityEngine
                     return;
                 }
                 var ws = y as WaitForSeconds;
-                if (ws != null) c.resumeAt = Time.time + ws.m_Seconds;
+                if (ws != null) c.resumeAt = (float)Time.s_Time + ws.m_Seconds;
                 return;
             }
         }
@@ -199,7 +151,7 @@ namespace UnityEngine
                 if (c.owner.m_GameObject == go) Kill(c);
         }
 
-        internal enum Phase { Update, Fixed, EndOfFrame }
+        internal enum Phase { Update, Fixed }
 
         internal static void Run(Phase phase)
         {
@@ -211,7 +163,6 @@ namespace UnityEngine
                 if (w is Coroutine) continue;
                 bool go;
                 if (w is WaitForFixedUpdate) go = phase == Phase.Fixed;
-                else if (w is WaitForEndOfFrame) go = phase == Phase.EndOfFrame;
                 else if (phase != Phase.Update) go = false;
                 else if (w is WaitForSeconds) go = Time.time >= c.resumeAt;
                 else go = c.stepFrame != Time.frameCount;
@@ -227,26 +178,20 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float rate;
         }
 
         static readonly List<Entry> s_Entries = new List<Entry>();
 
         internal static void Clear() { s_Entries.Clear(); }
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float rate)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            s_Entries.Add(new Entry { owner = owner, method = method, time = Time.time + time, rate = rate });
+            s_Entries.Add(new Entry { owner = owner, method = method, time = (float)Time.s_Time + time });
         }
 
         internal static void Cancel(MonoBehaviour owner, string method)
         {
             s_Entries.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
-
-        internal static bool Any(MonoBehaviour owner, string method)
-        {
-            return s_Entries.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
         internal static void Run()
@@ -256,8 +201,7 @@ namespace UnityEngine
                 if (!s_Entries.Contains(e)) continue;
                 if (e.owner.m_Destroyed) { s_Entries.Remove(e); continue; }
                 if (Time.time < e.time) continue;
-                if (e.rate >= 0f) e.time += Mathf.Max(e.rate, 0.0001f);
-                else s_Entries.Remove(e);
+                s_Entries.Remove(e);
                 Messages.Send(e.owner, e.method, null);
             }
         }

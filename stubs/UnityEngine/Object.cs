@@ -47,32 +47,23 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) { return !(x == y); }
         public static implicit operator bool(Object exists) { return Alive(exists); }
 
-        public override bool Equals(object other)
-        {
-            var o = other as Object;
-            if (o == null && other != null && !(other is Object)) return false;
-            return this == o;
-        }
+        public override bool Equals(object other) { return (other == null || other is Object) && this == other as Object; }
 
         public override int GetHashCode() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (Alive(obj)) Loop.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) Loop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -86,6 +77,5 @@ namespace UnityEngine
             foreach (var o in Loop.FindAll(type)) return o;
             return null;
         }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Loop.FindAll(type)).ToArray(); }
     }
 }

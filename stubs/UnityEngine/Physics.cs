@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Physics (gravity, stepping rigidbodies, triggers, queries against box colliders)
+// Stand-in for Unity's engine: Physics (gravity, stepping rigidbodies, trigger entries, queries against box colliders)
 using System;
 using System.Collections.Generic;
 
@@ -8,31 +8,17 @@ namespace UnityEngine
 
     public class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         internal static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
 
         public static Vector3 gravity { get; set; } = DefaultGravity;
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
 
         static readonly HashSet<long> s_Overlaps = new HashSet<long>();
-        static readonly Dictionary<long, KeyValuePair<Collider, Collider>> s_Pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2) { }
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
-        public static void IgnoreLayerCollision(int layer1, int layer2) { }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
-
-        public static void Simulate(float step) { Step(step); }
 
         internal static void Reset()
         {
             gravity = DefaultGravity;
-            queriesHitTriggers = true;
             s_Overlaps.Clear();
-            s_Pairs.Clear();
         }
 
         static List<T> Live<T>() where T : Component
@@ -64,16 +50,9 @@ namespace UnityEngine
                     long key = PairKey(a, b);
                     now.Add(key);
                     if (s_Overlaps.Contains(key)) continue;
-                    s_Pairs[key] = new KeyValuePair<Collider, Collider>(a, b);
-                    Send(a, b, "OnTriggerEnter");
+                    SendTo(a, b);
+                    SendTo(b, a);
                 }
-            foreach (var key in s_Overlaps)
-            {
-                if (now.Contains(key)) continue;
-                var p = s_Pairs[key];
-                s_Pairs.Remove(key);
-                if (p.Key && p.Value) Send(p.Key, p.Value, "OnTriggerExit");
-            }
             s_Overlaps.Clear();
             s_Overlaps.UnionWith(now);
         }
@@ -84,13 +63,7 @@ namespace UnityEngine
             return x < y ? (x << 32) | (uint)y : (y << 32) | (uint)x;
         }
 
-        static void Send(Collider a, Collider b, string message)
-        {
-            SendTo(a, b, message);
-            SendTo(b, a, message);
-        }
-
-        static void SendTo(Collider self, Collider other, string message)
+        static void SendTo(Collider self, Collider other)
         {
             var targets = new List<GameObject> { self.gameObject };
             var rb = self.attachedRigidbody;
@@ -99,7 +72,7 @@ namespace UnityEngine
                 foreach (var c in go.m_Components.ToArray())
                 {
                     var mb = c as MonoBehaviour;
-                    if (mb != null && !mb.m_Destroyed && Messages.Has(mb, message)) Messages.Send(mb, message, new object[] { other });
+                    if (mb != null && !mb.m_Destroyed && Messages.Has(mb, "OnTriggerEnter")) Messages.Send(mb, "OnTriggerEnter", new object[] { other });
                 }
         }
 
@@ -107,7 +80,7 @@ namespace UnityEngine
         {
             if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
             if (!c.isTrigger) return true;
-            return q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            return q != QueryTriggerInteraction.Ignore;
         }
 
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction q)
@@ -122,19 +95,9 @@ namespace UnityEngine
             return hits;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction).Count > 0;
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(ray, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -144,23 +107,12 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            var hits = Cast(ray, maxDistance, layerMask, queryTriggerInteraction);
+            var hits = Cast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
             int n = Math.Min(hits.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
-        }
-
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastNonAlloc(new Ray(origin, direction), results, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit h;
-            return Linecast(start, end, out h, layerMask, queryTriggerInteraction);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -168,17 +120,9 @@ namespace UnityEngine
             return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var l = new List<Collider>();
-            foreach (var c in Live<Collider>())
-                if (Accept(c, layerMask, queryTriggerInteraction) && c.bounds.SqrDistance(position) <= radius * radius) l.Add(c);
-            return l.ToArray();
-        }
-
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
+            return Live<Collider>().Exists(c => Accept(c, layerMask, queryTriggerInteraction) && c.bounds.SqrDistance(position) <= radius * radius);
         }
     }
 }

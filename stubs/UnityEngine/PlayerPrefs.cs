@@ -53,9 +53,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)
         {
@@ -75,9 +72,9 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
 
+        public static void DeleteAll() { Values.Clear(); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {

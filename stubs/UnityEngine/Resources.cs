@@ -23,7 +23,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return m_Bytes; } }
         public override string ToString() { return text; }
     }
 
@@ -36,45 +35,25 @@ namespace UnityEngine
 
         internal static void Register(string path, Object asset) { s_Registered.Add(new KeyValuePair<string, Object>(Norm(path), asset)); }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object
         {
             path = Norm(path);
             foreach (var p in s_Registered)
-                if (p.Key == path && p.Value && systemTypeInstance.IsInstanceOfType(p.Value)) return p.Value;
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+                if (p.Key == path && p.Value && p.Value is T) return (T)p.Value;
+            if (!typeof(T).IsAssignableFrom(typeof(TextAsset))) return null;
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             foreach (var ext in s_Extensions)
                 if (File.Exists(file + ext))
-                    return new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
+                    return (T)(Object)new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
             return null;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            var l = new List<T>();
-            foreach (var o in LoadAll(path, typeof(T))) l.Add((T)o);
-            return l.ToArray();
-        }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
             path = Norm(path);
-            var l = new List<Object>();
+            var l = new List<T>();
             foreach (var p in s_Registered)
-                if ((path.Length == 0 || p.Key == path || p.Key.StartsWith(path + "/")) && p.Value && systemTypeInstance.IsInstanceOfType(p.Value)) l.Add(p.Value);
-            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-            {
-                var dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-                if (Directory.Exists(dir))
-                    foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                        if (Array.IndexOf(s_Extensions, Path.GetExtension(f).ToLowerInvariant()) >= 0)
-                            l.Add(new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
-            }
+                if ((path.Length == 0 || p.Key == path || p.Key.StartsWith(path + "/")) && p.Value && p.Value is T) l.Add((T)p.Value);
             return l.ToArray();
         }
 
@@ -98,7 +77,6 @@ namespace UnityEngine
             return l.ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 }

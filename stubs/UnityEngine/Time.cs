@@ -10,20 +10,12 @@ namespace UnityEngine
         internal static bool s_InFixed;
 
         public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
-        public static float fixedUnscaledDeltaTime { get { return s_FixedDeltaTime; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return (float)s_Realtime; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static bool inFixedTimeStep { get { return s_InFixed; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {

@@ -11,7 +11,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -30,19 +29,6 @@ namespace UnityEngine
         {
             get { return (Keyframe[])m_Keys.Clone(); }
             set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
-        }
-
-        public int length { get { return m_Keys.Length; } }
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            var k = m_Keys;
-            Array.Resize(ref k, k.Length + 1);
-            k[k.Length - 1] = key;
-            keys = k;
-            return Array.IndexOf(m_Keys, key);
         }
 
         public float Evaluate(float time)
@@ -71,11 +57,6 @@ namespace UnityEngine
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
     }
 }

@@ -22,11 +22,8 @@ namespace UnityEngine
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
         public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
         public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-        public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -44,37 +41,6 @@ namespace UnityEngine
         public static bool operator !=(Color a, Color b) { return !(a == b); }
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
         public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
-
-        public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-        {
-            float max = Mathf.Max(rgb.r, Mathf.Max(rgb.g, rgb.b));
-            float min = Mathf.Min(rgb.r, Mathf.Min(rgb.g, rgb.b));
-            float d = max - min;
-            V = max;
-            S = max > 0f ? d / max : 0f;
-            if (d <= 0f) { H = 0f; return; }
-            if (max == rgb.r) H = (rgb.g - rgb.b) / d;
-            else if (max == rgb.g) H = 2f + (rgb.b - rgb.r) / d;
-            else H = 4f + (rgb.r - rgb.g) / d;
-            H /= 6f;
-            if (H < 0f) H += 1f;
-        }
-
-        public static Color HSVToRGB(float H, float S, float V)
-        {
-            float h = Mathf.Repeat(H, 1f) * 6f;
-            int i = Mathf.FloorToInt(h);
-            float f = h - i, p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-            switch (i % 6)
-            {
-                case 0: return new Color(V, t, p);
-                case 1: return new Color(q, V, p);
-                case 2: return new Color(p, V, t);
-                case 3: return new Color(p, q, V);
-                case 4: return new Color(t, p, V);
-                default: return new Color(V, p, q);
-            }
-        }
 
         public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
         public override bool Equals(object other) { return other is Color && Equals((Color)other); }

@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
         public bool Contains(Vector3 point) { return Contains((Vector2)point); }
-        public bool Overlaps(Rect other) { return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax; }
 
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
         public static bool operator !=(Rect a, Rect b) { return !(a == b); }
@@ -46,7 +45,6 @@ namespace UnityEngine
 
         public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
         public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
         public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
     }
 
@@ -64,10 +62,9 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
         public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
 
-        public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+        void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
         public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
         public bool Contains(Vector3 p)
         {
             Vector3 a = min, b = max;
@@ -80,31 +77,6 @@ namespace UnityEngine
         }
         public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
         public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
-
-        public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
-
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            Vector3 o = ray.origin, dir = ray.direction, lo = min, hi = max;
-            distance = 0f;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Mathf.Abs(dir[i]) < 1E-9f)
-                {
-                    if (o[i] < lo[i] || o[i] > hi[i]) return false;
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / dir[i], t2 = (hi[i] - o[i]) / dir[i];
-                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                tmin = Mathf.Max(tmin, t1);
-                tmax = Mathf.Min(tmax, t2);
-                if (tmin > tmax) return false;
-            }
-            if (tmax < 0f) return false;
-            distance = tmin < 0f ? 0f : tmin;
-            return true;
-        }
 
         public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
     }
