@@ -25,6 +25,7 @@ public class StuntDetect : MonoBehaviour
     private StuntDriftDetector drift;
     private StuntWheelsDetector wheels;
     private StuntGrindDetector grind;
+    private BaseStuntDetector[] detectors;
     private bool initialized;
     private bool makeStrings;
     private bool airborne;
@@ -68,13 +69,14 @@ public class StuntDetect : MonoBehaviour
         drift = GetComponent<StuntDriftDetector>();
         wheels = GetComponent<StuntWheelsDetector>();
         grind = GetComponent<StuntGrindDetector>();
+        detectors = new BaseStuntDetector[] { jump, flip, drift, wheels, grind };
     }
 
     private void Start()
     {
         Motor motor = GetComponent<Motor>();
         CarInput carInput = GetComponent<CarInput>();
-        foreach (BaseStuntDetector detector in new BaseStuntDetector[] { jump, flip, drift, wheels, grind })
+        foreach (BaseStuntDetector detector in detectors)
         {
             detector.Init(this, vp, vp.tr, vp.rb, carInput, motor);
             detector.SetMakeStrings(makeStrings);
@@ -159,7 +161,7 @@ public class StuntDetect : MonoBehaviour
     public void MakeStuntStrings(bool enabled)
     {
         makeStrings = enabled;
-        foreach (BaseStuntDetector detector in new BaseStuntDetector[] { jump, flip, drift, wheels, grind })
+        foreach (BaseStuntDetector detector in detectors)
         {
             detector.SetMakeStrings(enabled);
         }

@@ -32,7 +32,12 @@ public class Visual : Singleton<Visual>
 
 	private EffectsProfile CurrentProfile
 	{
-		get { return effectsProfiles[SavedIndex(PlayerData.EffectsSetting, effectsProfiles.Length, defaultEffectsProfile)]; }
+		get { return effectsProfiles[EffectsIndex]; }
+	}
+
+	private int EffectsIndex
+	{
+		get { return SavedIndex(PlayerData.EffectsSetting, effectsProfiles.Length, defaultEffectsProfile); }
 	}
 
 	private int QualityIndex
@@ -71,7 +76,7 @@ public class Visual : Singleton<Visual>
 
 	public void SetNextEffectsProfile()
 	{
-		PlayerData.EffectsSetting = (SavedIndex(PlayerData.EffectsSetting, effectsProfiles.Length, defaultEffectsProfile) + 1) % effectsProfiles.Length;
+		PlayerData.EffectsSetting = (EffectsIndex + 1) % effectsProfiles.Length;
 		if (OnPostProcessingProfileChanged != null)
 		{
 			OnPostProcessingProfileChanged();
