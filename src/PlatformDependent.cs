@@ -17,5 +17,5 @@ public static class PlatformDependent
     public static bool AllowPostProcessing { get { return true; } }
     public static bool AllowReplayRecording { get { return true; } }
     public static bool ShowSaveWriteWarning { get { return true; } }
-    public static bool LimitSaveWriteCalls { get { return true; } }
+    public static bool LimitSaveWriteCalls { get { return false; } }
 }

@@ -16,8 +16,10 @@ namespace Game.Tests
             return File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.txt"));
         }
 
+        // A save written by hand: the cloud copy of the run before is dropped, or it would be loaded over it.
         public void Save(string prefs)
         {
+            File.Delete(Path.Combine(DataDir, "CloudKeyValueStore.json"));
             File.WriteAllText(Path.Combine(DataDir, "PlayerPrefs.txt"), prefs);
         }
 

@@ -67,17 +67,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WritesAreBatchedAndShownWhileSaving()
+        public void EverySetIsWrittenAndShownWhileSaving()
         {
             using (HostProcess game = new HostProcess())
             {
-                string shown = game.Run("press settingsButton", "wait 2",
-                    "press Music", "press Music", "press Music", "press Music", "press Music", "screen",
-                    "wait 31", "press Music", "screen", "wait 2", "screen");
+                string shown = game.Run("press settingsButton", "wait 2", "screen", "press Music", "screen", "wait 2", "screen");
                 string[] parts = shown.Split("state ");
                 Assert.DoesNotContain("Saving...", parts[1]);
                 Assert.Contains("screen SavingWidgetUI\n  text savingText: Saving...", parts[2]);
                 Assert.DoesNotContain("Saving...", parts[3]);
+                Assert.Contains("\"muteMusic\":1", File.ReadAllText(Path.Combine(game.DataDir, "CloudKeyValueStore.json")));
             }
         }
 
