@@ -80,6 +80,7 @@ public class MenuState : StateWithData<MenuState.Data>
         // Stunts report to the arena, which a run's level reset sets up.
         ArenaEffectsManager.Instance.ResetVisuals();
         introductionUI.SetActive(true);
+        introduction.enabled = true;
         introduction.Initialize(menuCar, introductionUI);
         introduction.OnComplete = OnIntroductionComplete;
     }
@@ -97,6 +98,9 @@ public class MenuState : StateWithData<MenuState.Data>
             return;
         }
         introduction.OnComplete = null;
+        introduction.enabled = false;
+        // Stopped at its end it is completed, stopped before it a skip.
+        Analytics.TutorialIntroduction(0, PlayerData.HasCompletedIntroduction, !PlayerData.HasCompletedIntroduction);
         introduction.Deinitialize();
         introductionUI.SetActive(false);
         MenuCar menuCar = Car.Instance.MenuCar;

@@ -114,6 +114,8 @@ namespace Game.Tests
                 Assert.Contains("TimedGameplayStateMachine > TimedDriveState", screens[6]);
                 Assert.Contains("TimedGameplayStateMachine > BaseResetLevelState", screens[7]);
                 Assert.Contains("MenuState", screens[8]);
+                Assert.Contains("Analytics: tutorial_skip tutorial_id=Introduction", output);
+                Assert.DoesNotContain("tutorial_step", output);
                 Assert.DoesNotContain("Exception", output);
             }
         }
@@ -132,6 +134,7 @@ namespace Game.Tests
                 Assert.Contains("text introductionText: You're ready!", intro);
                 Assert.Contains("Analytics: tutorial_start tutorial_id=Introduction", intro);
                 Assert.Contains("Analytics: tutorial_step step_index=6, tutorial_id=Introduction", intro);
+                Assert.Contains("Analytics: tutorial_complete tutorial_id=Introduction", intro);
                 Assert.DoesNotContain("Exception", intro);
                 Assert.Equal(1f, Saved(game.Prefs(), "HasCompletedTutorial"));
 
