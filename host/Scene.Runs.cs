@@ -19,6 +19,12 @@ namespace Host
             spawn.position = new Vector3(0f, 20f, -40f);
             Transform cam = Make("FallingCam", introduction.transform, typeof(FallingCam)).transform;
             cam.position = new Vector3(0f, 15f, -55f);
+
+            // The debrief's coin balance, into which collected coins burst from a hidden template.
+            Transform briefing = canvas.Find("TimedBriefingUI");
+            UICoinsExplosion burst = Ui<UICoinsExplosion>("coinsExplosion", briefing);
+            burst.TweenTarget = Ui<Text>("coinAmountLabel", briefing).rectTransform;
+            Ui<Image>("templateCoin", burst.transform).gameObject.SetActive(false);
         }
     }
 }

@@ -29,6 +29,10 @@ public class TimedBriefingUI : GuiState
     private Button nextButton;
     [SerializeField]
     private Button coinDoublerButton;
+    [SerializeField]
+    private Text coinAmountLabel;
+    [SerializeField]
+    private UICoinsExplosion coinsExplosion;
 
     private readonly bool[] doubled = new bool[ChallengeManager.ActiveChallengeCount];
 
@@ -56,6 +60,16 @@ public class TimedBriefingUI : GuiState
         }
         nextButton.onClick.AddListener(Next);
         coinDoublerButton.onClick.AddListener(CoinDoubler);
+    }
+
+    protected override void OnActivate()
+    {
+        ShowCoinAmount();
+    }
+
+    private void ShowCoinAmount()
+    {
+        coinAmountLabel.text = NumberFormat.ScoreToString(Coins.Amount);
     }
 
     public void SetupDebrief()
@@ -88,6 +102,7 @@ public class TimedBriefingUI : GuiState
                 rewardLabels[i].transform.DOPunchScale(Vector3.one * 0.3f, 0.3f, 10, 1);
             }
         }
+        ShowCoinAmount();
     }
 
     private void ShowChallenge(int slot)
@@ -120,6 +135,9 @@ public class TimedBriefingUI : GuiState
         {
             OnChallengeCollected(reward, paid);
         }
+        // The coins burst from the button into the balance, which shows them once they are in.
+        coinsExplosion.OverrideStartPosition = collectButtons[slot].transform.position;
+        coinsExplosion.Explode(Mathf.Min(paid, 50), 0f, ShowCoinAmount);
     }
 
     private void Next()

@@ -33,13 +33,15 @@ namespace Game.Tests
                 string output = game.Run(Commands(
                     new[] { "press playButton", "action 0 42 1", "wait 1.5", "screen", "wait 1.5", "screen", "mouse 0", "screen", "wait 9", "screen" },
                     new[] { "action 0 0 1 1", "action 0 0 -1 1", "wait 50", "screen", "wait 3", "screen", "wait 2", "screen" },
-                    new[] { "press collect0", "press nextButton", "screen", "press exitButton", "wait 1", "screen" }));
+                    new[] { "press collect0", "wait 2", "screen", "press nextButton", "screen", "press exitButton", "wait 1", "screen" }));
                 string states = string.Join(" ", Regex.Matches(output, "TimedGameplayStateMachine > (\\w+)")
                     .Select(m => m.Groups[1].Value).Distinct());
                 Assert.Equal("BaseResetLevelState TimedBriefingState BaseCountdownState TimedDriveState GameOverState DebriefState ScoreState", states);
                 Assert.Matches("text timerLabel: 0:0[1-9]", output);
                 Assert.Contains("screen GameoverUI", output);
                 Assert.Contains("text progress0: 1/1", output);
+                Assert.Contains("FMOD event:/UI/CoinExplode", output);
+                Assert.Contains("text coinAmountLabel: 50", output);
                 Assert.DoesNotContain("continueButton", output);
                 Assert.Contains("state GameStateMachine > MenuState", output);
                 Assert.Contains("Analytics: game_start", output);
@@ -65,6 +67,7 @@ namespace Game.Tests
                 Assert.Contains("Appodeal: blank ad 3", output);
                 Assert.Contains("Appodeal: blank ad 128", output);
                 Assert.Contains("text messageLabel: Thanks for watching!", output);
+                Assert.Contains("text coinAmountLabel: 100", output);
                 Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
                 Assert.DoesNotContain("Exception", output);
 
