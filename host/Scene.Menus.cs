@@ -25,6 +25,17 @@ namespace Host
             Garage(canvas.Find("CarSelectionUI"));
             Stats(root.Find("GameStateMachine/StatsState").GetComponent<StatsState>(), canvas);
             Multiplayer(root.Find("GameStateMachine/MultiplayerGameplayStateMachine"), canvas);
+            Messages(root.Find("GameStateMachine/MenuState").GetComponent<MenuState>(), canvas);
+        }
+
+        // The menu message panel, copied for each message, and the one message: about spinning.
+        private static void Messages(MenuState menu, Transform canvas)
+        {
+            MenuMessageUI template = Ui<MenuMessageUI>("MenuMessageUI", canvas);
+            template.gameObject.SetActive(false);
+            Ui<Text>("openButtonText", Ui<Button>("openButton", template.transform).transform).text = "NEW";
+            Image spin = canvas.Find("MenuUI/spinButton").gameObject.AddComponent<Image>();
+            Set(menu, "messages", new[] { new MenuState.Message { Id = "message-spin", Highlights = new[] { spin } } });
         }
 
         private static void Garage(Transform screen)

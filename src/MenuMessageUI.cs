@@ -81,6 +81,8 @@ public class MenuMessageUI : MonoBehaviour
 		if (interactionBlocker != null) {
 			interactionBlocker.SetActive(true);
 		}
+		// An open before the slide-in has run stops it, or it would push the panel back out.
+		container.DOKill();
 		container.DOAnchorPosX(0, inOutDuration).SetEase(Ease.OutQuad).OnComplete(MessageOpenCompleted);
 	}
 	

@@ -1,3 +1,4 @@
+using System;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +12,15 @@ public class MenuState : StateWithData<MenuState.Data>
     public class Data : StateData
     {
         public MenuCar.SpawnPosition MenuCarSpawnPosition;
+    }
+
+    // A message shown once after a run; its texts are "<Id>-title" and "<Id>-body" in the
+    // translation data, and it highlights the menu buttons it is about.
+    [Serializable]
+    public class Message
+    {
+        public string Id;
+        public Image[] Highlights;
     }
 
     [SerializeField] private GameStateMachine gameStateMachine;
@@ -27,6 +37,9 @@ public class MenuState : StateWithData<MenuState.Data>
     [SerializeField] private CheatUI cheatUI;
     [SerializeField] private Introduction introduction;
     [SerializeField] private IntroductionUI introductionUI;
+    [SerializeField] private MenuMessageUI menuMessageTemplate;
+    [SerializeField] private Message[] messages;
+    private MenuMessageUI menuMessage;
 
     private void Awake()
     {
@@ -46,6 +59,11 @@ public class MenuState : StateWithData<MenuState.Data>
         {
             StartIntroduction(menuCar);
         }
+        if (PlayerData.SessionsSinceLastMessage > 0)
+        {
+            ShowNextMessage();
+        }
+        settingsUI.OnCreditsTapped += OnCreditsTapped;
         settingsUI.OnCheatsTapped += OnCheatsTapped;
         settingsUI.OnTutorialTapped += OnTutorialTapped;
         ReInput.ControllerConnectedEvent += CountPlayers;
@@ -59,6 +77,7 @@ public class MenuState : StateWithData<MenuState.Data>
 
     protected override void OnDeactivate()
     {
+        settingsUI.OnCreditsTapped -= OnCreditsTapped;
         settingsUI.OnCheatsTapped -= OnCheatsTapped;
         settingsUI.OnTutorialTapped -= OnTutorialTapped;
         ReInput.ControllerConnectedEvent -= CountPlayers;
@@ -70,6 +89,45 @@ public class MenuState : StateWithData<MenuState.Data>
         cheatUI.SetActive(false);
         menuUI.SetActive(false);
         StopIntroduction();
+        HideMessage();
+    }
+
+    // The first message not seen yet, over the menu; closing it marks it seen.
+    private void ShowNextMessage()
+    {
+        Message message = Array.Find(messages, m => !PlayerData.HasSeenMessage(m.Id));
+        if (message != null)
+        {
+            ShowMessage(message.Id, menuUI.transform, message.Highlights).OnClosed += () =>
+            {
+                PlayerData.SetMessageSeen(message.Id);
+                PlayerData.SessionsSinceLastMessage = 0;
+            };
+        }
+    }
+
+    private void OnCreditsTapped()
+    {
+        ShowMessage("credits", menuMessageTemplate.transform.parent, null).Open();
+    }
+
+    // A message panel serves once, so each message gets a copy of the template, gone when closed.
+    private MenuMessageUI ShowMessage(string id, Transform parent, Image[] highlights)
+    {
+        HideMessage();
+        menuMessage = Instantiate(menuMessageTemplate, parent);
+        LocalizationModel texts = Localization.Instance.LocalizationModel;
+        menuMessage.Setup(id, texts.GetText(id + "-title"), texts.GetText(id + "-body"), highlights);
+        menuMessage.OnClosed = HideMessage;
+        return menuMessage;
+    }
+
+    private void HideMessage()
+    {
+        if (menuMessage != null)
+        {
+            Destroy(menuMessage.gameObject);
+        }
     }
 
     // The first-run introduction runs over the menu with the menu car held in the air.

@@ -33,7 +33,8 @@ namespace Game.Tests
                 string output = game.Run(Commands(
                     new[] { "press playButton", "action 0 42 1", "wait 1.5", "screen", "wait 1.5", "screen", "mouse 0", "screen", "wait 9", "screen" },
                     new[] { "action 0 0 1 1", "action 0 0 -1 1", "wait 50", "screen", "wait 3", "screen", "wait 2", "screen" },
-                    new[] { "press collect0", "wait 2", "screen", "press nextButton", "screen", "press exitButton", "wait 1", "screen" }));
+                    new[] { "press collect0", "wait 2", "screen", "press nextButton", "screen", "press exitButton", "wait 1", "screen" },
+                    new[] { "press openButton", "press closeButton", "wait 1", "screen" }));
                 string states = string.Join(" ", Regex.Matches(output, "TimedGameplayStateMachine > (\\w+)")
                     .Select(m => m.Groups[1].Value).Distinct());
                 Assert.Equal("BaseResetLevelState TimedBriefingState BaseCountdownState TimedDriveState GameOverState DebriefState ScoreState", states);
@@ -52,6 +53,13 @@ namespace Game.Tests
                 string prefs = game.Prefs();
                 Assert.Equal(50f, Saved(prefs, "coinsAmount"));
                 Assert.True(Saved(prefs, "s_TutorialLevel") > 0f);
+
+                // Back in the menu a message shows until closed; once closed, never again.
+                string[] message = output.Split("pressed closeButton");
+                Assert.Contains("text titleText: Spin to win", message[0]);
+                Assert.DoesNotContain("titleText", message[1]);
+                game.Save(prefs.Replace("SessionsSinceLastMessage\t0", "SessionsSinceLastMessage\t1"));
+                Assert.DoesNotContain("titleText", game.Run("screen"));
             }
         }
 

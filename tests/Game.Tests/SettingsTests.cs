@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -17,11 +18,15 @@ namespace Game.Tests
             using (HostProcess game = new HostProcess())
             {
                 game.Save("i\tHasCompletedTutorial\t1\n");
-                string shown = game.Run("press settingsButton", "press Music", "press Effects", "press Effects", "screen", "press backButton", "screen",
+                string shown = game.Run("press settingsButton", "press Music", "press Effects", "press Effects", "screen",
+                    "press Credits", "wait 2", "screen", "press closeButton", "wait 1", "press backButton", "screen",
                     "press settingsButton", "press settingTemplate(Clone)/Tutorial", "wait 1", "screen");
                 Assert.Contains("text label: Music\n  text value: Off", shown);
                 Assert.Contains("text label: Effects\n  text value: Off", shown);
                 Assert.Contains("screen MenuUI", shown);
+                // The credits stay open until closed.
+                Assert.Single(Regex.Matches(shown, "text titleText: Credits\n  text bodyText: Made with Unity"));
+                Assert.DoesNotContain("UI/NewNotification", shown);
                 Assert.Contains("i\tmuteMusic\t1", game.Prefs());
                 Assert.Contains("i\tFX\t2", game.Prefs());
                 Assert.Contains("text introductionText: Welcome to the arena!", shown.Substring(shown.LastIndexOf("state ")));
