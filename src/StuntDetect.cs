@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// Runs the car's five stunt detectors each physics step and keeps the combo: detectors add to
 /// StreakScore, landed flips raise the multiplier, and once the car drives without stunting for
-/// comboBankTime the streak times the multiplier is banked into TotalScore. A crash loses it.
+/// comboBankTime the streak times the multiplier is banked into TotalScore. A crash loses it, and
+/// nothing is detected until the car is back on its wheels.
 /// </summary>
 public class StuntDetect : MonoBehaviour
 {
@@ -87,7 +88,7 @@ public class StuntDetect : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (!initialized || !DetectStunts)
+        if (!initialized || !DetectStunts || vp.Crashing)
         {
             return;
         }

@@ -75,6 +75,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimeRunningOutWithTheCarCrashedOnItsSideEndsTheRun()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                // The back flip leaves the car crashed on its side, no wheel grounded, still rocking.
+                string output = game.Run(Commands(StartRun,
+                    new[] { "wait 3.3", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 -1 0.1", "action 0 0 1 1", "wait 70", "screen" }));
+                Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
+            }
+        }
+
+        [Fact]
         public void FreeroamCountsTheClocksDrivenThroughAndPausesBackToTheMenu()
         {
             using (HostProcess game = new HostProcess())
