@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts down, then starts a new drive session.
+/// Counts down, keeping the briefing's challenges shown when ShowTarget is set, then starts a new
+/// drive session.
 /// </summary>
 public class BaseCountdownState : StateWithData<BaseCountdownState.Data>
 {
@@ -12,6 +13,18 @@ public class BaseCountdownState : StateWithData<BaseCountdownState.Data>
 
     [SerializeField]
     private float duration = 3f;
+    [SerializeField]
+    private TimedBriefingUI briefingUI;
+
+    protected override void OnActivate()
+    {
+        briefingUI.SetActive(stateData.ShowTarget);
+    }
+
+    protected override void OnDeactivate()
+    {
+        briefingUI.SetActive(false);
+    }
 
     protected override void OnActiveUpdate()
     {

@@ -2,11 +2,16 @@ using UnityEngine;
 
 public class TimedBriefingState : BaseBriefingState
 {
+    [SerializeField]
+    private TimedBriefingUI briefingUI;
+
     protected override void OnActivate()
     {
         // The challenge session starts before the base briefing activates;
         // TimedGameplayStateMachine stops it on deactivation.
         Level.Instance.ChallengeManager.StartGameSession();
+        briefingUI.SetupBriefing();
+        briefingUI.SetActive(true);
         base.OnActivate();
     }
 

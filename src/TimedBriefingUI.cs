@@ -65,7 +65,18 @@ public class TimedBriefingUI : GuiState
             doubled[i] = false;
             ShowChallenge(i);
         }
+        nextButton.gameObject.SetActive(true);
         selectOnControllerInput = nextButton.gameObject;
+    }
+
+    /// <summary>
+    /// Before the run: the session's challenges with nothing to press; a tap starts the run.
+    /// </summary>
+    public void SetupBriefing()
+    {
+        SetupDebrief();
+        nextButton.gameObject.SetActive(false);
+        SetCoinDoubleButtonActive(false);
     }
 
     public void SetCoinDoubleButtonActive(bool active)

@@ -37,6 +37,10 @@ namespace Game.Tests
                 string states = string.Join(" ", Regex.Matches(output, "TimedGameplayStateMachine > (\\w+)")
                     .Select(m => m.Groups[1].Value).Distinct());
                 Assert.Equal("BaseResetLevelState TimedBriefingState BaseCountdownState TimedDriveState GameOverState DebriefState ScoreState", states);
+                // The briefing and the countdown show this session's challenges with nothing to press; the drive closes them.
+                string[] screens = output.Split("state GameStateMachine >");
+                Assert.Equal(new[] { true, true, false }, screens.Skip(2).Take(3).Select(s => s.Contains("text progress1: 0/1")));
+                Assert.DoesNotContain("TimedBriefingUI/", screens[2]);
                 Assert.Matches("text timerLabel: 0:0[1-9]", output);
                 Assert.Contains("screen GameoverUI", output);
                 Assert.Contains("text progress0: 1/1", output);
