@@ -104,6 +104,8 @@ public class FreeroamDriveState : BaseDriveState
 
         VehicleParent vehicle = car.GetVehicleParent(0);
         vehicle.CarCollisionHandler.OnObstacleHit -= OnObstacleHit;
+        vehicle.StuntDetect.OnMultiplierIncreased -= OnMultiplierIncreased;
+        vehicle.StuntDetect.OnComboEnded -= OnComboEnded;
         vehicle.CameraController.OnCinematicStateChanged -= OnCameraCinematicStateChanged;
         vehicle.StuntDetect.DetectStunts = false;
     }
