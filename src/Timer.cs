@@ -12,7 +12,13 @@ public class Timer : MonoBehaviour
 	private bool running;
 	private bool finished;
 
-	public float TimeLeft { get; private set; }
+	// Counted in double: a float near a long duration (freeroam's day) drops part of each frame.
+	private double timeLeft;
+
+	public float TimeLeft
+	{
+		get { return (float)timeLeft; }
+	}
 
 	public float TimeElapsed
 	{
@@ -25,7 +31,7 @@ public class Timer : MonoBehaviour
 		this.onFinished = onFinished;
 		running = false;
 		finished = false;
-		TimeLeft = duration;
+		timeLeft = duration;
 	}
 
 	/// <summary>
@@ -33,7 +39,7 @@ public class Timer : MonoBehaviour
 	/// </summary>
 	public void Set()
 	{
-		TimeLeft = duration;
+		timeLeft = duration;
 		finished = false;
 		running = true;
 	}
@@ -60,7 +66,7 @@ public class Timer : MonoBehaviour
 		{
 			return;
 		}
-		TimeLeft += seconds;
+		timeLeft += seconds;
 		duration += seconds;
 	}
 
@@ -70,7 +76,7 @@ public class Timer : MonoBehaviour
 		{
 			return;
 		}
-		TimeLeft = 0f;
+		timeLeft = 0d;
 		running = false;
 		finished = true;
 		if (onFinished != null)
@@ -85,8 +91,8 @@ public class Timer : MonoBehaviour
 		{
 			return;
 		}
-		TimeLeft -= Time.deltaTime;
-		if (TimeLeft <= 0f)
+		timeLeft -= Time.deltaTime;
+		if (timeLeft <= 0d)
 		{
 			Finish();
 		}

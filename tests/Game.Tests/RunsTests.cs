@@ -97,13 +97,12 @@ namespace Game.Tests
             {
                 string output = game.Run(Commands(
                     new[] { "press modeButton", "press modeButton" }, StartRun,
-                    new[] { "wait 3.5", "screen", "action 0 0 1 0.35", "wait 2.5", "screen", "action 0 2 1", "screen", "press menuButton", "wait 2", "screen" }));
+                    new[] { "wait 3.5", "screen", "action 0 0 1 0.35", "wait 2.5", "screen", "wait 20", "screen", "action 0 2 1", "screen", "press menuButton", "wait 2", "screen" }));
                 Assert.Contains("text modeText: FREEROAM", output);
                 Assert.Contains("FreeroamGameplayStateMachine > FreeroamDriveState", output);
                 Assert.Contains("text clocksLabel: 0/3", output);
                 Assert.Contains("text clocksLabel: 1/3", output);
-                string[] times = Timers(output);
-                Assert.True(string.CompareOrdinal(times[0], times[1]) < 0, "freeroam time counts up: " + string.Join(",", times));
+                Assert.Equal(new[] { "0:00", "0:03", "0:23" }, Timers(output));
                 Assert.Contains("FreeroamGameplayStateMachine > PauseState", output);
                 Assert.EndsWith("MenuState", Regex.Matches(output, "state GameStateMachine > \\w+").Last().Value);
                 Assert.DoesNotContain("Exception", output);
