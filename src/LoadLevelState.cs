@@ -27,11 +27,12 @@ public class LoadLevelState : StateWithData<LoadLevelState.Data>
     {
         LevelName level = levelDataLibrary.GetLevelToLoad(stateData.LevelName);
         Debug.Log("Loading level " + level);
-        // Loading a level unloads the menu scene, and the menu car with it.
+        // Loading a level unloads the menu scene and the run's level, and their cars with them.
         if (car.MenuCar != null)
         {
             Destroy(car.MenuCar.gameObject);
         }
+        car.RemoveVehicles();
         loadingUI.SetActive(true);
     }
 
