@@ -38,6 +38,10 @@ namespace Game.Tests
                 string states = string.Join(" ", Regex.Matches(output, "TimedGameplayStateMachine > (\\w+)")
                     .Select(m => m.Groups[1].Value).Distinct());
                 Assert.Equal("BaseResetLevelState TimedBriefingState BaseCountdownState TimedDriveState GameOverState DebriefState ScoreState", states);
+                // The briefing and the countdown show this session's challenges with nothing to press; the drive closes them.
+                string[] screens = output.Split("state GameStateMachine >");
+                Assert.Equal(new[] { true, true, false }, screens.Skip(2).Take(3).Select(s => s.Contains("text progress1: 0/1")));
+                Assert.DoesNotContain("TimedBriefingUI/", screens[2]);
                 Assert.Matches("text timerLabel: 0:0[1-9]", output);
                 Assert.Contains("screen GameoverUI", output);
                 Assert.Contains("text progress0: 1/1", output);
@@ -86,19 +90,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimeRunningOutWithTheCarCrashedOnItsSideEndsTheRun()
+        {
+            using (HostProcess game = new HostProcess())
+            {
+                // The back flip leaves the car crashed on its side, no wheel grounded, still rocking.
+                string output = game.Run(Commands(StartRun,
+                    new[] { "wait 3.3", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 -1 0.1", "action 0 0 1 1", "wait 70", "screen" }));
+                Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
+            }
+        }
+
+        [Fact]
         public void FreeroamCountsTheClocksDrivenThroughAndPausesBackToTheMenu()
         {
             using (HostProcess game = new HostProcess())
             {
                 string output = game.Run(Commands(
                     new[] { "press modeButton", "press modeButton" }, StartRun,
-                    new[] { "wait 3.5", "screen", "action 0 0 1 0.35", "wait 2.5", "screen", "action 0 2 1", "screen", "press menuButton", "wait 2", "screen" }));
+                    new[] { "wait 3.5", "screen", "action 0 0 1 0.35", "wait 2.5", "screen", "wait 20", "screen", "action 0 2 1", "screen", "press menuButton", "wait 2", "screen" }));
                 Assert.Contains("text modeText: FREEROAM", output);
                 Assert.Contains("FreeroamGameplayStateMachine > FreeroamDriveState", output);
                 Assert.Contains("text clocksLabel: 0/3", output);
                 Assert.Contains("text clocksLabel: 1/3", output);
-                string[] times = Timers(output);
-                Assert.True(string.CompareOrdinal(times[0], times[1]) < 0, "freeroam time counts up: " + string.Join(",", times));
+                Assert.Equal(new[] { "0:00", "0:03", "0:23" }, Timers(output));
                 Assert.Contains("FreeroamGameplayStateMachine > PauseState", output);
                 Assert.EndsWith("MenuState", Regex.Matches(output, "state GameStateMachine > \\w+").Last().Value);
                 Assert.DoesNotContain("Exception", output);
