@@ -41,10 +41,11 @@ public class SpinState : State
         StartCoroutine(Spin(force));
     }
 
-    // A harder flick turns the wheel longer.
+    // The spin value turns the wheel at most a second longer: a swipe gives its length in pixels,
+    // the button a value from -1 to 1.
     private IEnumerator Spin(float force)
     {
-        yield return new WaitForSeconds(spinDuration + Mathf.Abs(force));
+        yield return new WaitForSeconds(spinDuration + Mathf.Clamp01(Mathf.Abs(force)));
         spinUI.SetSpinFinished(WinPrize());
         PlayerData.ForceWrite();
     }

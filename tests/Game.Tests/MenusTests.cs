@@ -97,6 +97,9 @@ namespace Game.Tests
                 Assert.Contains("state GameStateMachine > MenuState", output);
                 Assert.DoesNotContain("Exception", output);
                 Assert.Contains("i\tcoinsAmount\t4000", game.Prefs());
+
+                Save(game, "i\tcoinsAmount\t5000");
+                Assert.Contains("text spinButtonText: CONTINUE", game.Run("press spinButton", "swipe right", "wait 5", "screen"));
             }
         }
 
