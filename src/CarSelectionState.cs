@@ -76,6 +76,15 @@ public class CarSelectionState : State
             car.SetCarAvailable(data);
         }
         bool available = status != CarStatus.UNAVAILABLE;
+        // The upgrade window was filled for the car shown before, and a locked car is not dressed.
+        if (upgrading)
+        {
+            ShowUpgrades(false);
+        }
+        if (!available)
+        {
+            SetCustomizing(false);
+        }
         carSelectionUI.SetCar(data.Name);
         carSelectionUI.ShowStatusLabel(status != CarStatus.AVAILABLE);
         carSelectionUI.SetStatusLabel(Text(available ? "carselect-new-car" : "carselect-locked"));

@@ -61,8 +61,10 @@ namespace Game.Tests
                     "press customizationMenu/upgradeButton",
                     "press carUpgradeItemTemplate(Clone)/upgradeButton", "press carUpgradeItemTemplate(Clone)/upgradeButton",
                     "press carUpgradeItemTemplate(Clone)/downgradeButton", "wait 1", "screen",
-                    "press backButton", "press customizationButton", "press customizationWheelsButton", "press customizationRightArrow", "screen",
-                    "press backButton", "press backButton", "press customizationRightArrow", "action 0 42 1", "screen");
+                    // Stepping to the locked Valk closes the upgrade window filled for Logo (the buy is refused), and below the drawer.
+                    "press customizationRightArrow", "press carUpgradeItemTemplate(Clone)/upgradeButton", "press customizationLeftArrow",
+                    "press customizationButton", "press customizationWheelsButton", "press customizationRightArrow", "screen",
+                    "press backButton", "press customizationRightArrow", "action 0 42 1", "screen");
                 string[] parts = output.Split("state GameStateMachine");
                 Assert.Contains("text statusLabel: New car!\n  text carLabel: Logo", parts[1]);
                 Assert.Contains("text priceLabel: 2,000", parts[2]);
@@ -71,6 +73,7 @@ namespace Game.Tests
                 // A locked car is shown but cannot be taken.
                 Assert.Contains("> CarSelectionState", parts[4]);
                 Assert.Contains("text statusLabel: Locked\n  text carLabel: Valk", parts[4]);
+                Assert.DoesNotContain("customizationWheelsButton", parts[4]);
                 Assert.DoesNotContain("Exception", output);
                 string saved = game.Prefs();
                 Assert.Contains("i\tcoinsAmount\t3500", saved);
