@@ -23,6 +23,7 @@ namespace Host
             }
 
             Garage(canvas.Find("CarSelectionUI"));
+            Crate(root);
             Stats(root.Find("GameStateMachine/StatsState").GetComponent<StatsState>(), canvas);
             Multiplayer(root.Find("GameStateMachine/MultiplayerGameplayStateMachine"), canvas);
         }
@@ -51,6 +52,23 @@ namespace Host
             Set(item, "ActiveColor", Color.green);
             Set(item, "InactiveColor", Color.yellow);
             Set(item, "DisabledColor", Color.black);
+        }
+
+        // The crate a newly won car is revealed in: the garage clones it around the car and opens it.
+        private static void Crate(Transform root)
+        {
+            GameObject crate = Make("UnlockBox", root, typeof(UnlockBox));
+            crate.SetActive(false);
+            Set(crate.GetComponent<UnlockBox>(), "explosionForce", 600f);
+            Set(crate.GetComponent<UnlockBox>(), "upForce", 5f);
+            Set(crate.GetComponent<UnlockBox>(), "vibrationAmount", 0.5f);
+            Make("explosionPosition", crate.transform);
+            Make("explosionParticles", crate.transform, typeof(ParticleSystem));
+            for (int i = 0; i < 4; i++)
+            {
+                Vector3 side = i < 2 ? new Vector3(i == 0 ? -1.1f : 1.1f, 0f, 0f) : new Vector3(0f, 0f, i == 2 ? -2.3f : 2.3f);
+                Box("Wall" + i, crate.transform, side, i < 2 ? new Vector3(0.2f, 2f, 4.4f) : new Vector3(2.4f, 2f, 0.2f), "Untagged", 0).AddComponent<Rigidbody>();
+            }
         }
 
         private static void Stats(StatsState state, Transform canvas)

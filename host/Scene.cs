@@ -247,17 +247,6 @@ namespace Host
                 clock.GetComponent<BoxCollider>().isTrigger = true;
                 Set(clock.AddComponent<Collectible>(), "subject", Collectible.Type.Clock);
             }
-            GameObject crate = Make("UnlockBox", root, typeof(UnlockBox));
-            crate.transform.position = new Vector3(-40f, 0f, -20f);
-            Set(crate.GetComponent<UnlockBox>(), "explosionForce", 600f);
-            Set(crate.GetComponent<UnlockBox>(), "upForce", 5f);
-            Set(crate.GetComponent<UnlockBox>(), "vibrationAmount", 0.5f);
-            Make("explosionPosition", crate.transform);
-            Make("explosionParticles", crate.transform, typeof(ParticleSystem));
-            for (int i = 0; i < 4; i++)
-            {
-                Box("Wall" + i, crate.transform, new Vector3(-40f + (i - 1.5f), 1f, -20f), new Vector3(1f, 2f, 0.2f), "Untagged", 0).AddComponent<Rigidbody>();
-            }
             GameObject falcon = Box("UnlockFalcon", root, new Vector3(60f, 1f, 60f), new Vector3(6f, 4f, 6f), "Untagged", 0);
             falcon.GetComponent<BoxCollider>().isTrigger = true;
             falcon.AddComponent<UnlockFalcon>();

@@ -10,6 +10,7 @@ public class CarSelectionState : State
     [SerializeField] private CarSelectionUI carSelectionUI;
     [SerializeField] private LevelDataLibrary levelDataLibrary;
     [SerializeField] private Car car;
+    [SerializeField] private UnlockBox unlockBox;
 
     private int shownCar;
     private CustomizationCategory category;
@@ -74,6 +75,10 @@ public class CarSelectionState : State
         if (status == CarStatus.UNLOCKABLE)
         {
             car.SetCarAvailable(data);
+            // The won car stands in a crate that opens once it is awake.
+            UnlockBox crate = Instantiate(unlockBox, car.MenuCar.transform.position, car.MenuCar.transform.rotation);
+            crate.gameObject.SetActive(true);
+            crate.Invoke("Unlock", 0.5f);
         }
         bool available = status != CarStatus.UNAVAILABLE;
         // The upgrade window was filled for the car shown before, and a locked car is not dressed.

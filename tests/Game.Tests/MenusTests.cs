@@ -74,6 +74,7 @@ namespace Game.Tests
                 Assert.Contains("> CarSelectionState", parts[4]);
                 Assert.Contains("text statusLabel: Locked\n  text carLabel: Valk", parts[4]);
                 Assert.DoesNotContain("customizationWheelsButton", parts[4]);
+                Assert.Contains("FMOD event:/UI/OpenCrate", output);
                 Assert.DoesNotContain("Exception", output);
                 string saved = game.Prefs();
                 Assert.Contains("i\tcoinsAmount\t3500", saved);
