@@ -323,6 +323,10 @@ public class Car : Singleton<Car>
     {
         CarData data = cars[GetCarIndexForPlayer(player)];
         VehicleParent vp = Instantiate(data.Prefab, position, rotation);
+        CarUpgradeData[] upgrades = PlayerData.GetCarUpgrades(data.Id);
+        vp.GetComponent<Motor>().power = Upgraded(upgrades, CarUpgradeType.EnginePower, CarConfigurationType.EnginePower, false);
+        vp.GetComponent<Motor>().boostBurnRate = Upgraded(upgrades, CarUpgradeType.Boost, CarConfigurationType.BoostBurnRate, true);
+        vp.GetComponent<FlipControl>().flipPower = Upgraded(upgrades, CarUpgradeType.FlipPower, CarConfigurationType.FlipPower, false);
         vp.gameObject.SetActive(true);
         vp.CarName = data.Name;
         vp.CarInput.Initialize(player);
@@ -335,6 +339,17 @@ public class Car : Singleton<Car>
             vp.StuntDetect.Tutorial = tutorial;
         }
         return vp;
+    }
+
+    /// <summary>
+    /// An upgrade's setting over its ConfigData range, level 0 at one end and MaxLevel at the other:
+    /// a setting that is better low (falling) starts at the top.
+    /// </summary>
+    private static float Upgraded(CarUpgradeData[] upgrades, CarUpgradeType type, CarConfigurationType setting, bool falling)
+    {
+        Vector2 range = ConfigData.GetMinMax(setting);
+        float level = (float)System.Array.Find(upgrades, u => u.Type == type).Current / CarUpgradeData.MaxLevel;
+        return Mathf.Lerp(range.x, range.y, falling ? 1f - level : level);
     }
 
     public void RemoveVehicles()

@@ -298,7 +298,7 @@ public class VehicleParent : MonoBehaviour
         float drive = -forwardSpeed * rollingDrag;
         if (accelInput > 0f && forwardSpeed < maxSpeed)
         {
-            drive += accelInput * acceleration;
+            drive += accelInput * acceleration * motor.power;
         }
         if (brakeInput > 0f)
         {
@@ -308,7 +308,7 @@ public class VehicleParent : MonoBehaviour
             }
             else if (forwardSpeed > -maxReverseSpeed)
             {
-                drive -= brakeInput * acceleration;
+                drive -= brakeInput * acceleration * motor.power;
             }
         }
         if (ebrakeInput > 0f)

@@ -1,8 +1,9 @@
-// Stand-in for the vehicle physics asset's Motor: the engine's inputs and its boost reserve
+// Stand-in for the vehicle physics asset's Motor: the engine's power, inputs and boost reserve
 using UnityEngine;
 
 public class Motor : MonoBehaviour
 {
+    public float power = 1f;
     public float boost = 1f;
     public float maxBoost = 1f;
     public float boostBurnRate = 0.25f;

@@ -47,7 +47,7 @@ namespace Game.Tests
         {
             using (HostProcess game = Game())
             {
-                string output = game.Run(Run("action 0 27 1 2", "wait 0.97", "action 0 12 1 0.1", "wait 2.2", "screen", "wait 2.5", "screen"));
+                string output = game.Run(Run("action 0 27 1 2", "wait 0.4", "action 0 12 0.14 0.1", "wait 2.2", "screen", "wait 2.5", "screen"));
                 Assert.Contains("x2 Clean landing x5", output);
                 Assert.Contains("text timerLabel: 0:57", output);
                 Assert.DoesNotContain("text scoreLabel: 0\n", output.Substring(output.LastIndexOf("screen HudUI")));
@@ -142,6 +142,28 @@ namespace Game.Tests
             {
                 Rewired.ReInput.SetAction(0, 35, 0f);
                 Rewired.ReInput.SetAction(0, 36, 0f);
+                game.Quit();
+            }
+        }
+
+        // Engine bought in the garage: the same seconds of a run give more speed.
+        [Fact]
+        public void ARunWithEngineBoughtAcceleratesFasterThanWithout()
+        {
+            GameHost game = StartRun();
+            try
+            {
+                game.Wait(1f);
+                float without = Car.Instance.GetVehicleParent(0).velMag;
+                Coins.Add(500);
+                foreach (string command in new[] { "action 0 2 1", "press menuButton", "wait 4", "press playButton", "press upgradeButton", "press carUpgradeItemTemplate(Clone)/upgradeButton", "press backButton", "action 0 42 1", "wait 4", "mouse 0", "wait 3.5", "wait 1" })
+                {
+                    game.Command(command);
+                }
+                Assert.InRange(Car.Instance.GetVehicleParent(0).velMag / without, 1.2f, 1.5f);
+            }
+            finally
+            {
                 game.Quit();
             }
         }
