@@ -217,8 +217,9 @@ namespace Host
 
         private static CollectibleBaja Checkpoint(Transform root)
         {
+            // Cloned and only moved, so the template is an active one kept far below the arena.
             GameObject go = Make("CheckpointPrefab", root);
-            go.SetActive(false);
+            go.transform.position = Vector3.down * 1000f;
             go.AddComponent<BoxCollider>().isTrigger = true;
             return go.AddComponent<CollectibleBaja>();
         }

@@ -168,10 +168,11 @@ namespace UnityEngine
             }
         }
 
+        // A behaviour switched on during a pass gets its first call in the next one.
         static void Call(string message)
         {
-            foreach (var mb in Behaviours.ToArray())
-                if (mb.m_Started && mb.isActiveAndEnabled && Messages.Has(mb, message)) Messages.Send(mb, message, null);
+            foreach (var mb in Behaviours.FindAll(b => b.m_Started && b.isActiveAndEnabled))
+                if (mb.isActiveAndEnabled && Messages.Has(mb, message)) Messages.Send(mb, message, null);
         }
 
         internal static void SendToAll(string message, object arg)

@@ -22,31 +22,36 @@ namespace Game.Tests
                     // P3 steps onto a locked car, where ready is refused, then back.
                     "action 2 40 1", "action 0 42 1", "action 1 42 1", "action 2 42 1", "screen",
                     "action 2 40 -1", "action 2 42 1", "wait 3.5",
-                    // Mode left and right: Baja is the one mode shipped; then down to the time limit, +1.
-                    "action 0 40 1", "action 0 40 -1", "action 0 41 -1", "action 0 40 1", "screen",
+                    // One cancel goes back one screen; all ready again.
+                    "action 0 43 1", "screen", "action 0 42 1", "action 1 42 1", "action 2 42 1", "wait 3.5",
+                    // Mode left and right: Baja is the one mode shipped; then down to the time limit, +2.
+                    "action 0 40 1", "action 0 40 -1", "action 0 41 -1", "action 0 40 1", "action 0 40 1", "screen",
                     "press controllerWindow/previousButton", "press controllerWindow/previousButton", "screen",
                     "press playButton", "wait 4", "screen",
-                    "wait 63", "screen",
+                    // P2 steers through the first checkpoint, far off.
+                    "action 1 0 -1 0.75", "wait 10", "action 1 0 0.325", "wait 112", "screen",
                     "press retryButton", "wait 3", "screen");
                 string[] parts = output.Split("state GameStateMachine");
                 Assert.Equal(3, Regex.Matches(parts[1], "text playerTemplate\\(Clone\\): P").Count);
                 Assert.Contains("> MultiplayerCarSelectionState", parts[2]);
                 Assert.Contains("text playerLabel: P3\n  text carLabel: Logo", parts[2]);
                 Assert.Contains("text continueLabel: Waiting for players", parts[2]);
-                Assert.Contains("> MultiplayerSetupState", parts[3]);
-                Assert.Contains("text modeNameLabel: Baja", parts[3]);
-                Assert.Contains("text timeLimitLabel: 1 min", parts[3]);
-                Assert.Contains("text slide: Steer with the left stick", parts[4]);
-                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerDriveState", parts[5]);
-                Assert.Equal(3, Regex.Matches(parts[5], "text scoreLabel: 0/10").Count);
-                Assert.Matches("text timeRemainingLabel: (1:00|0:5[0-9])", parts[5]);
-                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerGameOverState", parts[6]);
-                Assert.Contains("text placeLabel: 3.", parts[6]);
-                Assert.Contains("button Scene/Canvas/MultiplayerGameOverUI/setupButton", parts[6]);
-                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerDriveState", parts[7]);
+                Assert.Contains("> MultiplayerCarSelectionState", parts[3]);
+                Assert.Contains("> MultiplayerSetupState", parts[4]);
+                Assert.Contains("text modeNameLabel: Baja", parts[4]);
+                Assert.Contains("text timeLimitLabel: 2 min", parts[4]);
+                Assert.Contains("text slide: Steer with the left stick", parts[5]);
+                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerDriveState", parts[6]);
+                Assert.Equal(3, Regex.Matches(parts[6], "text scoreLabel: 0/10").Count);
+                Assert.Matches("text timeRemainingLabel: (2:00|1:5[0-9])", parts[6]);
+                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerGameOverState", parts[7]);
+                Assert.Matches("text placeLabel: 1.\n  text playerLabel: .*\\(P2\\)\n  text scoreLabel: 1\n", parts[7]);
+                Assert.Contains("text placeLabel: 3.", parts[7]);
+                Assert.Contains("button Scene/Canvas/MultiplayerGameOverUI/setupButton", parts[7]);
+                Assert.Contains("MultiplayerGameplayStateMachine > MultiplayerDriveState", parts[8]);
                 Assert.DoesNotContain("Exception", output);
                 Assert.Contains("i\tMultiplayerSelectedMode\t2", game.Prefs());
-                Assert.Contains("f\tMultiplayerHighscore_", game.Prefs());
+                Assert.Contains("f\tMultiplayerHighscore_TutorialLevel\t1000", game.Prefs());
             }
         }
 
