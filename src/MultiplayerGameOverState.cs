@@ -23,6 +23,8 @@ public class MultiplayerGameOverState : StateWithData<MultiplayerGameOverState.D
     private CameraManager cameraManager;
     [SerializeField]
     private Car carManager;
+    [SerializeField]
+    private DetectInput detectInput;
 
     protected override void OnActivate()
     {
@@ -57,6 +59,8 @@ public class MultiplayerGameOverState : StateWithData<MultiplayerGameOverState.D
 
     private void OnExitClicked()
     {
+        detectInput.SetPlayerInputContext(DetectInput.InputContext.Singleplayer);
+        detectInput.SetActivePlayerCount(1);
         // Players who can unlock a car are sent to car selection first; otherwise the
         // single-player level reloads and continues to the menu.
         if (Singleton<Car>.Instance.AnyUnlockable())

@@ -14,6 +14,8 @@ public class PauseState : State
     private SwitchControlGuideUI controlsUI;
     [SerializeField]
     private LevelDataLibrary levelDataLibrary;
+    [SerializeField]
+    private DetectInput detectInput;
 
     protected override void OnActivate()
     {
@@ -69,6 +71,8 @@ public class PauseState : State
 
     private void OnTapMenu()
     {
+        detectInput.SetPlayerInputContext(DetectInput.InputContext.Singleplayer);
+        detectInput.SetActivePlayerCount(1);
         gameStateMachine.GotoState<LoadLevelState, LoadLevelState.Data>(new LoadLevelState.Data()
         {
             LevelName = levelDataLibrary.GetSinglePlayerLevelToLoad(),

@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using Host;
 using Xunit;
 
 namespace Game.Tests
@@ -117,6 +119,32 @@ namespace Game.Tests
                 Assert.Contains("text labelText: Highscore\n  text valueText: 777", parts[2]);
                 Assert.Contains("> MenuState", parts[3]);
                 Assert.DoesNotContain("Exception", output);
+            }
+        }
+    }
+
+    [Collection("InProcess")]
+    public class MenusInProcessTests
+    {
+        [Fact]
+        public void ExitAfterAMultiplayerMatchGivesEveryJoystickBackToPlayerOne()
+        {
+            Environment.SetEnvironmentVariable("REKT_DATA_DIR", Directory.CreateTempSubdirectory("rekt-test").FullName);
+            GameHost game = GameHost.Start();
+            try
+            {
+                foreach (string command in new[] { "joystick connect", "joystick connect", "press multiplayerButton", "action 0 42 1", "action 1 42 1", "wait 3.5",
+                    "action 0 41 -1", "action 0 40 1", "press playButton", "wait 67", "press exitButton", "wait 2" })
+                {
+                    game.Command(command);
+                }
+                Assert.Contains("> MenuState", game.Screen());
+                Assert.Equal(DetectInput.InputContext.Singleplayer, DetectInput.PlayerInputContext);
+                Assert.Equal(2, Rewired.ReInput.players.GetPlayer(0).controllers.joystickCount);
+            }
+            finally
+            {
+                game.Quit();
             }
         }
     }
