@@ -46,6 +46,8 @@ public class MultiplayerDriveState : BaseDriveState
         for (int i = 0; i < car.ActiveCarCount; i++)
         {
             car.GetVehicleParent(i).StuntDetect.DetectStunts = true;
+            car.GetVehicleParent(i).StuntDetect.OnMultiplierIncreased += OnMultiplierIncreased;
+            car.GetVehicleParent(i).StuntDetect.OnComboEnded += OnComboEnded;
         }
         base.OnActivate();
     }
@@ -53,6 +55,11 @@ public class MultiplayerDriveState : BaseDriveState
     protected override void OnDeactivate()
     {
         base.OnDeactivate();
+        for (int i = 0; i < car.ActiveCarCount; i++)
+        {
+            car.GetVehicleParent(i).StuntDetect.OnMultiplierIncreased -= OnMultiplierIncreased;
+            car.GetVehicleParent(i).StuntDetect.OnComboEnded -= OnComboEnded;
+        }
         timer.Pause();
         driveUI.SetActive(false);
     }
@@ -82,6 +89,16 @@ public class MultiplayerDriveState : BaseDriveState
         }
         int seconds = Mathf.CeilToInt(timer.TimeLeft);
         driveUI.UpdateTimeRemainingText(string.Format("{0}:{1:00}", seconds / 60, seconds % 60));
+    }
+
+    private void OnMultiplierIncreased(int playerId, int increment, int currentMultiplier)
+    {
+        ArenaEffectsManager.Instance.ReportMultiplier(playerId, currentMultiplier);
+    }
+
+    private void OnComboEnded(int playerId, bool success)
+    {
+        ArenaEffectsManager.Instance.ResetMultiplier(playerId, success);
     }
 
     private void OnGameModeFinished(List<MultiplayerRankingData> ranking)
