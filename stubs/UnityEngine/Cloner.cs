@@ -100,6 +100,8 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(CompilerGeneratedAttribute), false) && !engine) continue;
+                    // As in Unity, a renderer's clone gets a material of its own on first use.
+                    if (t == typeof(Renderer) && f.Name == "m_Instanced") continue;
                     if (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly) list.Add(f);
                 }
             }
