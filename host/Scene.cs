@@ -157,7 +157,7 @@ namespace Host
             go.AddComponent<Rigidbody>().mass = 1000f;
             go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 0.8f, 4f);
             go.AddComponent<Motor>();
-            go.AddComponent<FlipControl>().flipPower = 5f;
+            go.AddComponent<FlipControl>().flipPower = 40f;
             VehicleParent vp = go.AddComponent<VehicleParent>();
             go.AddComponent<CarInput>();
             Set(go.GetComponent<CarInput>(), "steerInputCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));

@@ -47,7 +47,7 @@ namespace Game.Tests
         {
             using (HostProcess game = Game())
             {
-                string output = game.Run(Run("action 0 27 1 2", "wait 0.4", "action 0 12 0.14 0.1", "wait 2.2", "screen", "wait 2.5", "screen"));
+                string output = game.Run(Run("action 0 27 1 2", "wait 0.08", "action 0 12 1 0.1", "wait 2.8", "screen", "wait 2.5", "screen"));
                 Assert.Contains("x2 Clean landing x5", output);
                 Assert.Contains("text timerLabel: 0:57", output);
                 Assert.DoesNotContain("text scoreLabel: 0\n", output.Substring(output.LastIndexOf("screen HudUI")));

@@ -90,13 +90,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TimeRunningOutWithTheCarCrashedOnItsSideEndsTheRun()
+        public void TimeRunningOutWithTheCarCrashedEndsTheRun()
         {
             using (HostProcess game = new HostProcess())
             {
-                // The back flip leaves the car crashed on its side, no wheel grounded, still rocking.
+                // The front flip leaves the car crashed, no wheel grounded, still moving.
                 string output = game.Run(Commands(StartRun,
-                    new[] { "wait 3.3", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 -1 0.1", "action 0 0 1 1", "wait 70", "screen" }));
+                    new[] { "wait 4.275", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 1 0.1", "action 0 0 1 1", "wait 70", "screen" }));
                 Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
             }
         }
