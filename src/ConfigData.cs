@@ -106,7 +106,7 @@ public static class ConfigData
             case CarConfigurationType.SuspensionDistance:
                 return new Color(0.1f, 0.3f, 0.4f);
             case CarConfigurationType.SuspensionHardContactForce:
-                return new Color(0.1f, 0.3f, 0.3f);
+                return new Color(0.1f, 0.3f, 0.5f);
             case CarConfigurationType.WheelsFrontForwardFriction:
                 return new Color(0.1f, 0.2f, 0.1f);
             case CarConfigurationType.WheelsFrontSidewaysFriction:

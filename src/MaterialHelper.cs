@@ -308,7 +308,7 @@ public static class MaterialHelper
             {
                 Vector3 vector3_4 = transform.TransformPoint(vertices[length]);
                 Vector3 vector3_5 = vector3_4 - origin;
-                Vector3 vector3_6 = MaterialHelper.ProjectVector(vector3_5, vector3_2);
+                Vector3 vector3_6 = MaterialHelper.ProjectVector(vector3_5, forward);
                 Vector3 v2 = origin + vector3_6;
                 Vector3 projection = vector3_4 - v2;
                 Vector3 normalized1 = MaterialHelper.ProjectVector(projection, vector3_2);

@@ -226,6 +226,7 @@ namespace Game.Tests
             Assert.Equal(1f, F.PowNatural(5f, -2));
             Assert.Equal(-3f, F.MaxAbs(-3f, 2f));
             Assert.Equal(new Vector2(40f, 60f), ConfigData.GetMinMax(CarConfigurationType.FlipPower));
+            Assert.Equal(new Color(0.1f, 0.3f, 0.5f), ConfigData.MetricColor(CarConfigurationType.SuspensionHardContactForce));
             Assert.Equal(768, (int)PhysicsHelper.IndexesToLayerMask(new[] { 8, 9 }));
             Assert.Equal(new[] { 8, 9 }, PhysicsHelper.LayerMaskToIndexes(768));
             Assert.Equal(512, (int)PhysicsHelper.NameToLayerMask("Ground"));
@@ -242,6 +243,10 @@ namespace Game.Tests
             Assert.Equal("Unlit/Texture", renderer.materials[0].shader.name);
             MaterialHelper.RestoreMaterials(backup);
             Assert.Equal("Standard", renderer.materials[0].shader.name);
+            MeshFilter quad = target.AddComponent<MeshFilter>();
+            quad.mesh.vertices = new[] { new Vector3(1f, 1f, 0f), new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 0f), new Vector3(3f, 2f, 0f) };
+            MaterialHelper.mapUV_Planar(target, Vector3.zero, Vector3.forward, 0f);
+            Assert.Equal("(0.0, 0.0) (1.0, 0.0) (0.0, 1.0) (1.0, 1.0)", string.Join(" ", quad.mesh.uv2));
 
             UnityEngine.PostProcessing.MaterialFactory factory = new UnityEngine.PostProcessing.MaterialFactory();
             Assert.Same(factory.Get("Unlit/Color"), factory.Get("Unlit/Color"));
