@@ -83,10 +83,12 @@ namespace Host
             VehicleParent prefab = CarPrefab(root);
             Set(car, "cars", new[]
             {
-                new CarData { Id = "rocket", Name = "Rocket", Type = CarType.All, Prefab = prefab, AvailableFromStart = true },
-                new CarData { Id = "logo", Name = "Logo", Type = CarType.All, Prefab = prefab, ScoreToWin = 5000 },
+                new CarData { Id = "buggy", Name = "Buggy", Type = CarType.All, Prefab = prefab, AvailableFromStart = true },
+                new CarData { Id = "truck", Name = "Truck", Type = CarType.All, Prefab = prefab, ScoreToWin = 5000 },
                 new CarData { Id = "valk", Name = "Valk", Type = CarType.Special, Prefab = prefab },
                 new CarData { Id = "adamski", Name = "Adamski", Type = CarType.Special, Prefab = prefab },
+                new CarData { Id = "rocket", Name = "Rocket", Type = CarType.Special, Prefab = prefab },
+                new CarData { Id = "logo", Name = "Logo", Type = CarType.Special, Prefab = prefab },
             });
             Set(car, "cameraPrefab", CameraPrefab(root));
             Transform[] spawns = new Transform[4];

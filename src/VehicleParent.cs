@@ -75,6 +75,7 @@ public class VehicleParent : MonoBehaviour
     private float pitchInput;
     private float yawInput;
     private float rollInput;
+    private bool reachedTopSpeed;
 
     public Wheel[] Wheels { get; private set; }
     public CarInput CarInput { get; private set; }
@@ -209,6 +210,10 @@ public class VehicleParent : MonoBehaviour
     {
         if (crashing && !Crashing)
         {
+            if (StuntDetect.ComboActive)
+            {
+                Singleton<Score>.Instance.GameServices.UnlockAchievement(Achievement.REKT);
+            }
             StuntDetect.Crash();
             if (shakeCamera && CameraController != null)
             {
@@ -436,6 +441,11 @@ public class VehicleParent : MonoBehaviour
     private void ReadState()
     {
         localVelocity = tr.InverseTransformDirection(rb.velocity);
+        if (!reachedTopSpeed && localVelocity.z >= maxSpeed)
+        {
+            reachedTopSpeed = true;
+            Singleton<Score>.Instance.GameServices.UnlockAchievement(Achievement.Supersonic);
+        }
         localAngularVel = tr.InverseTransformDirection(rb.angularVelocity);
         velMag = rb.velocity.magnitude;
         VelocityTracker = rb.velocity;

@@ -67,6 +67,22 @@ namespace Game.Tests
                 Assert.Contains("i\tstatus_valk\t1", game.Prefs());
             }
         }
+
+        [Fact]
+        public void InClassicModeTopSpeedWinsTheRocketAndACrashTheLogoOnce()
+        {
+            using (HostProcess game = Game())
+            {
+                const string Won = "FMOD event:/World/WinCarDuringGame";
+                Assert.Contains(Won, game.Run(new[] { "press modeButton" }.Concat(Run("wait 10")).ToArray()));
+                Assert.Contains("i\tstatus_rocket\t1", game.Prefs());
+                // Boosted to top speed again, then rolled into a crash: only the logo is won.
+                string[] crash = Run("action 0 27 1 2", "wait 1.3", "action 0 11 -1 0.1", "wait 4");
+                Assert.Equal(2, game.Run(crash).Split(Won).Length);
+                Assert.Contains("i\tstatus_logo\t1", game.Prefs());
+                Assert.DoesNotContain(Won, game.Run(crash));
+            }
+        }
     }
 
     [Collection("InProcess")]

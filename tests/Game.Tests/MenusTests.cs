@@ -31,7 +31,7 @@ namespace Game.Tests
                 string[] parts = output.Split("state GameStateMachine");
                 Assert.Equal(3, Regex.Matches(parts[1], "text playerTemplate\\(Clone\\): P").Count);
                 Assert.Contains("> MultiplayerCarSelectionState", parts[2]);
-                Assert.Contains("text playerLabel: P3\n  text carLabel: Logo", parts[2]);
+                Assert.Contains("text playerLabel: P3\n  text carLabel: Truck", parts[2]);
                 Assert.Contains("text continueLabel: Waiting for players", parts[2]);
                 Assert.Contains("> MultiplayerSetupState", parts[3]);
                 Assert.Contains("text modeNameLabel: Baja", parts[3]);
@@ -55,7 +55,7 @@ namespace Game.Tests
         {
             using (HostProcess game = new HostProcess())
             {
-                Save(game, "i\tcoinsAmount\t5000", "i\tstatus_logo\t1", "i\tcustomizationWonWheelswheels-spoked\t1");
+                Save(game, "i\tcoinsAmount\t5000", "i\tstatus_truck\t1", "i\tcustomizationWonWheelswheels-spoked\t1");
                 string output = game.Run(
                     "press playButton", "screen",
                     "press customizationMenu/upgradeButton",
@@ -64,7 +64,7 @@ namespace Game.Tests
                     "press backButton", "press customizationButton", "press customizationWheelsButton", "press customizationRightArrow", "screen",
                     "press backButton", "press backButton", "press customizationRightArrow", "action 0 42 1", "screen");
                 string[] parts = output.Split("state GameStateMachine");
-                Assert.Contains("text statusLabel: New car!\n  text carLabel: Logo", parts[1]);
+                Assert.Contains("text statusLabel: New car!\n  text carLabel: Truck", parts[1]);
                 Assert.Contains("text priceLabel: 2,000", parts[2]);
                 Assert.Contains("text coinAmountLabel: 3,500", parts[2]);
                 Assert.Contains("text customizationLabel: wheels-spoked", parts[3]);
@@ -74,9 +74,9 @@ namespace Game.Tests
                 Assert.DoesNotContain("Exception", output);
                 string saved = game.Prefs();
                 Assert.Contains("i\tcoinsAmount\t3500", saved);
-                Assert.Contains("i\tstatus_logo\t2", saved);
-                Assert.Contains("s\tupgrades_logo\tEnginePower,1,2|Boost,0,0|FlipPower,0,0", saved);
-                Assert.Contains("s\tCarCustom_logoWheels\twheels-spoked", saved);
+                Assert.Contains("i\tstatus_truck\t2", saved);
+                Assert.Contains("s\tupgrades_truck\tEnginePower,1,2|Boost,0,0|FlipPower,0,0", saved);
+                Assert.Contains("s\tCarCustom_truckWheels\twheels-spoked", saved);
             }
         }
 
