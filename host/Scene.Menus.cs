@@ -119,7 +119,7 @@ namespace Host
             Set(amount, "playerTemplate", icon.gameObject);
 
             Transform setup = canvas.Find("MultiplayerSetupUI");
-            Button[] rows = Array.ConvertAll(new[] { "levelButton", "modeButton", "timeLimitButton", "playButton" }, n => Ui<Button>(n, setup));
+            Button[] rows = Array.ConvertAll(new[] { "levelButton", "modeButton", "timeLimitButton", "playButton", "controlsButton" }, n => Ui<Button>(n, setup));
             for (int i = 0; i < rows.Length; i++)
             {
                 rows[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = rows[Math.Max(i - 1, 0)], selectOnDown = rows[Math.Min(i + 1, rows.Length - 1)] };

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// Multiplayer setup screen: cycles level, mode and time limit, stores them in PlayerData and
@@ -25,6 +26,7 @@ public class MultiplayerSetupState : State
         setupUI.OnSetupDoneClicked += OnSetupDoneClicked;
         setupUI.OnShowControlsClicked += OnShowControlsClicked;
         setupUI.OnCancelClicked += OnBackClicked;
+        setupUI.OnSubmitClicked += OnSubmitClicked;
         controlsUI.OnClose += OnCloseControlUI;
 
         // Mode assets load once and are kept across reactivations.
@@ -51,6 +53,16 @@ public class MultiplayerSetupState : State
         {
             controlsUI.SetActive(true);
             setupUI.SetActive(false);
+        }
+    }
+
+    // Submit clicks the button selected for controller input (Play, Controls), as Unity's input module does.
+    private void OnSubmitClicked()
+    {
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        if (selected != null && selected.GetComponent<Button>() != null)
+        {
+            selected.GetComponent<Button>().onClick.Invoke();
         }
     }
 
@@ -203,6 +215,7 @@ public class MultiplayerSetupState : State
         setupUI.OnSetupDoneClicked -= OnSetupDoneClicked;
         setupUI.OnShowControlsClicked -= OnShowControlsClicked;
         setupUI.OnCancelClicked -= OnBackClicked;
+        setupUI.OnSubmitClicked -= OnSubmitClicked;
         controlsUI.OnClose -= OnCloseControlUI;
     }
 }

@@ -29,7 +29,8 @@ namespace Game.Tests
                     // Mode left and right: Baja is the one mode shipped; then down to the time limit, +2.
                     "action 0 40 1", "action 0 40 -1", "action 0 41 -1", "action 0 40 1", "action 0 40 1", "screen",
                     "press controllerWindow/previousButton", "press controllerWindow/previousButton", "screen",
-                    "press playButton", "wait 4", "screen",
+                    // Down to Play, and submit starts the match.
+                    "action 0 41 -1", "action 0 42 1", "wait 4", "screen",
                     // P2 steers through the first checkpoint, far off.
                     "action 1 0 -1 0.75", "wait 10", "action 1 0 0.325", "wait 112", "screen",
                     "press retryButton", "wait 3", "screen");
