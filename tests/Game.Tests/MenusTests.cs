@@ -69,7 +69,7 @@ namespace Game.Tests
                     "press customizationMenu/upgradeButton",
                     "press carUpgradeItemTemplate(Clone)/upgradeButton", "press carUpgradeItemTemplate(Clone)/upgradeButton",
                     "press carUpgradeItemTemplate(Clone)/downgradeButton", "wait 1", "screen",
-                    // Stepping to the locked Valk closes the upgrade window filled for Logo (the buy is refused), and below the drawer.
+                    // Stepping to the locked Valk closes the upgrade window filled for the Truck (the buy is refused), and below the drawer.
                     "press customizationRightArrow", "press carUpgradeItemTemplate(Clone)/upgradeButton", "press customizationLeftArrow",
                     "press customizationButton", "press customizationWheelsButton", "press customizationRightArrow", "screen",
                     "press backButton", "press customizationRightArrow", "action 0 42 1", "screen");
