@@ -8,7 +8,7 @@ using UnityEngine;
 /// Runs the car's five stunt detectors each physics step and keeps the combo: detectors add to
 /// StreakScore, landed flips raise the multiplier, and once the car drives without stunting for
 /// comboBankTime the streak times the multiplier is banked into TotalScore. A crash loses it, and
-/// nothing is detected until the car is back on its wheels.
+/// no stunt is detected until the car is back on its wheels; the tutorial is told every step.
 /// </summary>
 public class StuntDetect : MonoBehaviour
 {
@@ -88,15 +88,18 @@ public class StuntDetect : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (!initialized || !DetectStunts || vp.Crashing)
+        if (!initialized || !DetectStunts)
         {
             return;
         }
-        jump.DetectJump();
-        flip.DetectFlips();
-        drift.DetectDrift();
-        wheels.DetectWheels();
-        grind.DetectGrind();
+        if (!vp.Crashing)
+        {
+            jump.DetectJump();
+            flip.DetectFlips();
+            drift.DetectDrift();
+            wheels.DetectWheels();
+            grind.DetectGrind();
+        }
 
         if (Tutorial != null)
         {

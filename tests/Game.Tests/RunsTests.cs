@@ -94,10 +94,12 @@ namespace Game.Tests
         {
             using (HostProcess game = new HostProcess())
             {
-                // The front flip leaves the car crashed, no wheel grounded, still moving.
+                // The front flip leaves the car crashed, no wheel grounded, still moving; stalled on its roof it gets the reset hint.
                 string output = game.Run(Commands(StartRun,
-                    new[] { "wait 4.275", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 1 0.1", "action 0 0 1 1", "wait 70", "screen" }));
+                    new[] { "wait 4.275", "action 0 2 1", "press resumeButton", "action 0 27 1 2", "action 0 12 1 0.1", "action 0 0 1 1", "wait 15", "screen", "wait 55", "screen" }));
+                Assert.Contains("text hintText: Stuck? Reset your car", output);
                 Assert.Contains("TimedGameplayStateMachine > DebriefState", output);
+                Assert.Equal(1f, Saved(game.Prefs(), "tutResetShown"));
             }
         }
 
