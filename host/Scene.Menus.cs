@@ -71,6 +71,7 @@ namespace Host
             GameObject crate = Make("UnlockBox", root, typeof(UnlockBox));
             crate.SetActive(false);
             Set(crate.GetComponent<UnlockBox>(), "explosionForce", 600f);
+            Set(crate.GetComponent<UnlockBox>(), "explosionRadius", 100f);
             Set(crate.GetComponent<UnlockBox>(), "upForce", 5f);
             Set(crate.GetComponent<UnlockBox>(), "vibrationAmount", 0.5f);
             Make("explosionPosition", crate.transform);

@@ -70,6 +70,8 @@ public static class Analytics {
     }
 
     public static void InAppPurchase(string context, float price, string currency) {
+        if (!enabled) return;
+
         // Converting float to decimal can carry float rounding into the reported price.
         UnityEngine.Analytics.Analytics.Transaction(context, (decimal) price, currency);
     }

@@ -193,6 +193,7 @@ public class CameraController : MonoBehaviour {
         noFXCam.CopyFrom(cam);
         noFXCam.cullingMask = (int)noFXMask;
         noFXCam.clearFlags = CameraClearFlags.Depth;
+        noFXCam.depth = cam.depth + 1;
     }
 
     /// <summary>
@@ -765,14 +766,19 @@ public class CameraController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The looker object is created outside this hierarchy, so it is destroyed here. The event is
-    /// unsubscribed only if the Visual singleton still exists during teardown.
+    /// The looker object is created outside this hierarchy, so it is destroyed here. The events are
+    /// unsubscribed only if the car and the Visual singleton still exist during teardown.
     /// </summary>
     private void OnDestroy()
     {
         if (lookObj)
         {
             Destroy(lookObj.gameObject);
+        }
+
+        if (vp)
+        {
+            vp.StuntDetect.OnComboEnded -= OnComboEnded;
         }
 
         if (Singleton<Visual>.Exists)

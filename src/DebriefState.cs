@@ -81,7 +81,7 @@ public class DebriefState : State
         // if the ad is not finished.
         PlayerData.SetBool(PlayerData.Keys.CLICKED_COIN_DOUBLER, true);
         briefingUI.SetCoinDoubleButtonActive(false);
-        Advertisement.Instance.ShowAd(OnAdvertisementCompleted, null, 128);
+        Advertisement.Instance.ShowAd(OnAdvertisementCompleted, reason => OnConfirmAdError(), 128);
     }
 
     protected override void OnDeactivate()

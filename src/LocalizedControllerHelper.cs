@@ -95,9 +95,9 @@ public static class LocalizedControllerHelper {
                 return 7;
             case SystemLanguage.Japanese:
                 return 8;
-            // Any language not listed here uses index 1.
+            // Any language not listed here uses English.
             default:
-                return 1;
+                return 0;
         }
     }
 }

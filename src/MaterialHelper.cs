@@ -140,6 +140,8 @@ public static class MaterialHelper
             collection.AddRange((IEnumerable<Renderer>) from.GetComponentsInChildren<TrailRenderer>(true));
         if (addLineRenderers)
             collection.AddRange((IEnumerable<Renderer>)from.GetComponentsInChildren<LineRenderer>(true));
+        if (exeptions != null)
+            collection.RemoveAll(renderer => exeptions.Exists(exeption => renderer.transform.IsChildOf(exeption)));
         return collection.ToArray();
     }
 
@@ -197,8 +199,8 @@ public static class MaterialHelper
         up.Normalize();
         Vector3 from = Vector3.right;
         // The reference direction for angles must be perpendicular to up; the cross product with
-        // world up gives one.
-        if (up != Vector3.up)
+        // world up gives one unless up lies along world up.
+        if (up != Vector3.up && up != Vector3.down)
             from = Vector3.Cross(up, Vector3.up);
         MeshFilter[] componentsInChildren = target.GetComponentsInChildren<MeshFilter>();
         foreach (MeshFilter meshFilter in componentsInChildren)

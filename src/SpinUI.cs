@@ -225,9 +225,9 @@ public class SpinUI : GuiState
 
 	private void OnCoinsUpdated()
 	{
-		coinAmount.DOKill();
-		// Waits 0.75 s, then counts the text up over 0.5 s with scrambled digits; DOKill stops an
-		// earlier count first.
+		coinAmount.DOKill(true);
+		// Waits 0.75 s, then counts the text up over 0.5 s with scrambled digits; DOKill(true)
+		// completes an earlier count and a red flash first.
 		coinAmount.DOText(NumberFormat.ScoreToString(Coins.Amount), 0.5f, false, ScrambleMode.Numerals).SetEase(Ease.InQuad).SetDelay(0.75f);	
 	}
 	

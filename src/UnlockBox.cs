@@ -105,7 +105,7 @@ public class UnlockBox : MonoBehaviour {
         foreach (var rigid in walls) {
             // Jittering the centre by up to one unit sends each wall in a slightly different
             // direction.
-            rigid.AddExplosionForce(explosionForce, explosionPosition.position + Random.insideUnitSphere, 100);
+            rigid.AddExplosionForce(explosionForce, explosionPosition.position + Random.insideUnitSphere, explosionRadius);
             rigid.AddForce(Vector3.up * upForce, ForceMode.Impulse);
         }
     }

@@ -124,6 +124,13 @@ namespace UnityEngine
             if (d.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+                if (t == parent) return true;
+            return false;
+        }
+
         public Transform Find(string n)
         {
             Transform t = this;

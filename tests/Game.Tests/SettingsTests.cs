@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -183,6 +185,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSpinCoinFlashFadesBackWhenTheCoinsChange()
+        {
+            GameHost game = StartOn("i\tcoinsAmount\t1000\n");
+            game.Command("press spinButton");
+            Text coins = GameHost.Find("SpinUI/coinAmount").GetComponent<Text>();
+            Color color = coins.color;
+            game.Command("press spinButton");
+            SROptions.Current.Give10000Coins();
+            game.Wait(2);
+            Assert.Equal(color, coins.color);
+            Assert.Equal("11,000", coins.text);
+        }
+
+        [Fact]
         public void DebugOptionsDoWhatTheySay()
         {
             GameHost game = StartOn("");
@@ -252,6 +268,13 @@ namespace Game.Tests
             quad.mesh.vertices = new[] { new Vector3(1f, 1f, 0f), new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 0f), new Vector3(3f, 2f, 0f) };
             MaterialHelper.mapUV_Planar(target, Vector3.zero, Vector3.forward, 0f);
             Assert.Equal("(0.0, 0.0) (1.0, 0.0) (0.0, 1.0) (1.0, 1.0)", string.Join(" ", quad.mesh.uv2));
+            quad.mesh.vertices = new[] { new Vector3(1f, 1f, 0f), new Vector3(-1f, 2f, 0f), new Vector3(0f, 1f, 1f) };
+            MaterialHelper.mapUV_Cylindrical(target, Vector3.zero, Vector3.down);
+            Assert.Equal("(0.0, 0.0) (1.0, 1.0) (0.5, 0.0)", string.Join(" ", quad.mesh.uv2));
+            GameObject wheel = new GameObject("wheel");
+            wheel.transform.SetParent(target.transform);
+            wheel.AddComponent<MeshRenderer>();
+            Assert.Equal(new Renderer[] { renderer }, MaterialHelper.GetAllRenderers(target.transform, new List<Transform> { wheel.transform }));
 
             UnityEngine.PostProcessing.MaterialFactory factory = new UnityEngine.PostProcessing.MaterialFactory();
             Assert.Same(factory.Get("Unlit/Color"), factory.Get("Unlit/Color"));
