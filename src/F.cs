@@ -7,23 +7,23 @@ public static class F {
 	/// 8.
 	/// </summary>
 	public static float PowNatural(float n, int exp) {
-		float num = n;
+		float result = n;
 
 		exp = Mathf.Max(exp, 0);
 
 		if (exp == 0) {
-			num = 1;
+			result = 1;
 		} else if (exp == 2) {
-			num = n * n;
+			result = n * n;
 		} else if (exp > 2) {
 			for (int i = 0; i < exp; i++) {
 				if (i > 0) {
-					num *= n;
+					result *= n;
 				}
 			}
 		}
 
-		return num;
+		return result;
 	}
 
     /// <summary>
@@ -31,14 +31,14 @@ public static class F {
     /// earlier value, and no inputs gives 0.
     /// </summary>
     public static float MaxAbs(params float[] nums) {
-        float num = 0;
+        float largest = 0;
 
         for (int i = 0; i < nums.Length; i++) {
-            if(Mathf.Abs(nums[i]) > Mathf.Abs(num)) {
-                num = nums[i];
+            if(Mathf.Abs(nums[i]) > Mathf.Abs(largest)) {
+                largest = nums[i];
             }
         }
 
-        return num;
+        return largest;
     }
 }

@@ -10,7 +10,7 @@ public static class InternalXMLHelper
     public static void Load<T>(string path, Action<T> onLoadingSuccessful, Action onLoadingFailed) where T : class
     {
         T result;
-        if (!InternalXMLHelper.LoadInternalData(path, out result))
+        if (!LoadInternalData(path, out result))
         {
             if (onLoadingFailed != null)
                 onLoadingFailed();
@@ -27,7 +27,7 @@ public static class InternalXMLHelper
         TextAsset dataAsset = Resources.Load<TextAsset>(path);
         if (dataAsset == null)
         {
-            Debug.LogWarning((object) ("No " + typeof (T).ToString() + " found at '" + path + "'"));
+            Debug.LogWarning("No " + typeof (T).ToString() + " found at '" + path + "'");
             result = default (T);
             return false;
         }
