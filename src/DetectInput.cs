@@ -200,7 +200,7 @@ public class DetectInput : MonoBehaviour
         {
             Joystick joystick = ReInput.controllers.GetJoystick(args.controllerId);
             // The Siri remote is skipped here; it gets assigned when it is first used.
-            if (joystick != null && !(joystick.hardwareTypeGuid == new System.Guid(siriRemoteGuid)))
+            if (joystick != null && joystick.hardwareTypeGuid != new System.Guid(siriRemoteGuid))
             {
                 ReInput.controllers.AutoAssignJoystick(joystick);
                 ControllerChanged(joystick);
@@ -225,23 +225,23 @@ public class DetectInput : MonoBehaviour
 
     public void ShowControllerApplet(int playerCount)
     {
-        int num = 0;
-        foreach (Player allPlayer in ReInput.players.AllPlayers)
+        int playersWithJoystick = 0;
+        foreach (Player player in ReInput.players.AllPlayers)
         {
-            int num2 = 0;
-            foreach (Controller item in allPlayer.controllers.Controllers)
+            int joystickCount = 0;
+            foreach (Controller controller in player.controllers.Controllers)
             {
-                if (item.type == ControllerType.Joystick)
+                if (controller.type == ControllerType.Joystick)
                 {
-                    num2++;
+                    joystickCount++;
                 }
             }
-            if (num2 > 0)
+            if (joystickCount > 0)
             {
-                num++;
+                playersWithJoystick++;
             }
         }
-        Log("ShowControllerApplet playersWithJoystick " + num + " playerCount " + playerCount);
+        Log("ShowControllerApplet playersWithJoystick " + playersWithJoystick + " playerCount " + playerCount);
     }
 
     private void SubscribeEvents()
@@ -269,11 +269,11 @@ public class DetectInput : MonoBehaviour
         UnsubscribeEvents();
     }
 
-    private void Log(string s)
+    private void Log(string message)
     {
         if (showLogs)
         {
-            Debug.Log("DetectInput - " + s);
+            Debug.Log("DetectInput - " + message);
         }
     }
 }

@@ -161,15 +161,15 @@ public class MenuSettingsUI : BaseSettingsUI
 	}
 
 	/// <summary>
-	/// With arg0 false only the current language name is shown, nothing changes.
+	/// With toggleValue false only the current language name is shown, nothing changes.
 	/// </summary>
-	private void OnTapLanguage(bool arg0, ToggleSetting arg1)
+	private void OnTapLanguage(bool toggleValue, ToggleSetting setting)
 	{
-		if(arg0)
+		if(toggleValue)
 		{
 			Localization.Instance.ChangeLanguage();
 		}
-		arg1.Value = Localization.Instance.LanguageName;
+		setting.Value = Localization.Instance.LanguageName;
 	}
 
 	private void OnTapFX(bool toggleValue, ToggleSetting setting)
@@ -194,8 +194,7 @@ public class MenuSettingsUI : BaseSettingsUI
 	{
 		if(toggleValue)
 		{
-			var newControlScheme = PlayerData.SelectedControlScheme.Next();
-			PlayerData.SelectedControlScheme = newControlScheme;
+			PlayerData.SelectedControlScheme = PlayerData.SelectedControlScheme.Next();
 		}
 
 		// Value key is built from the enum name, e.g. a scheme named Tilt gives
@@ -207,8 +206,7 @@ public class MenuSettingsUI : BaseSettingsUI
 	{
 		if(toggleValue)
 		{
-			var showControls = PlayerData.ShowControls;
-			PlayerData.ShowControls = !showControls;
+			PlayerData.ShowControls = !PlayerData.ShowControls;
 		}
 
 		// bool.ToString gives "True"/"False", lowered to "settings-show-controls-true" or
@@ -276,7 +274,7 @@ public class MenuSettingsUI : BaseSettingsUI
 		}
 	}
 
-	private void OnTapTutorial(bool toggleValue, ToggleSetting arg1)
+	private void OnTapTutorial(bool toggleValue, ToggleSetting setting)
 	{
 		if(toggleValue && OnTutorialTapped != null)
 		{

@@ -20,9 +20,9 @@ public class StatsLevelUI : MonoBehaviour
 	{
 		// Fires only when the toggle turns on, so switching within the group calls just the newly
 		// chosen level. Each call adds another listener.
-		Toggle.onValueChanged.AddListener(success =>
+		Toggle.onValueChanged.AddListener(isOn =>
 		{
-			if(success && callback != null)
+			if(isOn && callback != null)
 			{
 				callback();
 			}
@@ -45,9 +45,9 @@ public class StatsLevelUI : MonoBehaviour
 		SetLabel(labelText);
 	}
 	
-	private void SetLabel(string name)
+	private void SetLabel(string text)
 	{
-		label.text = name;
+		label.text = text;
 	}
 	
 	#endregion
