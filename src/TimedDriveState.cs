@@ -44,7 +44,7 @@ public class TimedDriveState : BaseDriveState
         vp.StuntDetect.MakeStuntStrings(true);
 
         // Hide HUD in cinematic
-        vp.CameraController.OnCinematicStateChanged += OnCameraCinamaticStateChanged;
+        vp.CameraController.OnCinematicStateChanged += OnCameraCinematicStateChanged;
 
         hudUI.SetActive(true);
 
@@ -56,7 +56,7 @@ public class TimedDriveState : BaseDriveState
         base.OnActivate();
     }
 
-    private void OnCameraCinamaticStateChanged(bool cinematic)
+    private void OnCameraCinematicStateChanged(bool cinematic)
     {
         if (cinematic)
         {
@@ -89,7 +89,7 @@ public class TimedDriveState : BaseDriveState
         vp.StuntDetect.OnComboEnded -= OnComboEnded;
         vp.CarCollisionHandler.OnObstacleHit -= OnObstacleHit;
 
-        vp.CameraController.OnCinematicStateChanged -= OnCameraCinamaticStateChanged;
+        vp.CameraController.OnCinematicStateChanged -= OnCameraCinematicStateChanged;
     }
 
     protected override void OnActiveUpdate()

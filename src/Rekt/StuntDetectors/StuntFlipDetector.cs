@@ -195,11 +195,11 @@ namespace Rekt.StuntDetectors {
 				if(stuntCount > 0) {
 					// Clean means the car lands upright and pointing along its travel over the
 					// ground plane, both cosines above 0.9 (about 26 degrees).
-					Vector3 wheelNormalProjected = Vector3.ProjectOnPlane(rb.velocity, vp.wheelNormalAverage);
+					Vector3 groundVelocity = Vector3.ProjectOnPlane(rb.velocity, vp.wheelNormalAverage);
 					float uprightDot = Vector3.Dot(tr.up, vp.wheelNormalAverage);
-					float vectorCos = Mathf.Abs(Vector3.Dot(tr.forward.normalized, wheelNormalProjected.normalized)); 
+					float headingCos = Mathf.Abs(Vector3.Dot(tr.forward.normalized, groundVelocity.normalized)); 
 
-					bool cleanStunt = noStabilize && vectorCos > cleanStuntPrecision && uprightDot > cleanStuntPrecision;
+					bool cleanStunt = noStabilize && headingCos > cleanStuntPrecision && uprightDot > cleanStuntPrecision;
 					if(cleanStunt) {
 						score *= cleanStuntMultiplier;
 						parent.SetMessage(Singleton<Localization>.Instance.StuntsModel.GetFormattedText("clean-stunt", cleanStuntMultiplier));
