@@ -45,13 +45,13 @@ public static class MaterialHelper
     {
         if (getShaderTextureABAB == null || getShaderTextureABAB.Length % 2 != 0)
         {
-            Debug.Log((object) "getShaderTextureABAB is NULL or getShaderTextureABAB.Length isn't an even number");
+            Debug.Log("getShaderTextureABAB is NULL or getShaderTextureABAB.Length isn't an even number");
             return null;
         }
 
         if (setTextureProperty == null || setTextureProperty == string.Empty)
         {
-            Debug.Log((object) "setTextureProperty not set!");
+            Debug.Log("setTextureProperty not set!");
             return null;
         }
 
@@ -60,41 +60,41 @@ public static class MaterialHelper
         foreach (Renderer renderer in allRenderers)
         {
             Material[] materials = new Material[renderer.materials.Length];
-            int index1 = renderer.materials.Length;
-            while (--index1 > -1)
+            int slot = renderer.materials.Length;
+            while (--slot > -1)
             {
-                Material material1 = renderer.materials[index1];
+                Material original = renderer.materials[slot];
                 // BinarySearch only finds names reliably when excludeShaderNames is sorted with
                 // the default string ordering.
                 if (excludeShaderNames != null &&
-                    Array.BinarySearch<string>(excludeShaderNames, material1.shader.name) > -1)
+                    Array.BinarySearch<string>(excludeShaderNames, original.shader.name) > -1)
                 {
-                    materials[index1] = material1;
+                    materials[slot] = original;
                 }
                 else
                 {
                     // Without a copy, every replaced slot shares one instance, so the texture set
                     // by the last processed slot is what all of them show.
-                    Material material2 = !makeMaterialCopy ? material : UnityEngine.Object.Instantiate(material);
-                    Texture texture = (Texture) null;
-                    for (int index2 = 0; index2 < getShaderTextureABAB.Length; index2 += 2)
+                    Material replacement = !makeMaterialCopy ? material : UnityEngine.Object.Instantiate(material);
+                    Texture texture = null;
+                    for (int pair = 0; pair < getShaderTextureABAB.Length; pair += 2)
                     {
-                        if (material1.shader.name == getShaderTextureABAB[index2])
+                        if (original.shader.name == getShaderTextureABAB[pair])
                         {
-                            texture = material1.GetTexture(getShaderTextureABAB[index2 + 1]);
+                            texture = original.GetTexture(getShaderTextureABAB[pair + 1]);
                             break;
                         }
                     }
 
                     // If no pair matches this shader, the template's own texture stays.
-                    if (texture != (UnityEngine.Object) null)
-                        material2.SetTexture(setTextureProperty, texture);
-                    materials[index1] = material2;
+                    if (texture != null)
+                        replacement.SetTexture(setTextureProperty, texture);
+                    materials[slot] = replacement;
                 }
             }
 
             renderer.materials = materials;
-            materialList.AddRange((IEnumerable<Material>)materials);
+            materialList.AddRange(materials);
         }
 
         return materialList.ToArray();
@@ -115,7 +115,7 @@ public static class MaterialHelper
         {
             // Renderers destroyed since the backup compare equal to null through Unity's
             // overloaded operator and are skipped.
-            if (keyValuePair.Key != (UnityEngine.Object) null)
+            if (keyValuePair.Key != null)
                 keyValuePair.Key.materials = keyValuePair.Value;
         }
     }
@@ -133,13 +133,13 @@ public static class MaterialHelper
     {
         List<Renderer> collection = new List<Renderer>();
         MeshRenderer[] componentsInChildren = from.GetComponentsInChildren<MeshRenderer>(true);
-        collection.AddRange((IEnumerable<Renderer>) componentsInChildren);
+        collection.AddRange(componentsInChildren);
         if (addParticleSystems)
-            collection.AddRange((IEnumerable<Renderer>)from.GetComponentsInChildren<ParticleSystemRenderer>(true));
+            collection.AddRange(from.GetComponentsInChildren<ParticleSystemRenderer>(true));
         if (addTrailRenderers)
-            collection.AddRange((IEnumerable<Renderer>) from.GetComponentsInChildren<TrailRenderer>(true));
+            collection.AddRange(from.GetComponentsInChildren<TrailRenderer>(true));
         if (addLineRenderers)
-            collection.AddRange((IEnumerable<Renderer>)from.GetComponentsInChildren<LineRenderer>(true));
+            collection.AddRange(from.GetComponentsInChildren<LineRenderer>(true));
         if (exeptions != null)
             collection.RemoveAll(renderer => exeptions.Exists(exeption => renderer.transform.IsChildOf(exeption)));
         return collection.ToArray();
@@ -160,8 +160,8 @@ public static class MaterialHelper
             // Uses sharedMaterials, so changes made through the result affect the material assets
             // and every object using them.
             if (renderer.sharedMaterials != null && renderer.sharedMaterials.Length > 0)
-                materialList.AddRange((IEnumerable<Material>) renderer.sharedMaterials);
-            else if (renderer.sharedMaterial != (UnityEngine.Object) null)
+                materialList.AddRange(renderer.sharedMaterials);
+            else if (renderer.sharedMaterial != null)
                 materialList.Add(renderer.sharedMaterial);
         }
 
@@ -170,9 +170,9 @@ public static class MaterialHelper
 
     public static void SetGameObjectColor(GameObject gameObject, Color color, string shaderName = null)
     {
-        if (gameObject == (UnityEngine.Object) null)
+        if (gameObject == null)
             return;
-        Shader shader = (Shader) null;
+        Shader shader = null;
         // Shader.Find returns null for an unknown name, and the materials then keep their current
         // shader.
         if (shaderName != null && shaderName != string.Empty)
@@ -180,7 +180,7 @@ public static class MaterialHelper
         Material[] allMaterials = MaterialHelper.GetAllMaterials(gameObject);
         foreach (Material material in allMaterials)
         {
-            if (shader != (UnityEngine.Object) null)
+            if (shader != null)
                 material.shader = shader;
             material.color = color;
         }
@@ -205,7 +205,7 @@ public static class MaterialHelper
         MeshFilter[] componentsInChildren = target.GetComponentsInChildren<MeshFilter>();
         foreach (MeshFilter meshFilter in componentsInChildren)
         {
-            Mesh mesh = (Mesh) null;
+            Mesh mesh = null;
             // In play mode .mesh writes into a per-object instance. In edit mode the shared mesh
             // asset itself is modified.
             if (Application.isPlaying)
@@ -215,19 +215,19 @@ public static class MaterialHelper
             Vector3[] vertices = mesh.vertices;
             Vector2[] uvs = new Vector2[vertices.Length];
             Transform transform = meshFilter.transform;
-            int length = uvs.Length;
-            while (--length > -1)
+            int index = uvs.Length;
+            while (--index > -1)
             {
-                Vector3 vector3_1 = transform.TransformPoint(vertices[length]);
-                Vector3 vector3_2 = vector3_1 - origin;
-                Vector3 vector3_3 = MaterialHelper.ProjectVector(vector3_2, up);
-                Vector3 v2 = origin + vector3_3;
-                Vector3 a = vector3_1 - v2;
-                float magnitude = vector3_3.magnitude;
+                Vector3 worldPoint = transform.TransformPoint(vertices[index]);
+                Vector3 offset = worldPoint - origin;
+                Vector3 alongAxis = MaterialHelper.ProjectVector(offset, up);
+                Vector3 axisPoint = origin + alongAxis;
+                Vector3 radial = worldPoint - axisPoint;
+                float height = alongAxis.magnitude;
                 // Vector3.Angle is unsigned (0..180), so points mirrored across the reference
                 // direction get the same u. Example: 90° gives 0.5 before normalization.
-                float num = Vector3.Angle(a, from);
-                uvs[length] = new Vector2(num / 180f, magnitude);
+                float angle = Vector3.Angle(radial, from);
+                uvs[index] = new Vector2(angle / 180f, height);
             }
 
             MaterialHelper.NormalizeUVMap(uvs);
@@ -246,23 +246,23 @@ public static class MaterialHelper
         MeshFilter[] componentsInChildren = target.GetComponentsInChildren<MeshFilter>();
         foreach (MeshFilter meshFilter in componentsInChildren)
         {
-            Mesh mesh = (Mesh) null;
+            Mesh mesh = null;
             if (Application.isPlaying)
                 mesh = meshFilter.mesh;
             else
                 mesh = meshFilter.sharedMesh;
             Vector3[] vertices = mesh.vertices;
             Vector2[] uvs = new Vector2[vertices.Length];
-            int length = uvs.Length;
-            while (--length > -1)
+            int index = uvs.Length;
+            while (--index > -1)
             {
-                Vector3 vector3 = vertices[length].normalized;
-                Vector2 zero = Vector2.zero;
+                Vector3 direction = vertices[index].normalized;
+                Vector2 uv = Vector2.zero;
                 // Atan2 spans -π..π and maps to x 0..1. Acos spans 0..π and maps to y 0..1.
                 // Example: local (1,0,0) gives x 0.75; (0,1,0) gives y 0; (0,-1,0) gives y 1.
-                zero.x = (Mathf.Atan2(vector3.x, vector3.z) + Mathf.PI) / Mathf.PI / 2f;
-                zero.y = (Mathf.Acos(vector3.y) + Mathf.PI) / Mathf.PI - 1f;
-                uvs[length] = new Vector2(zero.x, zero.y);
+                uv.x = (Mathf.Atan2(direction.x, direction.z) + Mathf.PI) / Mathf.PI / 2f;
+                uv.y = (Mathf.Acos(direction.y) + Mathf.PI) / Mathf.PI - 1f;
+                uvs[index] = uv;
             }
 
             MaterialHelper.NormalizeUVMap(uvs);
@@ -280,24 +280,24 @@ public static class MaterialHelper
         float rotationZ,
         bool assignToUV2 = true)
     {
-        Quaternion quaternion = Quaternion.LookRotation(forward, Vector3.up);
+        Quaternion lookRotation = Quaternion.LookRotation(forward, Vector3.up);
         // rotationZ is in degrees. At 0 the vector is the look rotation's right axis, at 90 its
         // forward axis.
-        Vector3 vector3_1 = new Vector3(Mathf.Cos(rotationZ * ((float)Math.PI / 180f)), 0.0f,
-            Mathf.Sin(rotationZ * ((float)Math.PI / 180f)));
-        Vector3 vector3_2 = quaternion * vector3_1;
-        Vector3 vector3_3 = Vector3.Cross(forward, vector3_2);
+        Vector3 localUAxis = new Vector3(Mathf.Cos(rotationZ * Mathf.Deg2Rad), 0.0f,
+            Mathf.Sin(rotationZ * Mathf.Deg2Rad));
+        Vector3 uAxis = lookRotation * localUAxis;
+        Vector3 vAxis = Vector3.Cross(forward, uAxis);
         forward.Normalize();
-        vector3_3.Normalize();
-        vector3_2.Normalize();
+        vAxis.Normalize();
+        uAxis.Normalize();
         // Draws the three axes in the Scene view for 20 seconds as a visual check.
         Debug.DrawRay(origin, forward, Color.red, 20f);
-        Debug.DrawRay(origin, vector3_3, Color.green, 20f);
-        Debug.DrawRay(origin, vector3_2, Color.white, 20f);
+        Debug.DrawRay(origin, vAxis, Color.green, 20f);
+        Debug.DrawRay(origin, uAxis, Color.white, 20f);
         MeshFilter[] componentsInChildren = target.GetComponentsInChildren<MeshFilter>();
         foreach (MeshFilter meshFilter in componentsInChildren)
         {
-            Mesh mesh = (Mesh) null;
+            Mesh mesh = null;
             if (Application.isPlaying)
                 mesh = meshFilter.mesh;
             else
@@ -305,19 +305,19 @@ public static class MaterialHelper
             Vector3[] vertices = mesh.vertices;
             Vector2[] uvs = new Vector2[vertices.Length];
             Transform transform = meshFilter.transform;
-            int length = uvs.Length;
-            while (--length > -1)
+            int index = uvs.Length;
+            while (--index > -1)
             {
-                Vector3 vector3_4 = transform.TransformPoint(vertices[length]);
-                Vector3 vector3_5 = vector3_4 - origin;
-                Vector3 vector3_6 = MaterialHelper.ProjectVector(vector3_5, forward);
-                Vector3 v2 = origin + vector3_6;
-                Vector3 projection = vector3_4 - v2;
-                Vector3 normalized1 = MaterialHelper.ProjectVector(projection, vector3_2);
-                Vector3 normalized2 = MaterialHelper.ProjectVector(projection, vector3_3);
-                float magnitude = normalized1.magnitude;
-                float magnitude2 = normalized2.magnitude;
-                uvs[length] = new Vector2(magnitude, magnitude2);
+                Vector3 worldPoint = transform.TransformPoint(vertices[index]);
+                Vector3 offset = worldPoint - origin;
+                Vector3 alongForward = MaterialHelper.ProjectVector(offset, forward);
+                Vector3 axisPoint = origin + alongForward;
+                Vector3 projection = worldPoint - axisPoint;
+                Vector3 alongU = MaterialHelper.ProjectVector(projection, uAxis);
+                Vector3 alongV = MaterialHelper.ProjectVector(projection, vAxis);
+                float u = alongU.magnitude;
+                float v = alongV.magnitude;
+                uvs[index] = new Vector2(u, v);
             }
 
             MaterialHelper.NormalizeUVMap(uvs);
@@ -334,27 +334,27 @@ public static class MaterialHelper
     /// </summary>
     private static void NormalizeUVMap(Vector2[] uvs)
     {
-        float num1 = float.MaxValue;
-        float num2 = float.MaxValue;
-        float num3 = float.MinValue;
-        float num4 = float.MinValue;
+        float minX = float.MaxValue;
+        float minY = float.MaxValue;
+        float maxX = float.MinValue;
+        float maxY = float.MinValue;
         int index = uvs.Length;
         while (--index > -1)
         {
             Vector2 uv = uvs[index];
-            num1 = Mathf.Min(num1, uv.x);
-            num2 = Mathf.Min(num2, uv.y);
-            num3 = Mathf.Max(num3, uv.x);
-            num4 = Mathf.Max(num4, uv.y);
+            minX = Mathf.Min(minX, uv.x);
+            minY = Mathf.Min(minY, uv.y);
+            maxX = Mathf.Max(maxX, uv.x);
+            maxY = Mathf.Max(maxY, uv.y);
         }
 
-        float num5 = num3 - num1;
-        float num6 = num4 - num2;
+        float rangeX = maxX - minX;
+        float rangeY = maxY - minY;
         index = uvs.Length;
         while (--index > -1)
         {
             Vector2 uv = uvs[index];
-            uvs[index] = new Vector2((uv.x - num1) / num5, (uv.y - num2) / num6);
+            uvs[index] = new Vector2((uv.x - minX) / rangeX, (uv.y - minY) / rangeY);
         }
     }
 
@@ -367,6 +367,6 @@ public static class MaterialHelper
         direction.Normalize();
         return direction *
                (projection.magnitude *
-                Mathf.Cos(Vector3.Angle(projection, direction) * ((float)Math.PI / 180f)));
+                Mathf.Cos(Vector3.Angle(projection, direction) * Mathf.Deg2Rad));
     }
 }
