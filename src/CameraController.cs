@@ -191,7 +191,7 @@ public class CameraController : MonoBehaviour {
         go.transform.SetParent(cam.transform);
         noFXCam = go.AddComponent<Camera>();
         noFXCam.CopyFrom(cam);
-        noFXCam.cullingMask = (int)noFXMask;
+        noFXCam.cullingMask = noFXMask;
         noFXCam.clearFlags = CameraClearFlags.Depth;
         noFXCam.depth = cam.depth + 1;
     }
@@ -312,7 +312,7 @@ public class CameraController : MonoBehaviour {
 
             // Pane order for horizontal splits differs on Nintendo Switch hardware: elsewhere
             // player 0 is on top, on Switch player 1 is.
-            bool switchSidesForPS3 = !PlatformDependent.NintendoSwitchOnDevice;
+            bool notOnSwitch = !PlatformDependent.NintendoSwitchOnDevice;
             if (player == 0)
             {
                 if (verticalSplit)
@@ -320,7 +320,7 @@ public class CameraController : MonoBehaviour {
                 }
                 else //horizontal
                 {
-                    if (switchSidesForPS3)
+                    if (notOnSwitch)
                     {
                         pos.y = 0.5f + screenHeightBorder;
                     }
@@ -335,7 +335,7 @@ public class CameraController : MonoBehaviour {
                 }
                 else //horizontal
                 {
-                    if (!switchSidesForPS3)
+                    if (!notOnSwitch)
                     {
                         pos.y = 0.5f + screenHeightBorder;
                     }
@@ -350,10 +350,10 @@ public class CameraController : MonoBehaviour {
             // Even players take the left column, odd players the right.
             pos.x = (player % 2) * (0.5f + screenLengthBorder);
 
-            bool switchSidesForPS3 = !PlatformDependent.NintendoSwitchOnDevice;
+            bool notOnSwitch = !PlatformDependent.NintendoSwitchOnDevice;
             // With four panes, players 0 and 1 take the top row except on Switch hardware, where 2
             // and 3 do.
-            if (switchSidesForPS3)
+            if (notOnSwitch)
             {
                 if (player <= 1)
                 {
@@ -408,7 +408,7 @@ public class CameraController : MonoBehaviour {
     /// Banked or rekt text is shown for the result of a combo, but not during a cinematic shot or
     /// while effects are off. The text is hidden again in FixedUpdate after its duration.
     /// </summary>
-    private void OnComboEnded(int playerId, bool succes)
+    private void OnComboEnded(int playerId, bool success)
     {
         if (!allowCameraEffects)
         {
@@ -420,7 +420,7 @@ public class CameraController : MonoBehaviour {
             return;
         }
 
-        if (succes)
+        if (success)
         {
             visualBankedStart = Time.time;
             bankedText.SetActive(true);
@@ -757,11 +757,10 @@ public class CameraController : MonoBehaviour {
     float GetFieldOfView(Vector3 cameraPosition, Vector3 objectPosition, float objectHeight)
     {
         Vector3 cameraToObject = objectPosition - cameraPosition;
-        // Despite the name, this is depth along the camera's forward axis; it must be positive for
-        // a meaningful angle.
-        float squaredDistance = Vector3.Dot(cameraToObject, transform.forward); // Actually distance along forward axis!
+        // Depth along the camera's forward axis; it must be positive for a meaningful angle.
+        float depth = Vector3.Dot(cameraToObject, transform.forward); // Actually distance along forward axis!
 
-        float halfAngle = Mathf.Atan((objectHeight * 0.5f) / squaredDistance); // In Radians
+        float halfAngle = Mathf.Atan((objectHeight * 0.5f) / depth); // In Radians
         return halfAngle * 2f * Mathf.Rad2Deg; // In Degrees
     }
 
