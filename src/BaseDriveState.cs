@@ -68,7 +68,7 @@ public class BaseDriveState : StateWithData<BaseDriveState.Data>
 		EventSystem.current.SetSelectedGameObject(null);
 	}
 
-	private void OnPlayerPauseClicked(int obj)
+	private void OnPlayerPauseClicked(int player)
 	{
 		OnPauseClicked();
 	}

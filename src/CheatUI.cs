@@ -44,7 +44,7 @@ public class CheatUI : GuiState
         for (int i = 0; i <= 11; i++)
         {
             var parent = buttonTemplate.transform.parent;
-            GameObject instantiated = (GameObject) Instantiate(buttonTemplate, parent);
+            GameObject instantiated = Instantiate(buttonTemplate, parent);
             Button button = instantiated.GetComponent<Button>();
             Text label = instantiated.GetComponentInChildren<Text>();
 
@@ -85,7 +85,7 @@ public class CheatUI : GuiState
         // One list item per known code; its active state is read from Cheat.
         foreach (CheatData cheat in Cheat.AllCodes)
         {
-            CodeItemUI item = (CodeItemUI) Instantiate(codeItemTemplate, codeItemTemplate.transform.parent);
+            CodeItemUI item = Instantiate(codeItemTemplate, codeItemTemplate.transform.parent);
             item.Setup(cheat.Type, cheat.Code.ToString());
             item.SetActive(Cheat.IsActive(cheat.Type));
             cheatItems.Add(item);

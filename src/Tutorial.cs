@@ -399,9 +399,9 @@ public class Tutorial : MonoBehaviour
         }
 
         // Active means a running, unfinished challenge with this hint type.
-        var test = System.Array.FindIndex(ChallengeManager.Instance.ActiveChallenges, item => item.Descriptor != null && item.Descriptor.TutorialHint == type && !item.IsFinished);
+        var index = System.Array.FindIndex(ChallengeManager.Instance.ActiveChallenges, item => item.Descriptor != null && item.Descriptor.TutorialHint == type && !item.IsFinished);
 
-        if(test != -1)
+        if(index != -1)
         {
             return true;
         }
@@ -438,9 +438,9 @@ public class Tutorial : MonoBehaviour
 
             // Otherwise a tutorial challenge of one of the types must be finished or have all
             // actions done.
-            var test = System.Array.FindIndex(challenges, item => item.Descriptor != null && item.Descriptor.TutorialHint == type && (item.IsFinished || item.AllActionsCompleted));
+            var index = System.Array.FindIndex(challenges, item => item.Descriptor != null && item.Descriptor.TutorialHint == type && (item.IsFinished || item.AllActionsCompleted));
 
-            if (test != -1)
+            if (index != -1)
             {
                 return true;
             }
