@@ -10,8 +10,7 @@ using UnityEngine;
 public class CarInput : MonoBehaviour
 {
     /// <summary>
-    /// Hold time in seconds for the respawn chord; ProcessResetCarInput compares against a literal
-    /// 2, so change both together.
+    /// Hold time in seconds for the respawn chord, checked by ProcessResetCarInput.
     /// </summary>
     public const float RESET_CAR_TIME = 2f;
     public System.Action<int> OnPlayerPressedStartButton;
@@ -210,7 +209,7 @@ public class CarInput : MonoBehaviour
         // The curve shapes only the magnitude; the sign is put back afterwards, and 0 counts as
         // positive.
         float value = steerInputCurve.Evaluate(Mathf.Abs(finalSteerInput));
-        finalSteerInput = value * ((!(finalSteerInput >= 0f)) ? (-1f) : 1f);
+        finalSteerInput = value * ((finalSteerInput >= 0f) ? 1f : -1f);
         digitalSteerLeftInput = Player.GetButton(28);
         digitalSteerRightInput = Player.GetButton(29);
         // Holding both digital steer buttons cancels steering, and ProcessInput treats that chord
@@ -224,27 +223,27 @@ public class CarInput : MonoBehaviour
 
     private void GetSwipeCommandFromFlick()
     {
-        Vector2 vector = Vector3.zero;
-        Vector2 vector2 = Vector3.zero;
+        Vector2 previousFlick = Vector2.zero;
+        Vector2 flick = Vector2.zero;
         if (DetectInput.UsingAppleTVRemote && horizontalRemote)
         {
-            vector = Player.GetAxis2DPrev(12, 11);
-            vector2 = Player.GetAxis2D(12, 11);
+            previousFlick = Player.GetAxis2DPrev(12, 11);
+            flick = Player.GetAxis2D(12, 11);
             // The remote's axes are swapped and X is mirrored when it is held sideways, so flick
             // directions match the screen.
-            vector2.x *= -1f;
-            vector.x *= -1f;
+            flick.x *= -1f;
+            previousFlick.x *= -1f;
         }
         else
         {
-            vector = Player.GetAxis2DPrev(11, 12);
-            vector2 = Player.GetAxis2D(11, 12);
+            previousFlick = Player.GetAxis2DPrev(11, 12);
+            flick = Player.GetAxis2D(11, 12);
         }
-        float num = vector2.y - vector.y;
-        float num2 = vector2.x - vector.x;
+        float deltaY = flick.y - previousFlick.y;
+        float deltaX = flick.x - previousFlick.x;
         // Only one flick fires per excursion past the deadzone. The stick has to come back inside
         // it before flickAvailable resets, and that return also clears swipeHandbrakeApplied.
-        if (vector2.magnitude > flickDeadzone)
+        if (flick.magnitude > flickDeadzone)
         {
             if (flickAvailable)
             {
@@ -253,43 +252,43 @@ public class CarInput : MonoBehaviour
                 swipeInputCommand.duration = flickFlipDuration;
                 // Absolute angle from +Y in degrees, 0 to 180. With a precision of 45, vertical
                 // means under 45 or over 135, and horizontal means between 45 and 90.
-                float a = Mathf.Abs(Mathf.Atan2(vector2.x, vector2.y) * 57.29578f);
-                if (IsVerticalFlick(a))
+                float angle = Mathf.Abs(Mathf.Atan2(flick.x, flick.y) * 57.29578f);
+                if (IsVerticalFlick(angle))
                 {
                     flickAvailable = false;
-                    if (num > 0f)
+                    if (deltaY > 0f)
                     {
                         // Force is the per-frame change times 5, clamped to the range 0.1 to 60.
                         // With a change of exactly zero no direction is set, and the command keeps
                         // its default.
-                        swipeInputCommand.force = Mathf.Clamp(Mathf.Abs(num * flickFlipFactor), 0.1f, maxFlickFlipDelta);
+                        swipeInputCommand.force = Mathf.Clamp(Mathf.Abs(deltaY * flickFlipFactor), 0.1f, maxFlickFlipDelta);
                         swipeInputCommand.myDir = SwipeInputCommand.Dir.Pitch;
                     }
-                    else if (num < 0f)
+                    else if (deltaY < 0f)
                     {
-                        swipeInputCommand.force = 0f - Mathf.Clamp(Mathf.Abs(num * flickFlipFactor), 0.1f, maxFlickFlipDelta);
+                        swipeInputCommand.force = -Mathf.Clamp(Mathf.Abs(deltaY * flickFlipFactor), 0.1f, maxFlickFlipDelta);
                         swipeInputCommand.myDir = SwipeInputCommand.Dir.Pitch;
                     }
                     currentSwipeCommand = swipeInputCommand;
                 }
-                else if (IsHorizontalFlick(a))
+                else if (IsHorizontalFlick(angle))
                 {
                     flickAvailable = false;
                     // A sideways flick also works as a drift handbrake, but only with all four
                     // wheels grounded.
                     if (allowSwipeHandbrake && vehicleParent.groundedWheels == 4)
                     {
-                        SwipeInput_OnSwipeHandbrake((num2 < 0f) ? HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Left : HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Right);
+                        SwipeInput_OnSwipeHandbrake((deltaX < 0f) ? HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Left : HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Right);
                     }
-                    if (num2 > 0f)
+                    if (deltaX > 0f)
                     {
                         // Yaw force is negated here and negated again in ProcessSwipeCommand.
-                        swipeInputCommand.force = 0f - Mathf.Clamp(Mathf.Abs(num2 * flickFlipFactor), 0.1f, maxFlickFlipDelta);
+                        swipeInputCommand.force = -Mathf.Clamp(Mathf.Abs(deltaX * flickFlipFactor), 0.1f, maxFlickFlipDelta);
                         swipeInputCommand.myDir = SwipeInputCommand.Dir.Yaw;
                     }
-                    else if (num2 < 0f)
+                    else if (deltaX < 0f)
                     {
-                        swipeInputCommand.force = Mathf.Clamp(Mathf.Abs(num2 * flickFlipFactor), 0.1f, maxFlickFlipDelta);
+                        swipeInputCommand.force = Mathf.Clamp(Mathf.Abs(deltaX * flickFlipFactor), 0.1f, maxFlickFlipDelta);
                         swipeInputCommand.myDir = SwipeInputCommand.Dir.Yaw;
                     }
                     currentSwipeCommand = swipeInputCommand;
@@ -316,7 +315,7 @@ public class CarInput : MonoBehaviour
             if (digitalBraking)
             {
                 // With digital braking, the car keeps accelerating except while smart braking.
-                vehicleParent.SetAccel((!smartBraking) ? 1 : 0);
+                vehicleParent.SetAccel(smartBraking ? 0 : 1);
             }
             else
             {
@@ -351,9 +350,8 @@ public class CarInput : MonoBehaviour
                 return;
             }
             ResetCarTimer += Time.deltaTime;
-            // Literal duplicate of RESET_CAR_TIME. hasJustResetted stops a repeat respawn until
-            // the chord is released.
-            if (ResetCarTimer > 2f)
+            // hasJustResetted stops a repeat respawn until the chord is released.
+            if (ResetCarTimer > RESET_CAR_TIME)
             {
                 ResetCarTimer = 0f;
                 Singleton<Car>.Instance.RespawnCar(PlayerIndex);
@@ -396,8 +394,8 @@ public class CarInput : MonoBehaviour
 
     private void ProcessSmartBrakeInput()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float brake = 0f;
+        float handbrake = 0f;
         if (smartBrakeInput)
         {
             smartBrakeTimer += Time.deltaTime;
@@ -411,30 +409,30 @@ public class CarInput : MonoBehaviour
             // brake.
             if (smartBrakeTimer < smartHandbrakeTime)
             {
-                num2 = 1f;
-                num = 0f;
+                handbrake = 1f;
+                brake = 0f;
             }
             else
             {
-                num2 = 0f;
-                num = 1f;
+                handbrake = 0f;
+                brake = 1f;
             }
         }
         else
         {
             smartBraking = false;
             smartBrakeTimer = 0f;
-            num2 = 0f;
-            num = 0f;
+            handbrake = 0f;
+            brake = 0f;
         }
         // A swipe-drift override forces the handbrake for its duration, whatever the brake input.
         if (handbrakeOverride)
         {
-            num2 = 1f;
-            num = 0f;
+            handbrake = 1f;
+            brake = 0f;
         }
-        vehicleParent.SetEbrake(num2);
-        vehicleParent.SetBrake(num);
+        vehicleParent.SetEbrake(handbrake);
+        vehicleParent.SetBrake(brake);
     }
 
     private void ProcessStabilizeInput()
@@ -456,7 +454,7 @@ public class CarInput : MonoBehaviour
 
     private void ProcessAnalogBrake()
     {
-        vehicleParent.SetBrake((!(moveInput < 0f)) ? 0f : Mathf.Abs(moveInput));
+        vehicleParent.SetBrake((moveInput < 0f) ? Mathf.Abs(moveInput) : 0f);
         vehicleParent.SetEbrake((eBrakeInput || handbrakeOverride) ? 1f : 0f);
         if (moveInput < -0.1f || eBrakeInput)
         {
@@ -500,8 +498,7 @@ public class CarInput : MonoBehaviour
     {
         // Flip commands apply only with at most two wheels grounded, or when stalled on a back
         // swipe, and never while grinding. Otherwise any pending command is dropped.
-        bool flag = (vehicleParent.groundedWheels <= 2 || vehicleParent.StalledOnBackSwipe) && !vehicleParent.Grinding;
-        if (flag)
+        if ((vehicleParent.groundedWheels <= 2 || vehicleParent.StalledOnBackSwipe) && !vehicleParent.Grinding)
         {
             if (currentSwipeCommand != null)
             {
@@ -514,7 +511,7 @@ public class CarInput : MonoBehaviour
                         vehicleParent.SetRoll(currentSwipeCommand.force);
                         break;
                     case SwipeInputCommand.Dir.Yaw:
-                        vehicleParent.SetYaw((0f - currentSwipeCommand.force));
+                        vehicleParent.SetYaw(-currentSwipeCommand.force);
                         break;
                 }
                 currentSwipeCommand.duration -= Time.deltaTime;
@@ -576,16 +573,16 @@ public class CarInput : MonoBehaviour
         handbrakeOverride = false;
     }
 
-    private void SwipeInput_OnSwipe(SwipeInputCommand obj)
+    private void SwipeInput_OnSwipe(SwipeInputCommand command)
     {
-        currentSwipeCommand = obj;
+        currentSwipeCommand = command;
     }
 
-    private void SwipeInput_OnSwipeHandbrake(HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection obj)
+    private void SwipeInput_OnSwipeHandbrake(HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection direction)
     {
         // Drift triggers only when the swipe matches the current steer direction, once per touch
         // or flick.
-        if (!swipeHandbrakeApplied && ((obj == HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Left && steerInput < 0f) || (obj == HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Right && steerInput > 0f)))
+        if (!swipeHandbrakeApplied && ((direction == HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Left && steerInput < 0f) || (direction == HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection.Right && steerInput > 0f)))
         {
             swipeHandbrakeApplied = true;
             StuntManager.NotifyStunt(PlayerIndex, Rekt.Challenges.ChallengeActionType.DoSwipeDrift, 1);
@@ -649,7 +646,7 @@ public class CarInput : MonoBehaviour
     private void ResetSwipeCommand()
     {
         currentSwipeCommand = null;
-        if ((bool)vehicleParent)
+        if (vehicleParent)
         {
             vehicleParent.SetPitch(0f);
             vehicleParent.SetRoll(0f);
