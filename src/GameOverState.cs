@@ -88,7 +88,7 @@ public class GameOverState : State
     /// <summary>
     /// A failed ad still moves on, so the player is never left on this screen.
     /// </summary>
-    private void OnAdFailed(Advertisement.FailReason obj)
+    private void OnAdFailed(Advertisement.FailReason reason)
     {
         stateMachine.GotoState<DebriefState>();
     }

@@ -83,14 +83,14 @@ public class MultiplayerSetupState : State
         setupUI.SetTimeLimitLabel(PlayerData.MultiplayerTimeLimit);
     }
 
-    private void OnModeClicked(MoveDirection obj)
+    private void OnModeClicked(MoveDirection direction)
     {
         MultiplayerModeName mode = PlayerData.MultiplayerSelectedMode;
 
         // Only the modes with an asset in Resources are offered.
         do
         {
-            if (obj == MoveDirection.Right)
+            if (direction == MoveDirection.Right)
             {
                 mode = mode.Next();
             }

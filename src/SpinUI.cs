@@ -111,7 +111,7 @@ public class SpinUI : GuiState
 	/// <summary>
 	/// Re-fetches the button text on platform change, but leaves it empty while spinning.
 	/// </summary>
-	private void Localization_OnPlatformChanged(Localization.Platform obj)
+	private void Localization_OnPlatformChanged(Localization.Platform platform)
 	{
 		if(!hasStartedSpinner)
 		{
