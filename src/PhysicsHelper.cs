@@ -9,11 +9,11 @@ public static class PhysicsHelper
     /// </summary>
     public static LayerMask CombineLayerMask(LayerMask[] masks)
     {
-        int num = 0;
+        int combined = 0;
         int index = masks.Length;
         while (--index > -1)
-            num |= (int) masks[index];
-        return (LayerMask) num;
+            combined |= masks[index];
+        return (LayerMask) combined;
     }
 
     public static LayerMask NameToLayerMask(params string[] LayerNames)
@@ -24,12 +24,12 @@ public static class PhysicsHelper
         int index = LayerNames.Length;
         while (--index > -1)
             indexes[index] = LayerMask.NameToLayer(LayerNames[index]);
-        return PhysicsHelper.IndexesToLayerMask(indexes);
+        return IndexesToLayerMask(indexes);
     }
 
     public static LayerMask IndexesToLayerMask(int[] LayerIndexes)
     {
-        int num = 0;
+        int combined = 0;
         if (LayerIndexes != null && LayerIndexes.Length > 0)
         {
             int index = LayerIndexes.Length;
@@ -37,17 +37,14 @@ public static class PhysicsHelper
             {
                 if (LayerIndexes[index] >= 0)
                 {
-                    int mask = 1;
                     // Example: layer 8 gives 256. C# masks the shift count to 5 bits, so 32 gives
                     // 1.
-                    int value = mask << LayerIndexes[index];
-                    num |= value;
+                    combined |= 1 << LayerIndexes[index];
                 }
             }
         }
 
-        LayerMask layerMask = (LayerMask) num;
-        return layerMask;
+        return (LayerMask) combined;
     }
 
     /// <summary>
@@ -55,43 +52,41 @@ public static class PhysicsHelper
     /// </summary>
     public static int LayerMaskToIndex(LayerMask mask)
     {
-        int[] producedLayerMask = PhysicsHelper.LayerMaskToIndexes(mask);
-        if (producedLayerMask.Length > 0)
-            return producedLayerMask[0];
+        int[] layers = LayerMaskToIndexes(mask);
+        if (layers.Length > 0)
+            return layers[0];
         return -1;
     }
 
     public static int[] LayerMasksToIndexes(LayerMask[] masks)
     {
-        List<int> intList = new List<int>();
+        List<int> layers = new List<int>();
         foreach (LayerMask mask in masks)
-            intList.AddRange((IEnumerable<int>) PhysicsHelper.LayerMaskToIndexes(mask));
-        return intList.ToArray();
+            layers.AddRange(LayerMaskToIndexes(mask));
+        return layers.ToArray();
     }
 
     public static int[] LayerMaskToIndexes(LayerMask mask)
     {
-        int num = (int) mask;
+        int bits = mask;
         // A zero mask returns { 0 }, i.e. layer 0, not an empty array.
-        if (num == 0)
+        if (bits == 0)
             return new int[1];
-        List<int> intList = new List<int>();
+        List<int> layers = new List<int>();
         for (int index = 0; index < 32; ++index)
         {
             // Tests the lowest bit while shifting right. Example: mask 0b1010 gives { 1, 3 }.
-            if (1 == (1 & num))
-                intList.Add(index);
-            num >>= 1;
+            if (1 == (1 & bits))
+                layers.Add(index);
+            bits >>= 1;
         }
 
-        return intList.ToArray();
+        return layers.ToArray();
     }
 
     public static LayerMask IndexToLayerMask(int index)
     {
-        int mask = 1;
-        mask <<= index;
-        return (LayerMask) mask;
+        return (LayerMask) (1 << index);
     }
 
     public static int NameToLayer(string layerName)
@@ -109,33 +104,33 @@ public static class PhysicsHelper
     /// </summary>
     public static void SetLayerRecursively(Transform transform, LayerMask mask)
     {
-        if (transform == (UnityEngine.Object) null)
+        if (transform == null)
             return;
-        PhysicsHelper.SetLayerRecursively(transform.gameObject, PhysicsHelper.LayerMaskToIndex(mask));
+        SetLayerRecursively(transform.gameObject, LayerMaskToIndex(mask));
     }
 
     public static void SetLayerRecursively(GameObject gameObject, LayerMask mask)
     {
-        PhysicsHelper.SetLayerRecursively(gameObject, PhysicsHelper.LayerMaskToIndex(mask));
+        SetLayerRecursively(gameObject, LayerMaskToIndex(mask));
     }
 
     public static void SetLayerRecursively(Transform transform, int index)
     {
-        if (transform == (UnityEngine.Object) null)
+        if (transform == null)
             return;
-        PhysicsHelper.SetLayerRecursively(transform.gameObject, index);
+        SetLayerRecursively(transform.gameObject, index);
     }
 
     public static void SetLayerRecursively(GameObject gameObject, int index)
     {
-        if (gameObject == (UnityEngine.Object) null)
+        if (gameObject == null)
             return;
         // A GameObject holds one layer index, 0..31. Out-of-range values log an error and change
         // nothing.
         if (index < 0 || index > 31)
         {
-            Debug.LogError((object) ("SetLayerRecursively ERROR: multi-layer per GameObject not supported: " +
-                                     (object) index + "\n"));
+            Debug.LogError("SetLayerRecursively ERROR: multi-layer per GameObject not supported: " +
+                           index + "\n");
         }
         else
         {
@@ -143,7 +138,7 @@ public static class PhysicsHelper
             // Enumerating a Transform yields its direct children, inactive ones included.
             // Recursion covers the whole hierarchy.
             foreach (Transform current in gameObject.transform)
-                PhysicsHelper.SetLayerRecursively(current, index);
+                SetLayerRecursively(current, index);
         }
     }
 }
