@@ -335,20 +335,20 @@ public class GameServices
             }
 
             // convert height and airtime so they have the precision we need for the gameServices
-            float multifliedScore = score;
+            float scaledScore = score;
             switch (statistic)
             {
                 case StatLeaderboard.Height:
-                    multifliedScore *= 100;
+                    scaledScore *= 100;
                     break;
                 case StatLeaderboard.Airtime:
-                    multifliedScore *= 1000;
+                    scaledScore *= 1000;
                     break;
             }
 
             if (PlatformDependent.Android || PlatformDependent.iOS || PlatformDependent.tvOS)
             {
-                NPBinding.GameServices.ReportScoreWithGlobalID(statistic.ToString(), (long)multifliedScore, (_success, _error) =>
+                NPBinding.GameServices.ReportScoreWithGlobalID(statistic.ToString(), (long)scaledScore, (_success, _error) =>
                 {
                     if(ShowLogs)
                         UnityEngine.Debug.Log("GameServices - ReportScoreWithGlobalID - " + statistic + " succes = " + _success + " error = " + _error);

@@ -62,7 +62,7 @@ public class Introduction : MonoBehaviour
         Localization.Instance.OnPlatformChanged += Localization_OnPlatformChanged;
     }
 
-    private void Localization_OnPlatformChanged(Localization.Platform obj)
+    private void Localization_OnPlatformChanged(Localization.Platform platform)
     {
         // The text is refreshed on a platform change only while an item is showing, since the
         // progress index can pass the last item.
@@ -189,18 +189,18 @@ public class Introduction : MonoBehaviour
         }
         else if (currentIntroductionItem.CheckStraighten)
         {
-            bool needsToBeClooseToUp = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - currentIntroductionItem.StraightenMargin;
-            bool needsToBeVeryCloseToUp = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - straightUpMargin;
+            bool closeToUp = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - currentIntroductionItem.StraightenMargin;
+            bool veryCloseToUp = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - straightUpMargin;
             // Angular velocity squared below 0.01 means a rotation speed below 0.1 radians per
             // second.
             bool hasNoAngularVelocity = car.VehicleParent.rb.angularVelocity.sqrMagnitude < 0.01f;
-            if (carInput.Stabilizing && hasNoAngularVelocity && needsToBeClooseToUp)
+            if (carInput.Stabilizing && hasNoAngularVelocity && closeToUp)
             {
                 // On the stop after the flips, a car already within the tight margin skips the
                 // land item and goes straight to done.
                 if (introductionProgress == 4)
                 {
-                    if (needsToBeVeryCloseToUp)
+                    if (veryCloseToUp)
                     {
                         HandleNextIntroductionItem(2);
                     }

@@ -79,9 +79,9 @@ public class MultiplayerPlayerUI : MonoBehaviour
 		addScoreLabel.text = change;
 		// Alpha goes back to 1 before the fade so every change is visible even if an earlier fade
 		// was mid-way.
-		Color a = addScoreLabel.color;
-		a.a = 1f;
-		addScoreLabel.color = a;
+		Color color = addScoreLabel.color;
+		color.a = 1f;
+		addScoreLabel.color = color;
 		addScoreLabel.DOFade(0f, 3f);
 	}
 
