@@ -211,7 +211,7 @@ public class Coins
         if (PlatformDependent.FreeToPlay)
         {
             // Rounded down: 150 at 0.6 gives 90, and 7 at 0.6 gives 4.2, so 4.
-            return Mathf.FloorToInt((float)amount * multiplier);
+            return Mathf.FloorToInt(amount * multiplier);
         }
         else
         {

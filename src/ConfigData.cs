@@ -71,7 +71,7 @@ public static class ConfigData
         }
 
         // A setting with no case gets a zero-width range of (0, 0).
-        return new Vector2(0f, 0f);
+        return Vector2.zero;
     }
 
     /// <summary>
