@@ -758,7 +758,7 @@ public class CameraController : MonoBehaviour {
     {
         Vector3 cameraToObject = objectPosition - cameraPosition;
         // Depth along the camera's forward axis; it must be positive for a meaningful angle.
-        float depth = Vector3.Dot(cameraToObject, transform.forward); // Actually distance along forward axis!
+        float depth = Vector3.Dot(cameraToObject, transform.forward);
 
         float halfAngle = Mathf.Atan((objectHeight * 0.5f) / depth); // In Radians
         return halfAngle * 2f * Mathf.Rad2Deg; // In Degrees
