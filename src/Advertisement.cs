@@ -39,23 +39,23 @@ public class Advertisement : Singleton<Advertisement>, IRewardedVideoAdListener,
     public bool CanShowInterstitial {
         // previousInterstitialShowTime starts at 0, so no interstitial can be shown during the
         // first 130 seconds after startup.
-        get { return inititialized && (( Appodeal.isLoaded( INTERSTITIAL ) && Appodeal.canShow( INTERSTITIAL ) ) || TestFlowInEditor) && Time.realtimeSinceStartup - previousInterstitialShowTime > INTERSTITIAL_TIMEOUT_SECONDS; }
+        get { return initialized && (( Appodeal.isLoaded( INTERSTITIAL ) && Appodeal.canShow( INTERSTITIAL ) ) || TestFlowInEditor) && Time.realtimeSinceStartup - previousInterstitialShowTime > INTERSTITIAL_TIMEOUT_SECONDS; }
     }
     public bool CanShowRewardedVideo {
-        get { return inititialized && (( Appodeal.isLoaded( REWARDED_VIDEO ) && Appodeal.canShow( REWARDED_VIDEO ) ) || TestFlowInEditor); }
+        get { return initialized && (( Appodeal.isLoaded( REWARDED_VIDEO ) && Appodeal.canShow( REWARDED_VIDEO ) ) || TestFlowInEditor); }
     }
 
     private Action onRewardedVideoEndedCallback;
     private Action<FailReason> onRewardedVideoFailedCallback;
     private float originalTimeScale;
-    private bool orignalMuteMusic;
+    private bool originalMuteMusic;
     private float previousInterstitialShowTime;
     private int currentlyShowing;
 
     private bool checkingForAdShowFail;
     private bool testing;
     private bool showLogs;
-    private bool inititialized;
+    private bool initialized;
 
     /// <summary>
     /// Release builds always force logging and test mode off. Debug builds keep whatever test
@@ -74,7 +74,7 @@ public class Advertisement : Singleton<Advertisement>, IRewardedVideoAdListener,
         // again without explicit cache calls.
         Appodeal.setAutoCache(REWARDED_VIDEO, true);
         Appodeal.setAutoCache(INTERSTITIAL, true);
-        inititialized = true;
+        initialized = true;
         Appodeal.initialize(APP_KEY, Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, PlayerData.GDPRConsent);
         Appodeal.setRewardedVideoCallbacks(this);
         Appodeal.setInterstitialCallbacks(this);
@@ -90,7 +90,7 @@ public class Advertisement : Singleton<Advertisement>, IRewardedVideoAdListener,
     /// neither callback fires.
     /// </summary>
     public void ShowAd(Action onAdCompleted, Action<FailReason> onAdShowFailed = null, int type = Appodeal.REWARDED_VIDEO) {
-        if (ShowingAd || !inititialized)
+        if (ShowingAd || !initialized)
             return;
 
         // Free version: give reward but don't show ad
@@ -192,14 +192,14 @@ public class Advertisement : Singleton<Advertisement>, IRewardedVideoAdListener,
     private void PauseGame() {
         // The player's music preference is saved rather than the current mute state, so restoring
         // honours the setting even if music was muted for other reasons.
-        orignalMuteMusic = PlayerData.MuteMusic;
+        originalMuteMusic = PlayerData.MuteMusic;
         originalTimeScale = Time.timeScale;
         Audio.Instance.MuteMusic( true );
         Time.timeScale = 0f;
     }
 
     private void RestoreGame() {
-        Audio.Instance.MuteMusic( orignalMuteMusic );
+        Audio.Instance.MuteMusic( originalMuteMusic );
         Time.timeScale = originalTimeScale;
     }
 

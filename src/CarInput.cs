@@ -56,7 +56,7 @@ public class CarInput : MonoBehaviour
     private float finalSteerInput;
     private int maxSensitivity = 10;
     private int currentSensitivity;
-    private float minSensitivtyFactor = 2f;
+    private float minSensitivityFactor = 2f;
     private float maxSensitivityFactor = 5f;
     private float sensitivityFactor;
     private bool horizontalRemote;
@@ -118,7 +118,7 @@ public class CarInput : MonoBehaviour
         currentSensitivity = PlayerData.TiltSensitivity;
         // Maps tilt sensitivity 0 to 10 onto a factor of 2 to 5; for example, 4 gives Lerp(2, 5,
         // 0.4) = 3.2.
-        sensitivityFactor = Mathf.Lerp(minSensitivtyFactor, maxSensitivityFactor, currentSensitivity / (float)maxSensitivity);
+        sensitivityFactor = Mathf.Lerp(minSensitivityFactor, maxSensitivityFactor, currentSensitivity / (float)maxSensitivity);
         initialized = true;
     }
 

@@ -270,7 +270,7 @@ public class CarSelectionUI : GuiState
     {
         // Stops any running count so a new update does not fight an old tween on the same label.
         coinAmountLabel.DOKill();
-        if (instant == true)
+        if (instant)
         {
           coinAmountLabel.text = NumberFormat.ScoreToString(Coins.Amount);
         } else

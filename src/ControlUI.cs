@@ -36,7 +36,7 @@ public class ControlUI : GuiState
         }
     }
 
-    public void SetButtonVisiblity(string buttonName, bool visible)
+    public void SetButtonVisibility(string buttonName, bool visible)
     {
         foreach (CanvasGroup button in buttons)
         {

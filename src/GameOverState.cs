@@ -21,7 +21,7 @@ public class GameOverState : State
         gameoverUI.OnContinueTapped += OnContinueTapped;
         gameoverUI.SetScore("0");
         gameoverUI.RandomizeLabelText();
-        gameoverUI.SetContineLabelActive(false);
+        gameoverUI.SetContinueLabelActive(false);
         // The coroutine runs the game-over sequence; continueTapped is cleared in the same frame,
         // before the coroutine's first wait ends.
         StartCoroutine(PlayGameOverOverTime());
@@ -61,7 +61,7 @@ public class GameOverState : State
 
         if (ShowInterstitialAdvertisement())
         {
-            gameoverUI.SetContineLabelActive(true);
+            gameoverUI.SetContinueLabelActive(true);
         }
         else
         {

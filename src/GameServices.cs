@@ -379,11 +379,11 @@ public class GameServices
 
         if (Authenticated && !PlatformDependent.NintendoSwitchOnDevice && !PlatformDependent.StandAlone)
         {
-            NPBinding.GameServices.ReportProgressWithID(achievementId, 100f, (bool succes, string error) =>
+            NPBinding.GameServices.ReportProgressWithID(achievementId, 100f, (bool success, string error) =>
             {
                 if (ShowLogs)
                 {
-                    UnityEngine.Debug.Log("GameServices - UnlockAchievement - achievement = " + achievement.ToString() + " succes = " + succes + " error =" + error);
+                    UnityEngine.Debug.Log("GameServices - UnlockAchievement - achievement = " + achievement.ToString() + " succes = " + success + " error =" + error);
                 }
             });
         }

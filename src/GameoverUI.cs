@@ -39,7 +39,7 @@ public class GameoverUI : GuiState
     /// <summary>
     /// Taps count only while the label shows.
     /// </summary>
-    public void SetContineLabelActive(bool active)
+    public void SetContinueLabelActive(bool active)
     {
         continueLabel.SetActive(active);
         continueButton.interactable = active;

@@ -126,7 +126,7 @@ public static class MaterialHelper
     /// </summary>
     public static Renderer[] GetAllRenderers(
         Transform from,
-        List<Transform> exeptions = null,
+        List<Transform> exceptions = null,
         bool addParticleSystems = false,
         bool addTrailRenderers = false,
         bool addLineRenderers = false)
@@ -140,19 +140,19 @@ public static class MaterialHelper
             collection.AddRange(from.GetComponentsInChildren<TrailRenderer>(true));
         if (addLineRenderers)
             collection.AddRange(from.GetComponentsInChildren<LineRenderer>(true));
-        if (exeptions != null)
-            collection.RemoveAll(renderer => exeptions.Exists(exeption => renderer.transform.IsChildOf(exeption)));
+        if (exceptions != null)
+            collection.RemoveAll(renderer => exceptions.Exists(exception => renderer.transform.IsChildOf(exception)));
         return collection.ToArray();
     }
 
     public static Material[] GetAllMaterials(
         GameObject from,
-        List<Transform> exeptions = null,
+        List<Transform> exceptions = null,
         bool addParticleSystems = false,
         bool addTrailRenderers = false,
         bool addLineRenderers = false)
     {
-        Renderer[] allRenderers = MaterialHelper.GetAllRenderers(from.transform, exeptions, addParticleSystems,
+        Renderer[] allRenderers = MaterialHelper.GetAllRenderers(from.transform, exceptions, addParticleSystems,
             addTrailRenderers, addLineRenderers);
         List<Material> materialList = new List<Material>();
         foreach (Renderer renderer in allRenderers)

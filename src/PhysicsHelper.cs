@@ -16,30 +16,30 @@ public static class PhysicsHelper
         return (LayerMask) combined;
     }
 
-    public static LayerMask NameToLayerMask(params string[] LayerNames)
+    public static LayerMask NameToLayerMask(params string[] layerNames)
     {
-        if (LayerNames == null || LayerNames.Length == 0)
+        if (layerNames == null || layerNames.Length == 0)
             return new LayerMask();
-        int[] indexes = new int[LayerNames.Length];
-        int index = LayerNames.Length;
+        int[] indexes = new int[layerNames.Length];
+        int index = layerNames.Length;
         while (--index > -1)
-            indexes[index] = LayerMask.NameToLayer(LayerNames[index]);
+            indexes[index] = LayerMask.NameToLayer(layerNames[index]);
         return IndexesToLayerMask(indexes);
     }
 
-    public static LayerMask IndexesToLayerMask(int[] LayerIndexes)
+    public static LayerMask IndexesToLayerMask(int[] layerIndexes)
     {
         int combined = 0;
-        if (LayerIndexes != null && LayerIndexes.Length > 0)
+        if (layerIndexes != null && layerIndexes.Length > 0)
         {
-            int index = LayerIndexes.Length;
+            int index = layerIndexes.Length;
             while (--index > -1)
             {
-                if (LayerIndexes[index] >= 0)
+                if (layerIndexes[index] >= 0)
                 {
                     // Example: layer 8 gives 256. C# masks the shift count to 5 bits, so 32 gives
                     // 1.
-                    combined |= 1 << LayerIndexes[index];
+                    combined |= 1 << layerIndexes[index];
                 }
             }
         }

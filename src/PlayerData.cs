@@ -493,7 +493,7 @@ public static class PlayerData
         }
     }
 
-    public static bool Customizations_ConvertedToIndentifierSaving
+    public static bool Customizations_ConvertedToIdentifierSaving
     {
         get
         {
@@ -505,7 +505,7 @@ public static class PlayerData
         }
     }
 
-    public static bool Cars_ConvertedToIndentifierSaving {
+    public static bool Cars_ConvertedToIdentifierSaving {
         get {
             return GetBool(Keys.CAR_CONVERTED_TO_IDENTIFIER_SAVING, false);
         }

@@ -341,10 +341,10 @@ public class SROptions
     [Category("Leaderboards")]
     public void SubmitNewHighscore()
     {
-        float prevhs = Score.Instance.GetLevelLeaderboardData(Score.LeaderboardToLevel(this.DebugLeaderboardLevel)).Score;
+        float previousScore = Score.Instance.GetLevelLeaderboardData(Score.LeaderboardToLevel(this.DebugLeaderboardLevel)).Score;
         // Posts 100 above the stored score for the selected level so the submission counts as a
         // new best, e.g. 2500 becomes 2600.
-        float newScore = prevhs + 100;
+        float newScore = previousScore + 100;
         
         Debug.Log("SubmitNewHighscore - Submitting new highscore: " + newScore);
         Score.Instance.GameServices.PostToLevelLeaderboard(newScore, this.DebugLeaderboardLevel);

@@ -347,7 +347,7 @@ public class Tutorial : MonoBehaviour
             {
                 for (int i = 0; i < controls.Length; i++)
                 {
-                    controlUI.SetButtonVisiblity(controls[i], true);
+                    controlUI.SetButtonVisibility(controls[i], true);
                 }
             }
         }
