@@ -229,7 +229,7 @@ public class BajaMultiplayerGameMode : BaseMultiplayerGameMode
             {
                 // x/gridSize ranges over 0 to 29/30, so the far edge row is never sampled; rays
                 // start at height 250.
-                Vector3 position = new Vector3(Mathf.Lerp(boundsOrigin.x, boundsEnd.x, (float)x / (float)gridSize), 250, Mathf.Lerp(boundsOrigin.z, boundsEnd.z, (float)z / (float)gridSize));
+                Vector3 position = new Vector3(Mathf.Lerp(boundsOrigin.x, boundsEnd.x, (float)x / gridSize), 250, Mathf.Lerp(boundsOrigin.z, boundsEnd.z, (float)z / gridSize));
 
                 RaycastHit hit;
                 Ray ray = new Ray(position, -Vector3.up);

@@ -146,7 +146,7 @@ public class DebriefState : State
     {
         stateMachine.GotoState<ScoreState, ScoreState.Data>(new ScoreState.Data()
         {
-            CompletedAllChallenges = completedChallenges == 3
+            CompletedAllChallenges = completedChallenges == Rekt.Challenges.ChallengeManager.ActiveChallengeCount
         });
     }
 }
